@@ -10,7 +10,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
 public  class GameAIPlayerController: MonoBehaviour
 {
@@ -48,7 +48,7 @@ public  class GameAIPlayerController: MonoBehaviour
 	
 	private GameAnimPlayerController mStoogeAnimFlowController;
 	
-	private CocoSceneObjectShadow mStoogeShow;
+	private TallenorSceneObjectShadow mStoogeShow;
 	
 	private bool IsInteractionJumpUp {set;get;}
 	private bool IsJumpUp {set;get;}
@@ -324,7 +324,7 @@ public  class GameAIPlayerController: MonoBehaviour
 	
 	public void InitShadow()
 	{
-		mStoogeShow = transform.GetComponentInChildren<CocoSceneObjectShadow>();
+		mStoogeShow = transform.GetComponentInChildren<TallenorSceneObjectShadow>();
 		// InitStoogeTrans must run first, because the shadow is reparented under
 		// mStoogeRotateTrans.
 		mStoogeShow.transform.parent = mStoogeRotateTrans;

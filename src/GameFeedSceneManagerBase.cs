@@ -106,7 +106,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 	public GameFeedPopData feedPopData = null;
 
 	// 喂食弹出物的类型
-	public FeedPopEffectType popType = FeedPopEffectType.PopCloud;
+	public FeedPopEffectType popType = FeedPopEffectType.None;
 
 	// 喂食弹出物的预制体对象
 	public GameObject uiStrengthPopPrefab = null;
@@ -758,7 +758,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 		// 用户取消手势识别
 		switch (pDragGesture.Phase)
 		{
-			case ContinuousGesturePhase.Began:
+			case ContinuousGesturePhase.Started:
 				{
 
 					if (CurrentIsInteractionType(FeedInteractType.Idle))
@@ -777,7 +777,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 				}
 				break;
 
-			case ContinuousGesturePhase.Changed:
+			case ContinuousGesturePhase.Updated:
 				break;
 			case ContinuousGesturePhase.Ended:
 				{
@@ -1551,7 +1551,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 					GameFeedCategory promptCategory = mStrengthController.GetFeedPromptCategory(feedMainCategory);
 
 					// 没有适合提示的内容，不进行显示
-					if (promptCategory == GameFeedCategory.None)
+					if (promptCategory == GameFeedCategory.Non)
 					{
 						continue;
 					}
@@ -1779,14 +1779,14 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 	protected IEnumerator CheckCategoryRemainingCount(GameFeedCategory pCategory, GameStoreProductId pStoreProductId, Action<bool> pAction)
 	{
 		bool allowInteraction = true;
-		if (pCategory != GameFeedCategory.None)
+		if (pCategory != GameFeedCategory.Non)
 		{
 			Transform dragingButtonTrans = GetDragButtonTrans(pCategory);
 			if (dragingButtonTrans != null)
 			{
 				GameFeedDragFrameButton dragingButton = dragingButtonTrans.GetComponent<GameFeedDragFrameButton>();
 				GameFeedDragFrameButtonData itemData = (GameFeedDragFrameButtonData)dragingButton.ItemData;
-				if ((itemData.FeedCountShowType != FeedCountStyleType.HasNoShowCount) && (mData.FeedRemainingCount(pCategory) == 0))
+				if ((itemData.FeedCountShowType != FeedCountStyleType.NoCountLimit) && (mData.FeedRemainingCount(pCategory) == 0))
 				{
 					// 显示Ads窗口，通过Ads提示用户获得免费 或者直接调用小店界面
 					if (dragingButton.AllowGetFree)

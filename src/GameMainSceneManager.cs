@@ -1099,7 +1099,7 @@ public class GameMainSceneManager : GameSceneManagerBase
     IEnumerator EnterNextScenePonyPowerLess(GameSceneId pTargetSceneId)
     {
         mGameMainController.PowerLessTipTargetId = pTargetSceneId;
-        yield return StartCoroutine(mGameMainController.ShowOrHidePowerLessTip());
+        yield return StartCoroutine(mGameMainController.ShowOrHidePowerLessTip(true));
 
         while (mGameMainController.IsPowerLessTipShow)
         {

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.DressOrganization;
-using CocoCommon.GlobalCommon;
-using CocoCommon.SceneManagement;
+using TallenorCommon.DressOrganization;
+using TallenorCommon.GlobalCommon;
+using TallenorCommon.SceneManagement;
 
 //$$GameCodeDesigner-Content-CocoCommon.SceneManagement.CocoUIScreenContentAudioGestureController
 [AddComponentMenu("Game/Global/Scene Manager - Race")]
@@ -53,7 +53,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		
 		mGameMainController.CopyDressStartPrepared = false;
 		
-		mDressController = CocoDressController.SharedController;
+		mDressController = TallenorDressController.SharedController;
 		
 		//$$CodeGen_Code BeginRegion="Data Binding" for="Outlet Array" DataElementType="GameDataController" DataWidgetNamePrefix="Data"
 		mData = GameData.SharedData;
@@ -83,7 +83,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 	protected override void InitSceneElementTypes() {
 		base.InitSceneElementTypes();
 		
-		mOwnedSceneElementTypes |= (CocoSceneManagerBase.SceneElementType.UI | CocoSceneManagerBase.SceneElementType.Content);
+		mOwnedSceneElementTypes |= (TallenorSceneManagerBase.SceneElementType.UI | TallenorSceneManagerBase.SceneElementType.Content);
 	}
 	
 	protected override void RecordInitSceneInfos() {
@@ -118,7 +118,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		get { return mSharedRaceController; }
 	}
 	
-	public override ICocoSceneManagerController MainController {
+	public override ITallenorSceneManagerController MainController {
 		set {
 			base.MainController = value;
 			
@@ -131,7 +131,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 					mCharacterParentTrans		= mGameMainController.SceneCharaterParentTrans;
 					mSceneRotTrans				= mGameMainController.SceneRootTrans;
 					
-					mCharacterAnimationPlayer = mCharacterTrans.GetComponent<CocoRoleIdleAnimationPlayer>();
+					mCharacterAnimationPlayer = mCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>();
 					if(mCharacterAnimationPlayer != null) {
 						mCharacterAnimationPlayer.enabled = false;
 					}
@@ -231,7 +231,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		mGetFlyEffectController.transform.parent = mCharacterTrans;
 		mGetFlyEffectController.transform.localPosition = new Vector3(0f, 0.7f, 0.7f);
 		
-		mCharacterShadow = mCharacterRootTrans.GetComponentInChildren<CocoSceneObjectShadow>();
+		mCharacterShadow = mCharacterRootTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
 		if (mCharacterShadow != null) {
 			mCharacterShadow.transform.parent = mCharacterParentTrans;
 			mCharacterShadow.transform.localPosition = new Vector3(0.02f, -0.7f, 0f);
@@ -247,8 +247,8 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		
 		int aiValue = 2;
 		
-		mAnimFlowRoles = new CocoAnimationFlowRole[aiValue + 1];
-		mAnimFlowRoles[0] = new CocoAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
+		mAnimFlowRoles = new TallenorAnimationFlowRole[aiValue + 1];
+		mAnimFlowRoles[0] = new TallenorAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
 		
 		mRaceAudioClipDatas = new Dictionary<GameAudioClipType, AudioClip>();
 		mRaceAudioClipDatas.Add (GameAudioClipType.Race_TimeCutAudio, mTimeCutAudio);
@@ -282,9 +282,9 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 			Destroy(mCharacterAnimationController);
 		}
 		if (mAIAnimRoles != null) {
-			foreach (CocoAnimationFlowRole aiAnimRole in mAIAnimRoles) {
-				if (CocoDressController.SharedController != null) {
-					CocoDressController.SharedController.CleanDressCharacter(aiAnimRole.RoleObject.transform);
+			foreach (TallenorAnimationFlowRole aiAnimRole in mAIAnimRoles) {
+				if (TallenorDressController.SharedController != null) {
+					TallenorDressController.SharedController.CleanDressCharacter(aiAnimRole.RoleObject.transform);
 				}
 				Destroy(aiAnimRole.RoleObject);
 			}
@@ -763,7 +763,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		base.InitSceneGestureTypes();
 		
 		//$$CodeGen_Code CodePosition="Init Gesture Types-Begin"
-		mValidGestureTypes |= (CocoGestureType.Tap | CocoGestureType.Drag);
+		mValidGestureTypes |= (TallenorGestureType.Tap | TallenorGestureType.Drag);
 		//$$CodeGen_Code CodePosition="Init Gesture Types-End"
 	}
 	
@@ -1816,21 +1816,21 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 	
 	public GameObject mDollPrefab;
 	
-	private CocoSceneObjectShadow mCharacterShadow;
+	private TallenorSceneObjectShadow mCharacterShadow;
 	
-	private CocoRoleIdleAnimationPlayer mCharacterAnimationPlayer;
+	private TallenorRoleIdleAnimationPlayer mCharacterAnimationPlayer;
 	private GameAnimPlayerController mCharacterAnimationController;
 	
 	// dress the pony;
-	private CocoDressController mDressController;
+	private TallenorDressController mDressController;
 	
 	private CapsuleCollider		mCharacterCapsuleCollider;
 	
-	private CocoAnimationFlowRole[] mAnimFlowRoles;
+	private TallenorAnimationFlowRole[] mAnimFlowRoles;
 	
 	private const float mChangeLineRot = 60;
 	
-	private CocoAnimationFlowRole[] mAIAnimRoles;
+	private TallenorAnimationFlowRole[] mAIAnimRoles;
 	
 	// UI
 	private UILabel		mStarLabel;
@@ -2471,7 +2471,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 	
 	private void CreateAiPlayers(int pAiNum) {
 		
-		mAIAnimRoles = new CocoAnimationFlowRole[pAiNum];
+		mAIAnimRoles = new TallenorAnimationFlowRole[pAiNum];
 		mAiControllers = new GameAIPlayerController[pAiNum];
 		for (int i = 0; i < pAiNum; i++) {
 			GameObject curAiRoot = new GameObject("AI_Pony_Root_" + i.ToString());
@@ -2516,12 +2516,12 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 			Rigidbody curRig1 = curAIDoll.AddComponent<Rigidbody>();
 			curRig1.useGravity = false;
 			
-			mAIAnimRoles [i] = new CocoAnimationFlowRole(curAIDoll, curAIDoll.name);
+			mAIAnimRoles [i] = new TallenorAnimationFlowRole(curAIDoll, curAIDoll.name);
 			GameAIPlayerController curAiController = curAIDoll.AddComponent<GameAIPlayerController>();
 			GameAnimPlayerController curAnimationController = curAIDoll.AddComponent<GameAnimPlayerController>();
 			curAiController.InitStoogeTrans(curAiParent.transform, curAiRoot.transform, curAnimationController, i);
 			mAiControllers[i] = curAiController;
-			mAnimFlowRoles[i + 1] = new CocoAnimationFlowRole(curAIDoll, mData.CharacterRootBoneName);
+			mAnimFlowRoles[i + 1] = new TallenorAnimationFlowRole(curAIDoll, mData.CharacterRootBoneName);
 			
 			foreach (Transform item in curAIDoll.transform) {
 				if (item.name.Contains("wing")) {
@@ -2539,7 +2539,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		foreach (KeyValuePair<string, SkinnedMeshRenderer> keyValuePair in mDressController.mDressedSytleItemLinkedRenderers) {
 			SkinnedMeshRenderer curRenderer = keyValuePair.Value;
 			if (curRenderer != null) {
-				CocoDressStyleCategoryItemData styleItemData = mDressController.GetDressStyleCategoryItemData(curRenderer.gameObject);
+				TallenorDressStyleCategoryItemData styleItemData = mDressController.GetDressStyleCategoryItemData(curRenderer.gameObject);
 				if (styleItemData != null && styleItemData.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase)) {
 					return curRenderer;
 				}

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
 public class GameSceneContentInteractionInstantiatePrefabObject : GameSceneContentInteraction
 {

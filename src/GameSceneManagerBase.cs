@@ -2,14 +2,14 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CocoCommon.SceneManagement;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.SceneManagement;
+using TallenorCommon.GlobalCommon;
 using TabTale.Plugins.PSDK;
 
-public abstract class GameSceneManagerBase : CocoSceneManagerBase
+public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 {  
     public GameSceneId SceneId { get; set; }
-    public override CocoCommon.SceneManagement.ICocoSceneManagerController MainController
+    public override TallenorCommon.SceneManagement.ITallenorSceneManagerController MainController
     {
         set
         {
@@ -253,7 +253,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
         base.ResumeInitSceneInfos();
     }
 
-    protected virtual void OnSpriteButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pButton)
+    protected virtual void OnSpriteButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pButton)
     {
         if (!AllowUITouch)
         {
@@ -267,7 +267,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
 
     }
 
-    protected virtual void OnSpriteButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pButton, bool pIsDown)
+    protected virtual void OnSpriteButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pButton, bool pIsDown)
     {
         if (!AllowUITouch)
         {
@@ -282,7 +282,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
         pButton.Pressed = pIsDown;
     }
 
-    protected virtual void OnSwitchSpriteButtonClicked(CocoUIWidget<CocoUISwitchSpriteButtonData> pButton)
+    protected virtual void OnSwitchSpriteButtonClicked(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pButton)
     {
         if (!AllowUITouch)
         {
@@ -295,7 +295,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
         }
     }
 
-    protected virtual void OnSwitchSpriteButtonPressed(CocoUIWidget<CocoUISwitchSpriteButtonData> pButton, bool pIsDown)
+    protected virtual void OnSwitchSpriteButtonPressed(TallenorUIWidget<TallenorUISwitchSpriteButtonData> pButton, bool pIsDown)
     {
         if (!AllowUITouch)
         {
@@ -412,7 +412,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
                         activitiesIdentifier += "_duration_unlocked";
                     }
                     UnityEngine.Debug.LogWarning("playUpdate -> " + activitiesIdentifier);
-                    CocoAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(activitiesIdentifier);
+                    TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(activitiesIdentifier);
                 }
             }
         }
@@ -436,7 +436,7 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
                     activitiesIdentifier += "_duration_unlocked";
                 }
                 UnityEngine.Debug.LogWarning("playEnd -> " + activitiesIdentifier);
-                CocoAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(activitiesIdentifier);
+                TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(activitiesIdentifier);
             }
         }
     }
@@ -492,11 +492,11 @@ public abstract class GameSceneManagerBase : CocoSceneManagerBase
 
                     activitiesIdentifier = GameData.SharedData.mSceneName[SceneId] + "_duration_locked";
                     UnityEngine.Debug.LogWarning("mini sucessed - > " + activitiesIdentifier);
-                    CocoAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(activitiesIdentifier);
+                    TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(activitiesIdentifier);
 
                     activitiesIdentifier = GameData.SharedData.mSceneName[SceneId] + "_duration_unlocked";
                     UnityEngine.Debug.LogWarning("mini sucessed - > " + activitiesIdentifier);
-                    CocoAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(activitiesIdentifier);
+                    TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(activitiesIdentifier);
                 }
                 break;
         }

@@ -116,8 +116,8 @@ public class GameShowerToolController : MonoBehaviour
 
 		switch (mUIDragDirection) {
 		case UIDragDirection.None:
-			Vector3 v3 = Input.mousePosition - mCurScreenPos;
-			float sm = Vector3.SqrMagnitude (v3);
+			Vector3 tMoveV3 = Input.mousePosition - mCurScreenPos;
+			float sm = Vector3.SqrMagnitude (tMoveV3);
 
 			// 如果距离没有大于误差值.
 			if (sm < 1.0f) {

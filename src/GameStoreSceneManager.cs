@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CocoCommon.GlobalCommon;
+using TallenorCommon.GlobalCommon;
 
 /// <summary>
 /// Game store scene manager.
@@ -70,7 +70,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
 
 		// Load and set atlas
-		mDressStoreUIAtlas = CocoPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(uiDressStoreUIAtlasResourceName);
+		mDressStoreUIAtlas = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(uiDressStoreUIAtlasResourceName);
 		
 		UISprite[] spriteWidgets = mUiRootTrans.GetComponentsInChildren<UISprite>();
 		foreach (UISprite sprite in spriteWidgets) 
@@ -275,7 +275,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 
 		mProductButtons = new List<GameUIStoreProductSpriteButton>();
 		
-		List<CocoStoreProductItemData> productDatas = GameData.SharedData.StoreProductDatas;
+		List<TallenorStoreProductItemData> productDatas = GameData.SharedData.StoreProductDatas;
 		string unlockAllBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_All);
 		string removeAdsBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.RemoveAds);
 		string levelLimitationBundleIdFeed = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Feed);
@@ -297,7 +297,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			{
 				if(bigMiddleGrid != null)
 				{
-					prefab = CocoGlobalDefs.AddChild(bigMiddleGrid.gameObject, uiDressStoreProductBigItemObjectPrefab);
+					prefab = TallenorGlobalDefs.AddChild(bigMiddleGrid.gameObject, uiDressStoreProductBigItemObjectPrefab);
 				}
 			}
 			else if(curBundleId == levelLimitationBundleIdFeed ||
@@ -305,7 +305,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			{
 				if(smallUpGrid != null)
 				{
-					prefab = CocoGlobalDefs.AddChild(smallUpGrid.gameObject, uiDressStoreProductMediumItemObjectPrefab);
+					prefab = TallenorGlobalDefs.AddChild(smallUpGrid.gameObject, uiDressStoreProductMediumItemObjectPrefab);
 				}
 			}
 			else if(curBundleId == levelLimitationBundleIdHospital ||
@@ -314,7 +314,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			{
 				if(smallDownGrid != null)
 				{
-					prefab = CocoGlobalDefs.AddChild(smallDownGrid.gameObject, uiDressStoreProductSmallItemObjectPrefab);
+					prefab = TallenorGlobalDefs.AddChild(smallDownGrid.gameObject, uiDressStoreProductSmallItemObjectPrefab);
 				}
 			}
 			
@@ -355,7 +355,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		smallDownGrid.repositionNow = true;
 	}
 	
-	private void OnStoreProductButtonClicked(CocoUIWidget<CocoUISpriteButtonData> pButton)
+	private void OnStoreProductButtonClicked(TallenorUIWidget<TallenorUISpriteButtonData> pButton)
 	{
 		if(mPlayStatus != PlayStatus.StorePlay)
 		{
@@ -397,7 +397,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private void OnStoreProductButtonPressed(CocoUIWidget<CocoUISpriteButtonData> pButton, bool pIsDown)
+	private void OnStoreProductButtonPressed(TallenorUIWidget<TallenorUISpriteButtonData> pButton, bool pIsDown)
 	{
 		if(mPlayStatus != PlayStatus.StorePlay)
 		{

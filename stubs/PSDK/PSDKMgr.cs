@@ -1,0 +1,137 @@
+// Stand-in for the ads/analytics SDK's PSDKMgr (Unity plug-in): sets up at once, has no ad to show, logs analytics, handles no back key.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TabTale.Plugins.PSDK
+{
+    public class PSDKMgr : IPsdkAnalytics, IPsdkAppLifeCycleManager, IPsdkAppsFlyer, IPsdkLocationManagerService, IPsdkRewardedAds
+    {
+        static readonly PSDKMgr mInstance = new PSDKMgr();
+
+        /// <summary>Every analytics call, in order, as "LogEvent name {key=value, ...}" and the like.</summary>
+        public static readonly List<string> AnalyticsLog = new List<string>();
+
+        public static PSDKMgr Instance
+        {
+            get { return mInstance; }
+        }
+
+        public bool Setup(string pConfigJson, string pLanguage)
+        {
+            Debug.Log("PSDK: Setup (no ads, analytics logged only)");
+            PsdkSingleton<PsdkEventSystem>.Instance.RaisePsdkReady();
+            return true;
+        }
+
+        public void AppIsReady()
+        {
+            Debug.Log("PSDK: AppIsReady");
+        }
+
+        public bool OnBackPressed()
+        {
+            return false;
+        }
+
+        public IPsdkAnalytics GetAnalyticsService() { return this; }
+        public IPsdkAppLifeCycleManager GetAppLifecycleManager() { return this; }
+        public IPsdkAppsFlyer GetAppsFlyerService() { return this; }
+        public IPsdkLocationManagerService GetLocationManagerService() { return this; }
+        public IPsdkRewardedAds GetRewardedAdsService() { return this; }
+
+        public void SetConfigParams(long pSessionTimeout, long pRestartTimeout, long pResumeTimeout)
+        {
+        }
+
+        public bool IsLocationReady(string pLocation)
+        {
+            return false;
+        }
+
+        public void ReportLocation(string pLocation)
+        {
+            Debug.Log("PSDK: ReportLocation " + pLocation);
+        }
+
+        /// <summary>Shows nothing: answers 0 and raises onLocationFailedEvent for the location.</summary>
+        public long Show(string pLocation)
+        {
+            Debug.Log("PSDK: Show " + pLocation + " failed: no ad");
+            PsdkSingleton<PsdkEventSystem>.Instance.RaiseLocationFailed(pLocation, "no ad");
+            return 0;
+        }
+
+        public bool IsAdReady()
+        {
+            return false;
+        }
+
+        public bool IsAdPlaying()
+        {
+            return false;
+        }
+
+        /// <summary>Shows nothing: raises onRewardedAdDidClosedWithResultEvent(false) and answers false.</summary>
+        public bool ShowAd()
+        {
+            Debug.Log("PSDK: ShowAd failed: no ad");
+            PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdClosed(false);
+            return false;
+        }
+
+        public void LogEvent(string pEvent)
+        {
+            Record("LogEvent " + pEvent);
+        }
+
+        public void LogEvent(string pEvent, IDictionary<string, string> pParams)
+        {
+            Record("LogEvent " + pEvent + Format(pParams));
+        }
+
+        public void LogEvent(string pEvent, IDictionary<string, string> pParams, bool pTimed)
+        {
+            Record("LogEvent " + pEvent + Format(pParams) + (pTimed ? " timed" : string.Empty));
+        }
+
+        public void LogEvent(long pCount, string pEvent, IDictionary<string, object> pParams)
+        {
+            Record("LogEvent " + pEvent + Format(pParams) + " x" + pCount);
+        }
+
+        public void EndLogEvent(string pEvent, IDictionary<string, string> pParams)
+        {
+            Record("EndLogEvent " + pEvent + Format(pParams));
+        }
+
+        public void EndLogEvent(string pEvent, IDictionary<string, object> pParams)
+        {
+            Record("EndLogEvent " + pEvent + Format(pParams));
+        }
+
+        public void ReportPurchase(string pPrice, string pCurrency, string pProductId)
+        {
+            Record("ReportPurchase " + pProductId + " " + pPrice + " " + pCurrency);
+        }
+
+        static string Format<T>(IDictionary<string, T> pParams)
+        {
+            if (pParams == null)
+            {
+                return string.Empty;
+            }
+            List<string> tPairs = new List<string>();
+            foreach (KeyValuePair<string, T> tPair in pParams)
+            {
+                tPairs.Add(tPair.Key + "=" + tPair.Value);
+            }
+            return " {" + string.Join(", ", tPairs) + "}";
+        }
+
+        static void Record(string pEntry)
+        {
+            AnalyticsLog.Add(pEntry);
+            Debug.Log("PSDK analytics: " + pEntry);
+        }
+    }
+}

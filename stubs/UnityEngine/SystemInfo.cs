@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.SystemInfo (Unity engine): fixed device facts of an Android device.
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static string deviceModel { get { return "Stand-in Device"; } }
+        public static string operatingSystem { get { return "Android OS 5.1.1 / API-22"; } }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts every test on a clean stand-in engine, with its own save folder.
+public static class GameTestSupport
+{
+    public static void NewRun()
+    {
+        string tDataDir = Path.Combine(Path.GetTempPath(), "pony-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(tDataDir);
+        Environment.SetEnvironmentVariable("PONY_DATA_DIR", tDataDir);
+        EngineLoop.Reset();
+        // the biller's static events outlive the destroyed plug-in manager of an earlier test
+        foreach (FieldInfo tField in typeof(Unibill.Unibiller).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+        {
+            tField.SetValue(null, null);
+        }
+    }
+
+    // Boots the game from the startup scene and runs the given frames.
+    public static GameMainController Boot(int pFrames = 5)
+    {
+        NewRun();
+        GameMainController tController = StartupScene.Build();
+        EngineLoop.RunFrames(pFrames);
+        return tController;
+    }
+
+    public static string[] Errors()
+    {
+        return UnityEngine.Debug.Logs.Where(l => l.StartsWith("[Error]")).ToArray();
+    }
+}
