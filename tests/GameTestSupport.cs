@@ -33,6 +33,37 @@ public static class GameTestSupport
         return tController;
     }
 
+    // Boots to the cover page (scene_manager_main from ScenePrefabs.Main) and runs until it plays.
+    public static GameMainSceneManager BootToMain()
+    {
+        NewRun();
+        ScenePrefabs.Main();
+        StartupScene.Build();
+        EngineLoop.RunFrames(60);
+        return UnityEngine.Object.FindObjectOfType<GameMainSceneManager>();
+    }
+
+    // From the cover page, switches to the scene whose prefab the test registered, as
+    // EnterGameScene does, and runs until the new scene plays.
+    public static T EnterScene<T>(GameSceneId pSceneId) where T : GameSceneManagerBase
+    {
+        GameSceneManagerBase tCurrent = UnityEngine.Object.FindObjectOfType<GameSceneManagerBase>();
+        GameMainController.SharedController.WillSwitchNextScene(pSceneId);
+        tCurrent.SendMessage("PlayEnd");
+        return RunUntilScene<T>();
+    }
+
+    public static T RunUntilScene<T>() where T : GameSceneManagerBase
+    {
+        T tScene = null;
+        for (int i = 0; i < 1500 && (tScene == null || !GameMainController.SharedController.SceneSwitchTransitionFinished); i++)
+        {
+            EngineLoop.RunFrame();
+            tScene = UnityEngine.Object.FindObjectOfType<T>();
+        }
+        return tScene;
+    }
+
     public static string[] Errors()
     {
         return UnityEngine.Debug.Logs.Where(l => l.StartsWith("[Error]")).ToArray();
