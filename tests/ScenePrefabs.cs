@@ -7,16 +7,7 @@ public static class ScenePrefabs
 {
     public static GameObject Child(Transform pParent, string pName, string pTag = null)
     {
-        GameObject tObject = new GameObject(pName);
-        if (pTag != null)
-        {
-            tObject.tag = pTag;
-        }
-        if (pParent != null)
-        {
-            tObject.transform.parent = pParent;
-        }
-        return tObject;
+        return StartupScene.NewObject(pName, pTag, pParent);
     }
 
     // an NGUI sprite button with its id, a sprite, a label and a click sound

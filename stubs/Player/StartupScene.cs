@@ -35,7 +35,7 @@ public static class StartupScene
         return tMain.AddComponent<GameMainController>();
     }
 
-    private static GameObject NewObject(string pName, string pTag, Transform pParent)
+    public static GameObject NewObject(string pName, string pTag, Transform pParent)
     {
         GameObject tObject = new GameObject(pName);
         if (pTag != null)
