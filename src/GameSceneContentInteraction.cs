@@ -29,6 +29,7 @@ public abstract class GameSceneContentInteraction : MonoBehaviour
 	private bool mIsInTriggerArea;
 	
 	private bool mIsProcessing;
+	private bool mWasTriggerLocationReached;
 	
 	protected bool mWantInterrputed;
 
@@ -93,6 +94,17 @@ public abstract class GameSceneContentInteraction : MonoBehaviour
 	#endregion
 
 	#region Virtual Method
+	
+	// Starts the interaction when its trigger location becomes reached (the pony enters the area or arrives at the location).
+	void Update()
+	{
+		bool tIsReached = IsTriggerLocationReached;
+		if(tIsReached && !mWasTriggerLocationReached && !mIsProcessing)
+		{
+			TriggerInteraction();
+		}
+		mWasTriggerLocationReached = tIsReached;
+	}
 	
 	private IEnumerator LaunchInteraction()
 	{

@@ -45,6 +45,7 @@ namespace UnityEngine
             sCoroutines.Clear();
             sInvokes.Clear();
             sDestroyQueue.Clear();
+            TriggerContacts.Reset();
             Resources.ResetRegistry();
             Time.ResetTime();
             Input.ResetInput();
@@ -69,6 +70,7 @@ namespace UnityEngine
             for (int i = 0; i < tFixedSteps; i++)
             {
                 CallAll("FixedUpdate");
+                TriggerContacts.Step();
                 ResumeWaiting(Coroutine.WaitKind.FixedUpdate);
             }
             StartPending();
