@@ -101,4 +101,175 @@ public static class ScenePrefabs
         Register("scene_manager_main", tManager);
         return tManager;
     }
+    // The shower: scene_manager_shower with its UI (under its own UI camera, one unit a pixel, away from the pony), the
+    // objects of the "Shower" level (bubbles, particles, leaves and hairs on the pony's left side,
+    // the side the shower camera sees) and the pony model's body, bones and clips.
+    public static GameShowerSceneManager Shower()
+    {
+        Transform tUI;
+        GameShowerSceneManager tManager = SceneManager<GameShowerSceneManager>("scene_manager_shower", out tUI);
+        tManager.stainMaterialResName = new Material();
+        tManager.waterMaterialResName = new Material();
+        tManager.towelMaterialResName = new Material();
+        tManager.faceMatertialResName = new Material();
+        tManager.mFireWorkPrefab = ShowerAsset("shower_firework");
+        tManager.mCongratulationPrefab = ShowerAsset("shower_congratulation");
+        GameObject tGift = ShowerAsset("shower_gift_effect");
+        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
+        tGiftEffect.giftIconTrans = Child(tGift.transform, "icon").AddComponent<UITexture>().transform;
+        tGiftEffect.background1Trans = Child(tGift.transform, "bg1").transform;
+        tGiftEffect.background2Trans = Child(tGift.transform, "bg2").transform;
+        tGiftEffect.giftNumberTrans = Child(tGift.transform, "number").AddComponent<UISprite>().transform;
+        tGiftEffect.mGrayBgObj = Child(tGift.transform, "gray");
+        tGiftEffect.autoDisappear = true;
+        tManager.mGetGiftPrefab = tGift;
+
+        Camera tUICamera = tUI.gameObject.AddComponent<Camera>();
+        tUICamera.orthographic = true;
+        tUICamera.orthographicSize = 360f;
+        tUI.gameObject.AddComponent<UICamera>();
+        UIAtlas tAtlas = Child(tManager.transform, "atlas").AddComponent<UIAtlas>();
+        tAtlas.spriteMaterial = new Material();
+        tAtlas.spriteMaterial.mainTexture = new Texture2D(4, 4);
+        tUI.gameObject.AddComponent<UISprite>().atlas = tAtlas;
+        GameObject tCheckList = Child(tUI, "SpriteCheckList");
+        tCheckList.AddComponent<UISprite>().atlas = tAtlas;
+        tCheckList.AddComponent<Animation>();
+        tCheckList.AddComponent<BoxCollider>();
+        tCheckList.transform.localPosition = new Vector3(560f, 300f, 0f);
+        float tX = -600f;
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Race_Next, GameButtonId.Race_Continue, GameButtonId.Race_Back, GameButtonId.Hospital_CloseCheckList })
+        {
+            Button<GameUISpriteIDButton>(tUI, tId).transform.localPosition = new Vector3(tX += 100f, 300f, 0f);
+        }
+        GameHospitalTipData tTip = Child(tUI, "DragToolTip").AddComponent<GameHospitalTipData>();
+        tTip.targetTipObjs = new GameObject[] { Child(tTip.transform, "TipArrow") };
+        tTip.targetTipObjs[0].SetActive(false);
+        GameShowerCureListData tList = Child(tUI, "CureList").AddComponent<GameShowerCureListData>();
+        tList.targetProgressSlider = Child(tList.transform, "Slider").AddComponent<UISlider>();
+        tList.targetProgressLabel = Child(tList.transform, "Label").AddComponent<UILabel>();
+        tList.grayBgObj = Child(tList.transform, "GrayBg");
+        tList.targetListParentObj = Child(tList.transform, "List");
+        Transform tItems = tList.targetListParentObj.transform;
+        tList.combFinishObj = Child(tItems, "comb");
+        tList.shampooFinishObj = Child(tItems, "shampoo");
+        tList.nozzleFinishObj = Child(tItems, "nozzle");
+        tList.towelFinishObj = Child(tItems, "towel");
+        tList.blowerFinishObj = Child(tItems, "blower");
+        tList.brushFinishObj = Child(tItems, "brush");
+        tList.flourFinishObj = Child(tItems, "flour");
+        tList.perfumeFinishObj = Child(tItems, "perfume");
+        foreach (Transform tItem in tItems)
+        {
+            tItem.gameObject.SetActive(false);
+        }
+        GameObject tTools = Child(tUI, "ToolPages");
+        GameScrollViewArrawController tArrow = Child(tUI, "Arrow").AddComponent<GameScrollViewArrawController>();
+        tArrow.targetMoveTrans = tTools.transform;
+        foreach (string tName in new string[] { "CompleteParticleParent", "ShowerSingleCompleteParents" })
+        {
+            Child(Child(tUI, tName).transform, "particle").AddComponent<ParticleSystem>();
+        }
+        Child(Child(tUI, "FillParent").transform, "SpriteFillCircle").AddComponent<UISprite>();
+        Child(tUI, "Showr_Sprite_ToolShield");
+        Child(tUI, "RightParent");
+        Child(tUI, "Center");
+        Child(tUI, "Top");
+        Child(tUI, "Bottom");
+        Transform tTips = Child(tUI, "HairOrLeafTipParent").transform;
+        for (int i = 0; i < 20; i++)
+        {
+            Child(tTips, "tip").AddComponent<UISprite>();
+        }
+        int tIndex = 0;
+        foreach (ShowerToolType tType in System.Enum.GetValues(typeof(ShowerToolType)))
+        {
+            if (tType == ShowerToolType.None)
+            {
+                continue;
+            }
+            GameObject tToolObject = Child(tTools.transform, tType.ToString());
+            tToolObject.transform.localPosition = new Vector3(-560f, 300f - 80f * tIndex++, 0f);
+            tToolObject.AddComponent<UISprite>();
+            tToolObject.AddComponent<BoxCollider>();
+            tToolObject.AddComponent<GameHospitalChangeUIDepth>().targetUIWidgets = new UIWidget[0];
+            GameShowerToolController tTool = tToolObject.AddComponent<GameShowerToolController>();
+            tTool.selfToolType = tType;
+            tTool.onNormalScale = tTool.onDragedScale = Vector3.one;
+            tTool.targetChildSprite = Child(tToolObject.transform, "icon").AddComponent<UISprite>();
+            tTool.onDragedSpriteName = string.Empty;
+            Child(tToolObject.transform, "effect").AddComponent<ParticleSystem>();
+            Child(tToolObject.transform, "shrink").AddComponent<UIPlayTween>();
+        }
+        tUI.localPosition = new Vector3(0f, 0f, 5000f);
+        Register("scene_manager_shower", tManager);
+
+        // the level
+        GameObject tBubble = ShowerAsset("shower_bubble");
+        tBubble.layer = 13;
+        tBubble.AddComponent<BoxCollider>();
+        tBubble.AddComponent<GameObjectLookAtMainCamera>().selfExplosionPrefab = Child(tBubble.transform, "explosion");
+        tBubble.GetComponent<GameObjectLookAtMainCamera>().selfExplosionPrefab.AddComponent<ParticleSystem>();
+        GameBubbleEmitController tEmitter = Child(null, "BubbleEmitter").AddComponent<GameBubbleEmitController>();
+        tEmitter.targetBubblePrefab = tBubble;
+        tEmitter.targetCreatArea = new Vector4(-1.6f, -1.3f, 0.7f, 0.9f);
+        Child(null, "ShapooParticlePrefab").AddComponent<ParticleSystem>();
+        Child(Child(null, "WaterEffectParent").transform, "water").AddComponent<ParticleSystem>();
+        Child(null, "FinishedParticle").AddComponent<ParticleSystem>();
+        Child(null, "PonyHeadShield");
+        Child(null, "Leaf_Parent_Head");
+        Transform[] tLeafParents = { Child(null, "Leaf_Parent_Ribcage").transform, Child(null, "Leaf_Parent_Pelvis").transform };
+        Transform[] tHairParents = { Child(null, "Hair_Ribcage_Parent").transform, Child(null, "Hair_Pelvis_Parent").transform };
+        for (int i = 0; i < 11; i++)
+        {
+            ShowerPart(tLeafParents[i % 2], "leaf", ShowerColliderType.LeafType, new Vector3(-0.6f, 0.1f + 0.1f * (i / 4), 0.1f + 0.1f * (i % 4)));
+        }
+        for (int i = 0; i < 9; i++)
+        {
+            ShowerPart(tHairParents[i % 2], "hair", ShowerColliderType.Hair, new Vector3(-0.6f, 0.1f + 0.1f * (i / 3), -0.1f - 0.1f * (i % 3))).AddComponent<MeshRenderer>();
+        }
+
+        // the pony model: its body, bones and clips
+        GameObject tPony = GameMainController.SharedController.SceneCharacterTrans.gameObject;
+        GameObject tBody = Child(tPony.transform, "pony_body");
+        tBody.transform.localPosition = Vector3.zero;
+        tBody.AddComponent<SkinnedMeshRenderer>().material.mainTexture = new Texture2D(4, 4);
+        Transform tBone = Child(tPony.transform, "Bip001").transform;
+        foreach (string tName in new string[] { "Horse001Pelvis", "Horse001Ribcage", "Horse001Scull" })
+        {
+            tBone = Child(tBone, tName).transform;
+        }
+        Animation tAnimation = tPony.GetComponent<Animation>();
+        foreach (string tName in new string[] { "idle", "race_win", "dress_02", "dress_03", "dress_04", "shower_start_first", "shower_update_first", "shower_end_first",
+            "shower_start_second", "shower_update_second", "shower_end_second", "shower_blower", "shower_shake_water", "shower_single_complete", "shower_single_complete_once" })
+        {
+            AnimationClip tClip = new AnimationClip();
+            tClip.name = tName;
+            tClip.length = 1f;
+            tAnimation.AddClip(tClip, tName);
+        }
+        foreach (string tName in new string[] { "shower_firework", "shower_congratulation", "shower_gift_effect", "shower_bubble" })
+        {
+            Register(tName, ((GameObject)Resources.Load(tName)).transform);
+        }
+        return tManager;
+    }
+
+    // an inactive prefab, registered as an asset
+    private static GameObject ShowerAsset(string pName)
+    {
+        GameObject tAsset = new GameObject(pName);
+        tAsset.SetActive(false);
+        Resources.Register(pName, tAsset);
+        return tAsset;
+    }
+
+    private static GameObject ShowerPart(Transform pParent, string pName, ShowerColliderType pType, Vector3 pPosition)
+    {
+        GameObject tPart = Child(pParent, pName);
+        tPart.transform.position = pPosition;
+        tPart.AddComponent<BoxCollider>().size = Vector3.one * 0.06f;
+        tPart.AddComponent<GameShowerColliderData>().selfShowerColliderType = pType;
+        return tPart;
+    }
 }

@@ -133,9 +133,13 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
+        // The array's element type is pType, as in Unity, so "as T[]" casts it.
         public static Object[] FindObjectsOfType(Type pType)
         {
-            return EngineLoop.FindObjects(pType).ToArray();
+            List<Object> tFound = EngineLoop.FindObjects(pType);
+            Object[] tResult = (Object[])Array.CreateInstance(pType, tFound.Count);
+            tFound.CopyTo(tResult);
+            return tResult;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
