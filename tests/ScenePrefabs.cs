@@ -101,4 +101,22 @@ public static class ScenePrefabs
         Register("scene_manager_main", tManager);
         return tManager;
     }
+
+    // A bare store, scene_manager_store with only what its InitUI looks up (the product grids) and the given buttons:
+    // the smallest scene to switch to.
+    public static GameStoreSceneManager SwitchStore(params GameButtonId[] pButtonIds)
+    {
+        Transform tUI;
+        GameStoreSceneManager tManager = SceneManager<GameStoreSceneManager>("scene_manager_store", out tUI);
+        foreach (string tName in new string[] { "Grid_SmallMiddle", "Grid_SmallUp", "Grid_SmallDown" })
+        {
+            Child(tUI, tName).AddComponent<UIGrid>();
+        }
+        foreach (GameButtonId tId in pButtonIds)
+        {
+            Button<GameUISpriteIDButton>(tUI, tId);
+        }
+        Register("scene_manager_store", tManager);
+        return tManager;
+    }
 }

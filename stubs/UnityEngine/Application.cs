@@ -10,13 +10,14 @@ namespace UnityEngine
         public static readonly List<string> LoadedLevels = new List<string>();
         private static string sLoadedLevelName = "";
         private static bool sQuitRequested;
+        private static SystemLanguage sSystemLanguage = SystemLanguage.English;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isLoadingLevel { get { return false; } }
         public static string loadedLevelName { get { return sLoadedLevelName; } }
         public static bool QuitRequested { get { return sQuitRequested; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static SystemLanguage systemLanguage { get { return sSystemLanguage; } }
         public static string version { get { return "1.0"; } }
 
         public static string persistentDataPath
@@ -83,6 +84,13 @@ namespace UnityEngine
             LoadedLevels.Clear();
             sLoadedLevelName = "";
             sQuitRequested = false;
+            sSystemLanguage = SystemLanguage.English;
+        }
+
+        // The device language, set by the caller as the device's settings would.
+        public static void SetSystemLanguage(SystemLanguage pLanguage)
+        {
+            sSystemLanguage = pLanguage;
         }
     }
 }

@@ -1,0 +1,358 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Prime31;
+using TabTale.Plugins.PSDK;
+using TallenorCommon.GlobalCommon;
+using TallenorCommon.SceneManagement;
+using UnityEngine;
+using Xunit;
+
+// The shared scene machinery: switching, the scene stack, back key, music, gesture hints, the SDK services and the power-less tip.
+public class SceneTests
+{
+    private static GameMainController Controller
+    {
+        get { return GameMainController.SharedController; }
+    }
+
+    private static GameStoreSceneManager BootAndEnterStore(params GameButtonId[] pButtonIds)
+    {
+        GameTestSupport.BootToMain();
+        ScenePrefabs.SwitchStore(pButtonIds);
+        return GameTestSupport.EnterScene<GameStoreSceneManager>(GameSceneId.Store);
+    }
+
+    private static GameObject StoreButton(GameStoreSceneManager pStore, GameButtonId pId)
+    {
+        return pStore.sceneUIRootObject.GetComponentsInChildren<GameUISpriteIDButton>().First(b => b.buttonId == pId).gameObject;
+    }
+
+    private static void PressBackKey()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(KeyCode.Escape, false);
+        EngineLoop.RunFrame();
+    }
+
+    [Fact]
+    public void J2_SwitchFromTheCoverToTheStoreReplacesTheSceneManager()
+    {
+        GameMainSceneManager tMain = GameTestSupport.BootToMain();
+        Transform tUIRoot = GameObject.FindWithTag("UI_Root").transform;
+        ScenePrefabs.SwitchStore();
+
+        GameStoreSceneManager tStore = GameTestSupport.EnterScene<GameStoreSceneManager>(GameSceneId.Store);
+
+        Assert.NotNull(tStore);
+        Assert.True(tMain == null);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GameSceneManagerBase>());
+        Assert.Equal(GameSceneId.Store, tStore.SceneId);
+        Assert.Equal(GameSceneId.Store, Controller.CurrentSceneId);
+        Assert.Equal(new[] { GameSceneId.Main, GameSceneId.Store }, Controller.EnteredSceneIds);
+        Assert.Same(tUIRoot, tStore.sceneUIRootObject.transform.parent);
+        Assert.Contains("Empty", Application.LoadedLevels);
+        // the low-end switch: spinner and fade, then the input walls come down again
+        Assert.Contains("[Log] Handheld.StopActivityIndicator", UnityEngine.Debug.Logs);
+        Assert.False(GameObject.FindWithTag("CameraWall").GetComponent<Collider>().enabled);
+        Assert.False(Controller.MainScreenMask.ColliderEnabled);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J3_ReturnToThePreviousSceneGoesBackToTheCover()
+    {
+        GameStoreSceneManager tStore = BootAndEnterStore();
+
+        Controller.WillReturnPrevScene();
+        tStore.SendMessage("PlayEnd");
+        GameMainSceneManager tMain = GameTestSupport.RunUntilScene<GameMainSceneManager>();
+
+        Assert.NotNull(tMain);
+        Assert.True(tStore == null);
+        Assert.Equal(GameSceneId.Main, tMain.SceneId);
+        Assert.Equal(GameSceneId.Main, Controller.CurrentSceneId);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // A purchase made paid by the test: the biller's failure is held back and its completion raised.
+    private static void PayStoreProduct(GameStoreProductId pProductId)
+    {
+        FieldInfo tFailed = typeof(Unibill.Unibiller).GetField("onPurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic);
+        FieldInfo tCompleted = typeof(Unibill.Unibiller).GetField("onPurchaseCompleteEvent", BindingFlags.Static | BindingFlags.NonPublic);
+        object tFailedHandlers = tFailed.GetValue(null);
+        tFailed.SetValue(null, null);
+        string tBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(pProductId);
+        GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct(tBundleId));
+        Unibill.PurchasableItem tItem = Unibill.Unibiller.AllPurchasableItems.First(i => i.LocalId == tBundleId);
+        ((Delegate)tCompleted.GetValue(null)).DynamicInvoke(new Unibill.PurchaseEvent(tItem));
+        tFailed.SetValue(null, tFailedHandlers);
+        EngineLoop.RunFrames(3);
+        EtceteraAndroidManager.ClickAlertButton(Localization.Get("txt_prompt_button_ok"));
+        EngineLoop.RunFrames(3);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void J4_TheSwitchAsksForAnInterstitialUnlessAdsAreRemoved(bool pAdsRemoved)
+    {
+        GameTestSupport.BootToMain();
+        if (pAdsRemoved)
+        {
+            PayStoreProduct(GameStoreProductId.RemoveAds);
+        }
+        ScenePrefabs.SwitchStore();
+
+        GameStoreSceneManager tStore = GameTestSupport.EnterScene<GameStoreSceneManager>(GameSceneId.Store);
+
+        Assert.Equal(pAdsRemoved, GameData.SharedData.AdsIsRemoved);
+        Assert.Equal(!pAdsRemoved, UnityEngine.Debug.Logs.Contains("[Log] PSDK: ReportLocation sceneTransitions"));
+        Assert.NotNull(tStore);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J5_BackKeyIsHeldDuringTheSwitchAndThenLeavesTheStore()
+    {
+        GameTestSupport.BootToMain();
+        ScenePrefabs.SwitchStore();
+        GameSceneManagerBase tMain = UnityEngine.Object.FindObjectOfType<GameSceneManagerBase>();
+        Controller.WillSwitchNextScene(GameSceneId.Store);
+        tMain.SendMessage("PlayEnd");
+        GameStoreSceneManager tStore = null;
+        while (tStore == null)
+        {
+            EngineLoop.RunFrame();
+            tStore = UnityEngine.Object.FindObjectOfType<GameStoreSceneManager>();
+        }
+
+        PressBackKey();
+        GameTestSupport.RunUntilScene<GameStoreSceneManager>();
+        EngineLoop.RunFrames(10);
+        Assert.Equal(GameSceneId.Store, Controller.CurrentSceneId);
+        Assert.False(tStore == null);
+
+        PressBackKey();
+        GameMainSceneManager tNewMain = GameTestSupport.RunUntilScene<GameMainSceneManager>();
+        Assert.NotNull(tNewMain);
+        Assert.True(tStore == null);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J6_MusicButtonTurnsMusicAndSoundsOffAndOn()
+    {
+        GameStoreSceneManager tStore = BootAndEnterStore(GameButtonId.Common_Music);
+        GameObject tMusicButton = StoreButton(tStore, GameButtonId.Common_Music);
+        AudioSource tMusic = Controller.GetComponent<AudioSource>();
+        Assert.True(tMusic.isPlaying);
+
+        UICamera.Notify(tMusicButton, "OnClick", null);
+
+        Assert.False(Controller.MusicIsOn);
+        Assert.False(tMusic.isPlaying);
+        Assert.False(tMusicButton.GetComponent<UIPlaySound>().enabled);
+
+        UICamera.Notify(tMusicButton, "OnClick", null);
+
+        Assert.True(Controller.MusicIsOn);
+        Assert.True(tMusic.isPlaying);
+        Assert.True(tMusicButton.GetComponent<UIPlaySound>().enabled);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J7_SceneMusicKeepsTheSameClipAndSwapsForANewName()
+    {
+        BootAndEnterStore();
+        AudioSource tMusic = Controller.GetComponent<AudioSource>();
+        AudioClip tStoreClip = tMusic.clip;
+        Assert.Equal("bgmusic_store", tStoreClip.name);
+        Assert.True(tMusic.isPlaying && tMusic.loop);
+
+        Controller.StopBgMusic();
+        Controller.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.Store));
+        Assert.Same(tStoreClip, tMusic.clip);
+        Assert.True(tMusic.isPlaying);
+
+        Controller.MusicIsOn = false;
+        Controller.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.Race));
+        Assert.Equal("bgmusic_race", tMusic.clip.name);
+        Assert.False(tMusic.isPlaying);
+    }
+
+    [Fact]
+    public void J9_UsedGestureHintsStayHiddenForThatScene()
+    {
+        GameTestSupport.NewRun();
+        ScenePrefabs.Main();
+        StartupScene.Build();
+        GameGesturePanel tPanel = UnityEngine.Object.FindObjectOfType<GameGesturePanel>();
+        tPanel.gestureTypes = new[] { TallenorGestureType.Tap, TallenorGestureType.Drag };
+        tPanel.gestureIconTranses = new[] { ScenePrefabs.Child(tPanel.transform, "tap").transform, ScenePrefabs.Child(tPanel.transform, "drag").transform };
+        EngineLoop.RunFrames(60);
+
+        Controller.GesturePromptResetIcons(GameSceneId.FeedIndoor, TallenorGestureType.Tap, TallenorGestureType.Drag);
+        Controller.GesturePromptGestureUsed(GameSceneId.FeedIndoor, TallenorGestureType.Drag);
+        Assert.True(tPanel.gestureIconTranses[0].gameObject.activeSelf);
+        Assert.False(tPanel.gestureIconTranses[1].gameObject.activeSelf);
+
+        EngineLoop.SendApplicationPause(true);
+        GameData.SharedData.Init();
+        Controller.GesturePromptResetIcons(GameSceneId.FeedIndoor, TallenorGestureType.Tap, TallenorGestureType.Drag);
+        Assert.True(tPanel.gestureIconTranses[0].gameObject.activeSelf);
+        Assert.False(tPanel.gestureIconTranses[1].gameObject.activeSelf);
+
+        Controller.GesturePromptResetIcons(GameSceneId.FeedOutdoor, TallenorGestureType.Drag);
+        Assert.True(tPanel.gestureIconTranses[1].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J10_EachSceneTimesItsPlayInAnalytics()
+    {
+        PSDKMgr.AnalyticsLog.Clear();
+        GameStoreSceneManager tStore = BootAndEnterStore();
+        Controller.WillReturnPrevScene();
+        tStore.SendMessage("PlayEnd");
+        GameTestSupport.RunUntilScene<GameMainSceneManager>();
+
+        string[] tLog = PSDKMgr.AnalyticsLog.SkipWhile(l => !l.StartsWith("EndLogEvent map_duration")).ToArray();
+        Assert.Equal("EndLogEvent map_duration_unlocked {=}", tLog[0]);
+        Assert.Equal("LogEvent store_duration_unlocked timed", tLog[1]);
+        Assert.Equal("EndLogEvent store_duration_unlocked {=}", tLog[2]);
+    }
+
+    [Fact]
+    public void J11_SessionStartAdIsGivenUpWhenNoneIsReady()
+    {
+        GameTestSupport.Boot(560);
+
+        Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("SessionStart pLocation sessionStart") && l.Contains("not ready"));
+        Assert.DoesNotContain("[Log] PSDK: ReportLocation sessionStart", UnityEngine.Debug.Logs);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<UICamera>(), c => Assert.True(c.useTouch && c.useMouse));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J12_MoreAppsButtonCountsTheClickAndShowsNoShelfWithoutAnAd()
+    {
+        GameTestSupport.NewRun();
+        PSDKMgr.AnalyticsLog.Clear();
+        ScenePrefabs.Main();
+        StartupScene.Build();
+        GameObject tShelf = ScenePrefabs.Child(null, "AppShelf", "MoreApps_AppShelf");
+        GameObject tMoreApps = ScenePrefabs.Child(tShelf.transform, "Texture_MoreApp");
+        Vector3 tShelfPos = tShelf.transform.localPosition;
+        EngineLoop.RunFrames(60);
+
+        UICamera.Notify(tMoreApps, "OnClick", null);
+        EngineLoop.RunFrames(60);
+
+        Assert.Contains("LogEvent Cover_Page {Clicks=More_Apps} x1", PSDKMgr.AnalyticsLog);
+        Assert.DoesNotContain("[Log] PSDK: ReportLocation moreApps", UnityEngine.Debug.Logs);
+        Assert.Equal(tShelfPos, tShelf.transform.localPosition);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(GameButtonId.Main_ForParents, "OpenURL: https://publisher.example/privacy_policy_none_multiview.html")]
+    [InlineData(GameButtonId.Main_TermsOfuse, "OpenURL: https://publisher.example/terms_of_use_none_multiview.html")]
+    public void J13_ParentsAndTermsButtonsOpenTheirPages(GameButtonId pButtonId, string pOpened)
+    {
+        GameMainSceneManager tMain = GameTestSupport.BootToMain();
+        GameObject tButton = tMain.sceneUIRootObject.GetComponentsInChildren<GameUISpriteIDButton>().First(b => b.buttonId == pButtonId).gameObject;
+
+        UICamera.Notify(tButton, "OnClick", null);
+
+        Assert.Contains("[Log] " + pOpened, UnityEngine.Debug.Logs);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(SystemLanguage.English, "language_en")]
+    [InlineData(SystemLanguage.ChineseSimplified, "language_zh_hans")]
+    [InlineData(SystemLanguage.ChineseTraditional, "language_zh_hant")]
+    [InlineData(SystemLanguage.Japanese, "language_ja")]
+    [InlineData(SystemLanguage.Russian, "language_ru")]
+    [InlineData(SystemLanguage.German, "language_en")]
+    public void J14_UILanguageFollowsTheDeviceLanguage(SystemLanguage pDeviceLanguage, string pTable)
+    {
+        GameTestSupport.NewRun();
+        Application.SetSystemLanguage(pDeviceLanguage);
+        StartupScene.Build();
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal(pTable, Localization.language);
+    }
+
+    [Theory]
+    [InlineData("txt_ok", false)]
+    [InlineData("txt_later", true)]
+    public void J15_AlertWaitsForTheTappedButton(string pTapped, bool pOtherReported)
+    {
+        GameTestSupport.Boot();
+        bool? tReported = null;
+        GamePluginManager tPlugins = GamePluginManager.ShareManager;
+        tPlugins.StartCoroutine(tPlugins.AlertViewShow("txt_title", "txt_info", "txt_ok", "txt_later", r => tReported = r));
+        EngineLoop.RunFrames(100);
+        Assert.Null(tReported);
+        Assert.Equal(new[] { "txt_title", "txt_info", "txt_ok", "txt_later" }, EtceteraAndroid.ShownAlerts.Last());
+
+        EtceteraAndroidManager.ClickAlertButton(pTapped);
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal(pOtherReported, tReported);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // PonyPwerLessTip as its prefab holds it: the panel with the picture, the tip, the home button and its close sibling.
+    private static GameObject PowerLessTipPrefab()
+    {
+        GameObject tRoot = new GameObject("PonyPwerLessTip");
+        tRoot.SetActive(false);
+        GameObject tPanel = ScenePrefabs.Child(tRoot.transform, "Panel");
+        GameObject tHome = ScenePrefabs.Child(tPanel.transform, "Button_Home");
+        tHome.AddComponent<BoxCollider>();
+        GameObject tClose = ScenePrefabs.Child(tPanel.transform, "Button_Close");
+        tClose.AddComponent<BoxCollider>();
+        GamePowerLessTipController tTip = tHome.AddComponent<GamePowerLessTipController>();
+        tTip.targetParentObj = tRoot;
+        tTip.targetBrotherBotton = tClose;
+        tTip.targetTipTexture = ScenePrefabs.Child(tPanel.transform, "Texture").AddComponent<UITexture>();
+        tTip.targetTipLabel = ScenePrefabs.Child(tPanel.transform, "Label_Tip").AddComponent<UILabel>();
+        tTip.targetButtonLabel = ScenePrefabs.Child(tHome.transform, "Label").AddComponent<UILabel>();
+        ScenePrefabs.Register("PonyPwerLessTip", tTip);
+        return tRoot;
+    }
+
+    [Theory]
+    [InlineData("Button_Home", true)]
+    [InlineData("Button_Close", false)]
+    public void J21_PowerLessTipShowsTheSceneAndReportsTheChoice(string pButton, bool pGoNewScene)
+    {
+        GameTestSupport.BootToMain();
+        PowerLessTipPrefab();
+        Controller.PowerLessTipTargetId = GameSceneId.Hospital;
+
+        Controller.StartCoroutine(Controller.ShowOrHidePowerLessTip(true));
+        EngineLoop.RunFrame();
+
+        GamePowerLessTipController tTip = UnityEngine.Object.FindObjectOfType<GamePowerLessTipController>();
+        Assert.True(Controller.IsPowerLessTipShow);
+        Assert.Same(GameObject.FindWithTag("UI_Root").GetComponentInChildren<UICamera>().transform, tTip.targetParentObj.transform.parent);
+        Assert.Equal("pony_powerless_sick", tTip.targetTipTexture.mainTexture.name);
+        Assert.Equal("txt_powerless_hospital_tip", tTip.targetTipLabel.text);
+        Assert.True(GameObject.FindWithTag("CameraWall").GetComponent<Collider>().enabled);
+
+        UICamera.Notify(tTip.transform.parent.Find(pButton).gameObject, "OnPress", false);
+        EngineLoop.RunFrames(40);
+
+        Assert.False(Controller.IsPowerLessTipShow);
+        Assert.Equal(pGoNewScene, Controller.ShouldGoNewScene);
+        Assert.True(tTip == null);
+        Assert.False(GameObject.FindWithTag("CameraWall").GetComponent<Collider>().enabled);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+}
