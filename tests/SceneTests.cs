@@ -128,6 +128,8 @@ public class SceneTests
             tStore = UnityEngine.Object.FindObjectOfType<GameStoreSceneManager>();
         }
 
+        Assert.True(GameObject.FindWithTag("CameraWall").GetComponent<Collider>().enabled);
+        Assert.False(UnityEngine.Object.FindObjectOfType<UICamera>().enabled);
         PressBackKey();
         GameTestSupport.RunUntilScene<GameStoreSceneManager>();
         EngineLoop.RunFrames(10);
@@ -160,6 +162,23 @@ public class SceneTests
         Assert.True(Controller.MusicIsOn);
         Assert.True(tMusic.isPlaying);
         Assert.True(tMusicButton.GetComponent<UIPlaySound>().enabled);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J6_MusicTurnedOffStaysOffInTheNextScene()
+    {
+        GameStoreSceneManager tStore = BootAndEnterStore(GameButtonId.Common_Music);
+        UICamera.Notify(StoreButton(tStore, GameButtonId.Common_Music), "OnClick", null);
+
+        Controller.WillReturnPrevScene();
+        tStore.SendMessage("PlayEnd");
+        GameMainSceneManager tMain = GameTestSupport.RunUntilScene<GameMainSceneManager>();
+
+        Assert.False(Controller.MusicIsOn);
+        Assert.False(Controller.GetComponent<AudioSource>().isPlaying);
+        GameUISpriteIDButton tStart = tMain.sceneUIRootObject.GetComponentsInChildren<GameUISpriteIDButton>(true).First(b => b.buttonId == GameButtonId.Main_Start);
+        Assert.False(tStart.GetComponent<UIPlaySound>().enabled);
         Assert.Empty(GameTestSupport.Errors());
     }
 

@@ -173,6 +173,9 @@ namespace TallenorCommon.SceneManagement
             }
 
             ProcessWhenSceneInited();
+
+            // A new scene's sounds start as the music setting has them.
+            SwitchSceneSound(mMainController.MusicIsOn);
         }
 
         private void CleanScene()
