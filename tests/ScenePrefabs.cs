@@ -119,4 +119,24 @@ public static class ScenePrefabs
         Register("scene_manager_store", tManager);
         return tManager;
     }
+
+    // The animated scene transition "UI Root (2D) - Transition" (played on screens above 1280): its in, idle and
+    // out clips, a sprite, a texture and the progress label and slider.
+    public static GameObject Transition()
+    {
+        GameObject tRoot = new GameObject("UI Root (2D) - Transition");
+        tRoot.SetActive(false);
+        Animation tAnimation = Child(tRoot.transform, "Curtain").AddComponent<Animation>();
+        foreach (string tClip in new string[] { "in", "idle", "out" })
+        {
+            tAnimation.AddClip(new AnimationClip { name = tClip, length = 0.5f }, tClip);
+        }
+        Child(tRoot.transform, "Sprite").AddComponent<UISprite>();
+        Child(tRoot.transform, "Texture").AddComponent<UITexture>();
+        Child(tRoot.transform, "Label_Progress").AddComponent<UILabel>();
+        Child(tRoot.transform, "Slider_Progress").AddComponent<UISlider>().value = 0f;
+        Resources.Register(tRoot.name, tRoot);
+        tRoot.SetActive(true);
+        return tRoot;
+    }
 }

@@ -61,6 +61,35 @@ public class SceneTests
     }
 
     [Fact]
+    public void J2_OnALargeScreenTheTransitionPlaysUntilTheProgressIsFull()
+    {
+        GameTestSupport.NewRun();
+        Screen.width = 1920;
+        Screen.height = 1080;
+        ScenePrefabs.Main();
+        StartupScene.Build();
+        EngineLoop.RunFrames(60);
+        ScenePrefabs.Transition();
+        ScenePrefabs.SwitchStore();
+        Controller.WillSwitchNextScene(GameSceneId.Store);
+        UnityEngine.Object.FindObjectOfType<GameMainSceneManager>().SendMessage("PlayEnd");
+        UILabel tProgress = null;
+        while (tProgress == null)
+        {
+            EngineLoop.RunFrame();
+            tProgress = UnityEngine.Object.FindObjectsOfType<UILabel>().FirstOrDefault(l => l.name == "Label_Progress");
+        }
+        UISlider tSlider = UnityEngine.Object.FindObjectOfType<UISlider>();
+
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameStoreSceneManager>());
+        Assert.Equal("100%", tProgress.text);
+        Assert.True(tSlider.value > 0.5f);
+        Assert.True(tProgress == null);
+        Assert.DoesNotContain("[Log] Handheld.StartActivityIndicator", UnityEngine.Debug.Logs);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J3_ReturnToThePreviousSceneGoesBackToTheCover()
     {
         GameStoreSceneManager tStore = BootAndEnterStore();
