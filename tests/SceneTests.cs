@@ -105,6 +105,25 @@ public class SceneTests
         Assert.Empty(GameTestSupport.Errors());
     }
 
+    [Fact]
+    public void J2_LeavingASceneRestoresTheSharedRootsItMoved()
+    {
+        GameStoreSceneManager tStore = BootAndEnterStore();
+        Transform tContent = GameObject.FindWithTag("Scene_Content_Root").transform;
+        Transform tPony = Controller.SceneCharacterTrans;
+        Vector3 tContentPos = tContent.localPosition;
+        Vector3 tPonyScale = tPony.localScale;
+        tContent.localPosition += new Vector3(3f, 0f, 1f);
+        tPony.localScale = Vector3.one * 2f;
+
+        Controller.WillReturnPrevScene();
+        tStore.SendMessage("PlayEnd");
+        GameTestSupport.RunUntilScene<GameMainSceneManager>();
+
+        Assert.Equal(tContentPos, tContent.localPosition);
+        Assert.Equal(tPonyScale, tPony.localScale);
+    }
+
     // A purchase made paid by the test: the biller's failure is held back and its completion raised.
     private static void PayStoreProduct(GameStoreProductId pProductId)
     {
