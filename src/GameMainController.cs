@@ -806,7 +806,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
         while (!mCopyDressStartPrepared) 
             yield return new WaitForEndOfFrame();
         bool tMusicIsOn = MusicIsOn;
-        MusicIsOn = false;
+        MusicIsOn = !tMusicIsOn;
         MusicIsOn = tMusicIsOn;
         
 		

@@ -173,9 +173,6 @@ namespace TallenorCommon.SceneManagement
             }
 
             ProcessWhenSceneInited();
-
-            // A new scene's sounds start as the music setting has them.
-            SwitchSceneSound(mMainController.MusicIsOn);
         }
 
         private void CleanScene()
