@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using Prime31;
 using TabTale.Plugins.PSDK;
-using TallenorCommon.GlobalCommon;
 using TallenorCommon.SceneManagement;
 using UnityEngine;
 using Xunit;
