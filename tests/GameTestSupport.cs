@@ -22,6 +22,8 @@ public static class GameTestSupport
         {
             tField.SetValue(null, null);
         }
+        // the plug-in manager's once-per-process guard would keep the next boot's biller from starting
+        typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     // Boots the game from the startup scene and runs the given frames.

@@ -101,4 +101,77 @@ public static class ScenePrefabs
         Register("scene_manager_main", tManager);
         return tManager;
     }
+
+    // An inactive prefab root; call Register when it is filled.
+    public static GameObject Prefab(string pName)
+    {
+        GameObject tRoot = new GameObject(pName);
+        tRoot.SetActive(false);
+        return tRoot;
+    }
+
+    // The store: scene_manager_store with its buttons, the remove-ads product button, the three
+    // product grids, the three item prefabs and the purchase popup prefab.
+    public static GameStoreSceneManager Store()
+    {
+        Transform tUI;
+        GameStoreSceneManager tManager = SceneManager<GameStoreSceneManager>("scene_manager_store", out tUI);
+        tManager.uiDressStoreUIAtlasResourceName = "store_atlas";
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Back, GameButtonId.Common_Map, GameButtonId.Store_Restore, GameButtonId.Store_GodMode })
+        {
+            Button<GameUISpriteIDButton>(tUI, tId);
+        }
+        Button<GameUIStoreProductSpriteButton>(tUI, GameButtonId.Store_RemoveAds);
+        foreach (string tName in new string[] { "Grid_SmallMiddle", "Grid_SmallUp", "Grid_SmallDown" })
+        {
+            Child(tUI, tName).AddComponent<UIGrid>();
+        }
+        GameObject[] tItems = new GameObject[3];
+        string[] tItemNames = { "store_item_big", "store_item_medium", "store_item_small" };
+        for (int i = 0; i < tItems.Length; i++)
+        {
+            tItems[i] = Prefab(tItemNames[i]);
+            tItems[i].AddComponent<UISprite>();
+            Child(tItems[i].transform, "Label").AddComponent<UILabel>();
+            tItems[i].AddComponent<BoxCollider>();
+            tItems[i].AddComponent<GameUIStoreProductSpriteButton>();
+            Register(tItemNames[i], tItems[i].transform);
+        }
+        tManager.uiDressStoreProductBigItemObjectPrefab = tItems[0];
+        tManager.uiDressStoreProductMediumItemObjectPrefab = tItems[1];
+        tManager.uiDressStoreProductSmallItemObjectPrefab = tItems[2];
+
+        GameObject tPurchase = Prefab("store_product_purchase");
+        tPurchase.AddComponent<GameStoreProductPurchase>();
+        Button<GameUISpriteIDButton>(tPurchase.transform, GameButtonId.Store_Preview_Buy);
+        Button<GameUISpriteIDButton>(tPurchase.transform, GameButtonId.Store_Close);
+        Register("store_product_purchase", tPurchase.transform);
+        tManager.storeProductPurchaseObjectPrefab = tPurchase;
+
+        Register("scene_manager_store", tManager);
+        return tManager;
+    }
+
+    // The lock mask of a locked scene (common_scene_lock_mask, with its mask UI prefab) and the
+    // one-product mini store (common_mini_store).
+    public static void LockMaskAndMiniStore()
+    {
+        GameObject tMaskUI = Prefab("scene_lock_mask_ui");
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Map, GameButtonId.SceneLock_UnLock, GameButtonId.SceneLock_LeftTime })
+        {
+            Button<GameUISpriteIDButton>(tMaskUI.transform, tId);
+        }
+        Register("scene_lock_mask_ui", tMaskUI.transform);
+        GameObject tMask = Prefab("common_scene_lock_mask");
+        tMask.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = tMaskUI;
+        Register("common_scene_lock_mask", tMask.transform);
+
+        GameObject tMiniStore = Prefab("common_mini_store");
+        tMiniStore.AddComponent<GameMiniStoreManager>();
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Store_Preview_Buy, GameButtonId.Store_Shop, GameButtonId.Store_Close })
+        {
+            Button<GameUISpriteIDButton>(tMiniStore.transform, tId);
+        }
+        Register("common_mini_store", tMiniStore.transform);
+    }
 }

@@ -58,6 +58,8 @@ namespace Unibill
     public static class Unibiller
     {
         static PurchasableItem[] mItems = new PurchasableItem[0];
+        // purchases the store has on record, by item id; nothing is ever bought here
+        static Dictionary<string, int> mPurchaseCounts = new Dictionary<string, int>();
 
         public static event Action<UnibillState> onBillerReady;
         public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
@@ -98,7 +100,8 @@ namespace Unibill
 
         public static int GetPurchaseCount(PurchasableItem pItem)
         {
-            return 0;
+            int tCount;
+            return mPurchaseCounts.TryGetValue(pItem.Id, out tCount) ? tCount : 0;
         }
 
         /// <summary>No purchase can be made here: raises onPurchaseFailed(BillingUnavailable).</summary>
