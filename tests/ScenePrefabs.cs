@@ -174,4 +174,30 @@ public static class ScenePrefabs
         }
         Register("common_mini_store", tMiniStore.transform);
     }
+
+    // The least of the clinic (scene_manager_hospital) that runs it to play, where a locked clinic
+    // shows its lock mask: the named UI parts and level objects its InitUI and prepare flow look up,
+    // and the three splice-bone prefabs.
+    public static GameHospitalSceneManager HospitalForLock()
+    {
+        Transform tUI;
+        GameHospitalSceneManager tManager = SceneManager<GameHospitalSceneManager>("scene_manager_hospital", out tUI);
+        Button<GameUISpriteIDButton>(tUI, GameButtonId.Common_Map);
+        Child(tUI, "SpriteCheckList").AddComponent<UISprite>();
+        Child(tUI, "ShieldMenus").AddComponent<BoxCollider>();
+        foreach (string tName in new string[] { "TopRight", "SmallCompleteParticles", "BigCompleteParticles", "SpliceBoneParticle", "Sprite_Tray", "Center" })
+        {
+            Child(tUI, tName);
+        }
+        tManager.spliceBoneResName = new string[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Child(tUI, "SpriteShiledBone_" + i);
+            Child(tUI, "XRayCollider" + i);
+            tManager.spliceBoneResName[i] = "hospital_splice_bone_" + i;
+            Register(tManager.spliceBoneResName[i], Prefab(tManager.spliceBoneResName[i]).transform);
+        }
+        Register("scene_manager_hospital", tManager);
+        return tManager;
+    }
 }

@@ -191,4 +191,43 @@ public class StoreTests : IDisposable
         Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
         Assert.Empty(GameTestSupport.Errors());
     }
+    // The clinic, still locked, entered from the cover page; runs until its mini store shows.
+    private static GameHospitalSceneManager EnterLockedClinic()
+    {
+        GameTestSupport.BootToMain();
+        ScenePrefabs.LockMaskAndMiniStore();
+        ScenePrefabs.HospitalForLock();
+        GameMainController.SharedController.SceneCharacterTrans.GetComponent<Animation>().AddClip(new AnimationClip(), "hospital_cure_idle");
+        GameHospitalSceneManager tClinic = GameTestSupport.EnterScene<GameHospitalSceneManager>(GameSceneId.Hospital);
+        EngineLoop.RunFrames(60);
+        return tClinic;
+    }
+
+    [Fact]
+    public void J24_LockedSceneShowsLockMaskAndMiniStoreAndUnlocksInPlaceWhenPaid()
+    {
+        GameHospitalSceneManager tClinic = EnterLockedClinic();
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        GameMiniStoreManager tMiniStore = UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>();
+        Assert.Equal(GameStoreProductId.SceneLimitation_Hospital, tMiniStore.singleStoreProductId);
+        Assert.Equal("0.99", tMiniStore.GetComponentInChildren<UILabel>().text);
+
+        Click(GameButtonId.Store_Preview_Buy);
+        ClickAlertOk();
+        Assert.Equal("txt_prompt_info_store_purchase_failed", LastAlert());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Hospital));
+
+        Click(GameButtonId.SceneLock_UnLock);
+        Pay(GameStoreProductId.SceneLimitation_Hospital);
+        Click(GameButtonId.Store_Preview_Buy);
+        ClickAlertOk();
+
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.True(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Hospital));
+        Assert.Same(tClinic, UnityEngine.Object.FindObjectOfType<GameSceneManagerBase>());
+        Assert.Contains("[Log] PSDK analytics: LogEvent clinic_duration_unlocked timed", UnityEngine.Debug.Logs);
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }
