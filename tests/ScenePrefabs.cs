@@ -182,8 +182,11 @@ public static class ScenePrefabs
     {
         Transform tUI;
         GameHospitalSceneManager tManager = SceneManager<GameHospitalSceneManager>("scene_manager_hospital", out tUI);
-        Button<GameUISpriteIDButton>(tUI, GameButtonId.Common_Map);
-        Child(tUI, "SpriteCheckList").AddComponent<UISprite>();
+        GameObject tAtlas = Prefab("hospital_atlas");
+        tAtlas.AddComponent<UIAtlas>().spriteMaterial = new Material();
+        Register("hospital_atlas", tAtlas.transform);
+        Button<GameUISpriteIDButton>(tUI, GameButtonId.Common_Map).GetComponent<UISprite>().atlas = tAtlas.GetComponent<UIAtlas>();
+        Child(tUI, "SpriteCheckList").AddComponent<UISprite>().atlas = tAtlas.GetComponent<UIAtlas>();
         Child(tUI, "ShieldMenus").AddComponent<BoxCollider>();
         foreach (string tName in new string[] { "TopRight", "SmallCompleteParticles", "BigCompleteParticles", "SpliceBoneParticle", "Sprite_Tray", "Center" })
         {

@@ -230,4 +230,50 @@ public class StoreTests : IDisposable
         Assert.Contains("[Log] PSDK analytics: LogEvent clinic_duration_unlocked timed", UnityEngine.Debug.Logs);
         Assert.Empty(GameTestSupport.Errors());
     }
+
+    [Fact]
+    public void J26_MiniStoreShopButtonOpensTheStoreWhoseBackReturnsToTheLockedScene()
+    {
+        EnterLockedClinic();
+        ScenePrefabs.Store();
+
+        Click(GameButtonId.Store_Shop);
+        GameTestSupport.RunUntilScene<GameStoreSceneManager>();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>());
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.Null(GameObject.Find("Common_Map"));
+
+        Click(GameButtonId.Common_Back);
+        GameTestSupport.RunUntilScene<GameHospitalSceneManager>();
+        EngineLoop.RunFrames(60);
+
+        Assert.Equal(GameSceneId.Hospital, GameMainController.SharedController.CurrentSceneId);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>());
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    private static void PressBackKey()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(KeyCode.Escape, false);
+        EngineLoop.RunFrames(3);
+    }
+
+    [Fact]
+    public void BackKeyClosesTheMiniStoreFirstThenLeavesTheLockedSceneForTheMap()
+    {
+        EnterLockedClinic();
+
+        PressBackKey();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.Equal(GameSceneId.Hospital, GameMainController.SharedController.CurrentSceneId);
+
+        PressBackKey();
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
+        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Hospital));
+    }
 }
