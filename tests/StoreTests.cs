@@ -44,6 +44,14 @@ public class StoreTests : IDisposable
         EngineLoop.RunFrames(3);
     }
 
+    private static void PressBackKey()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(KeyCode.Escape, false);
+        EngineLoop.RunFrames(3);
+    }
+
     private static string LastAlert()
     {
         return EtceteraAndroid.ShownAlerts.Count == 0 ? null : EtceteraAndroid.ShownAlerts.Last()[1];
@@ -181,9 +189,7 @@ public class StoreTests : IDisposable
     {
         OpenStoreFromMain();
 
-        Input.SetKey(KeyCode.Escape, true);
-        EngineLoop.RunFrame();
-        Input.SetKey(KeyCode.Escape, false);
+        PressBackKey();
         GameMainSceneManager tMain = GameTestSupport.RunUntilScene<GameMainSceneManager>();
 
         Assert.NotNull(tMain);
@@ -191,6 +197,7 @@ public class StoreTests : IDisposable
         Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
         Assert.Empty(GameTestSupport.Errors());
     }
+
     // The clinic, still locked, entered from the cover page; runs until its mini store shows.
     private static GameHospitalSceneManager EnterLockedClinic()
     {
@@ -251,14 +258,6 @@ public class StoreTests : IDisposable
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameSceneLockMask>());
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<GameMiniStoreManager>());
         Assert.Empty(GameTestSupport.Errors());
-    }
-
-    private static void PressBackKey()
-    {
-        Input.SetKey(KeyCode.Escape, true);
-        EngineLoop.RunFrame();
-        Input.SetKey(KeyCode.Escape, false);
-        EngineLoop.RunFrames(3);
     }
 
     [Fact]
