@@ -58,7 +58,7 @@ namespace Unibill
     public static class Unibiller
     {
         static PurchasableItem[] mItems = new PurchasableItem[0];
-        // purchases the store has on record, by item id; nothing is ever bought here
+        // purchases on record, by item id: empty here (unpaid); only a test fills it
         static Dictionary<string, int> mPurchaseCounts = new Dictionary<string, int>();
 
         public static event Action<UnibillState> onBillerReady;
