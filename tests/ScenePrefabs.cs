@@ -270,6 +270,28 @@ public static class ScenePrefabs
     {
         Transform tUI;
         GameStoreSceneManager tManager = SceneManager<GameStoreSceneManager>("scene_manager_store", out tUI);
+    }
+
+    // An inactive prefab root; call Register when it is filled.
+    public static GameObject Prefab(string pName)
+    {
+        GameObject tRoot = new GameObject(pName);
+        tRoot.SetActive(false);
+        return tRoot;
+    }
+
+    // The store: scene_manager_store with its buttons, the remove-ads product button, the three
+    // product grids, the three item prefabs and the purchase popup prefab.
+    public static GameStoreSceneManager Store()
+    {
+        Transform tUI;
+        GameStoreSceneManager tManager = SceneManager<GameStoreSceneManager>("scene_manager_store", out tUI);
+        tManager.uiDressStoreUIAtlasResourceName = "store_atlas";
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Back, GameButtonId.Common_Map, GameButtonId.Store_Restore, GameButtonId.Store_GodMode })
+        {
+            Button<GameUISpriteIDButton>(tUI, tId);
+        }
+        Button<GameUIStoreProductSpriteButton>(tUI, GameButtonId.Store_RemoveAds);
         foreach (string tName in new string[] { "Grid_SmallMiddle", "Grid_SmallUp", "Grid_SmallDown" })
         {
             Child(tUI, tName).AddComponent<UIGrid>();
@@ -278,6 +300,28 @@ public static class ScenePrefabs
         {
             Button<GameUISpriteIDButton>(tUI, tId);
         }
+        GameObject[] tItems = new GameObject[3];
+        string[] tItemNames = { "store_item_big", "store_item_medium", "store_item_small" };
+        for (int i = 0; i < tItems.Length; i++)
+        {
+            tItems[i] = Prefab(tItemNames[i]);
+            tItems[i].AddComponent<UISprite>();
+            Child(tItems[i].transform, "Label").AddComponent<UILabel>();
+            tItems[i].AddComponent<BoxCollider>();
+            tItems[i].AddComponent<GameUIStoreProductSpriteButton>();
+            Register(tItemNames[i], tItems[i].transform);
+        }
+        tManager.uiDressStoreProductBigItemObjectPrefab = tItems[0];
+        tManager.uiDressStoreProductMediumItemObjectPrefab = tItems[1];
+        tManager.uiDressStoreProductSmallItemObjectPrefab = tItems[2];
+
+        GameObject tPurchase = Prefab("store_product_purchase");
+        tPurchase.AddComponent<GameStoreProductPurchase>();
+        Button<GameUISpriteIDButton>(tPurchase.transform, GameButtonId.Store_Preview_Buy);
+        Button<GameUISpriteIDButton>(tPurchase.transform, GameButtonId.Store_Close);
+        Register("store_product_purchase", tPurchase.transform);
+        tManager.storeProductPurchaseObjectPrefab = tPurchase;
+
         Register("scene_manager_store", tManager);
         return tManager;
     }
@@ -300,5 +344,56 @@ public static class ScenePrefabs
         Resources.Register(tRoot.name, tRoot);
         tRoot.SetActive(true);
         return tRoot;
+    }
+    // The lock mask of a locked scene (common_scene_lock_mask, with its mask UI prefab) and the
+    // one-product mini store (common_mini_store).
+    public static void LockMaskAndMiniStore()
+    {
+        GameObject tMaskUI = Prefab("scene_lock_mask_ui");
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Common_Map, GameButtonId.SceneLock_UnLock, GameButtonId.SceneLock_LeftTime })
+        {
+            Button<GameUISpriteIDButton>(tMaskUI.transform, tId);
+        }
+        Register("scene_lock_mask_ui", tMaskUI.transform);
+        GameObject tMask = Prefab("common_scene_lock_mask");
+        tMask.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = tMaskUI;
+        Register("common_scene_lock_mask", tMask.transform);
+
+        GameObject tMiniStore = Prefab("common_mini_store");
+        tMiniStore.AddComponent<GameMiniStoreManager>();
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Store_Preview_Buy, GameButtonId.Store_Shop, GameButtonId.Store_Close })
+        {
+            Button<GameUISpriteIDButton>(tMiniStore.transform, tId);
+        }
+        Register("common_mini_store", tMiniStore.transform);
+    }
+
+    // The least of the clinic (scene_manager_hospital) that runs it to play, where a locked clinic
+    // shows its lock mask: the named UI parts and level objects its InitUI and prepare flow look up,
+    // and the three splice-bone prefabs.
+    public static GameHospitalSceneManager HospitalForLock()
+    {
+        Transform tUI;
+        GameHospitalSceneManager tManager = SceneManager<GameHospitalSceneManager>("scene_manager_hospital", out tUI);
+        GameObject tAtlas = Prefab("hospital_atlas");
+        tAtlas.AddComponent<UIAtlas>().spriteMaterial = new Material();
+        Register("hospital_atlas", tAtlas.transform);
+        Button<GameUISpriteIDButton>(tUI, GameButtonId.Common_Map).GetComponent<UISprite>().atlas = tAtlas.GetComponent<UIAtlas>();
+        Child(tUI, "SpriteCheckList").AddComponent<UISprite>().atlas = tAtlas.GetComponent<UIAtlas>();
+        Child(tUI, "ShieldMenus").AddComponent<BoxCollider>();
+        foreach (string tName in new string[] { "TopRight", "SmallCompleteParticles", "BigCompleteParticles", "SpliceBoneParticle", "Sprite_Tray", "Center" })
+        {
+            Child(tUI, tName);
+        }
+        tManager.spliceBoneResName = new string[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Child(tUI, "SpriteShiledBone_" + i);
+            Child(tUI, "XRayCollider" + i);
+            tManager.spliceBoneResName[i] = "hospital_splice_bone_" + i;
+            Register(tManager.spliceBoneResName[i], Prefab(tManager.spliceBoneResName[i]).transform);
+        }
+        Register("scene_manager_hospital", tManager);
+        return tManager;
     }
 }
