@@ -68,7 +68,9 @@ public static class ScenePrefabs
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_Start).gameObject.AddComponent<TallenorUITransitionPlayer>();
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_ForParents);
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_TermsOfuse);
-        Child(tUI, "TextureInvitation");
+        Transform tInvitationUI = Child(Child(tUI, "InvitationPanel").transform, "TextureInvitation").transform;
+        Button<GameUISpriteIDButton>(tInvitationUI, GameButtonId.Race_Continue);
+        Button<GameUISpriteIDButton>(tInvitationUI, GameButtonId.Race_Back);
         Child(tUI, "PlayUICenter");
         Child(tUI, "Sprite (main_name)");
 
@@ -83,22 +85,65 @@ public static class ScenePrefabs
             Child(tPathParent.transform, "main_camera_focus");
             Child(tPathParent.transform, "main_camera_path").transform.localPosition = new Vector3(0f, 2f, 5f);
         }
-        foreach (GameSceneId tSceneId in new GameSceneId[] { GameSceneId.FeedIndoor, GameSceneId.FeedOutdoor, GameSceneId.Race, GameSceneId.Hospital, GameSceneId.Shower, GameSceneId.Store })
+        foreach (GameSceneId tSceneId in new GameSceneId[] { GameSceneId.Dressup, GameSceneId.FeedIndoor, GameSceneId.FeedOutdoor, GameSceneId.Race, GameSceneId.Hospital, GameSceneId.Shower, GameSceneId.Store })
         {
             GameObject tBuilding = Child(tEnvironment.transform, "building_" + tSceneId);
+            tBuilding.transform.localPosition = new Vector3(((int)tSceneId - 6) * 1.2f, 0f, 0f);
             tBuilding.AddComponent<BoxCollider>();
             GameMainMapBuildingData tBuildingData = tBuilding.AddComponent<GameMainMapBuildingData>();
             tBuildingData.targetSceneId = tSceneId;
             tBuildingData.targetAnimation = Child(tBuilding.transform, "model").AddComponent<Animation>();
+            tBuildingData.targetAnimation.clip = new AnimationClip { name = "gate_open", length = 1f };
             GameObject tName = Child(tBuilding.transform, "name");
             tName.AddComponent<UITexture>();
             tName.AddComponent<GameMapBuildingNameController>().targetSceneId = tSceneId;
         }
+        GameObject tGift = Child(tEnvironment.transform, "map_gift");
+        tGift.AddComponent<Animation>().clip = new AnimationClip { name = "gift_jump", length = 0.5f };
+        tGift.AddComponent<GameMapGiftController>();
         Resources.Register("map_environment", tEnvironment);
         tEnvironment.SetActive(true);
         tManager.mEnvironmentPrefab = tEnvironment;
 
         Register("scene_manager_main", tManager);
+
+        GameObject tInvitationCard = new GameObject("InvatationPrefab");
+        tInvitationCard.SetActive(false);
+        Child(tInvitationCard.transform, "Label_Invitation_Time").AddComponent<UILabel>();
+        Resources.Register("InvatationPrefab", tInvitationCard);
+        tInvitationCard.SetActive(true);
+        Register("PonyPwerLessTip", PowerLessTip());
+        Register("common_retaus", Retaus());
         return tManager;
+    }
+
+    // The power-less tip (PonyPwerLessTip): a picture, a text, the "go" button and its close sibling.
+    public static GamePowerLessTipController PowerLessTip()
+    {
+        GameObject tRoot = new GameObject("PonyPwerLessTip");
+        tRoot.SetActive(false);
+        GameObject tClose = Child(tRoot.transform, "Button_Close");
+        tClose.AddComponent<BoxCollider>();
+        tClose.AddComponent<UIPlaySound>();
+        GameObject tHome = Child(tRoot.transform, "Button_Home");
+        tHome.AddComponent<BoxCollider>();
+        tHome.AddComponent<UIPlaySound>();
+        GamePowerLessTipController tTip = tHome.AddComponent<GamePowerLessTipController>();
+        tTip.targetParentObj = tRoot;
+        tTip.targetBrotherBotton = tClose;
+        tTip.targetTipTexture = Child(tRoot.transform, "Texture_Tip").AddComponent<UITexture>();
+        tTip.targetTipLabel = Child(tRoot.transform, "Label_Tip").AddComponent<UILabel>();
+        tTip.targetButtonLabel = Child(tHome.transform, "Label").AddComponent<UILabel>();
+        return tTip;
+    }
+
+    // The rate-us popup (common_retaus) with its rate and close buttons.
+    public static GameRetaus Retaus()
+    {
+        GameObject tRoot = new GameObject("common_retaus");
+        tRoot.SetActive(false);
+        Button<GameUISpriteIDButton>(tRoot.transform, GameButtonId.Gutaus_GoGutaus);
+        Button<GameUISpriteIDButton>(tRoot.transform, GameButtonId.Gutaus_Close);
+        return tRoot.AddComponent<GameRetaus>();
     }
 }

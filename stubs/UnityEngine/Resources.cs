@@ -59,7 +59,8 @@ namespace UnityEngine
             string tKey = pPath + "|" + pType.FullName;
             if (!sPlaceholders.TryGetValue(tKey, out tAsset) || tAsset == null)
             {
-                tAsset = (Object)Activator.CreateInstance(pType, true);
+                // a texture asset loads as a Texture2D, as in Unity
+                tAsset = (Object)Activator.CreateInstance(pType == typeof(Texture) ? typeof(Texture2D) : pType, true);
                 tAsset.name = Path.GetFileName(pPath);
                 sPlaceholders[tKey] = tAsset;
             }
