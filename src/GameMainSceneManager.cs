@@ -929,7 +929,7 @@ public class GameMainSceneManager : GameSceneManagerBase
             yield return new WaitForSeconds(0.41f);
             mInvitationUiObj.SetActive(false);
             mPlayStatus = PlayStatus.Play;
-            StartCoroutine(mInvitationController.ShowInvitationObj());
+            StartCoroutine(mInvitationController.ShowInvitationObj(true));
             mInvitationController.mIsInvitationShowing = false;
         }
     }

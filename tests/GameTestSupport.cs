@@ -22,6 +22,8 @@ public static class GameTestSupport
         {
             tField.SetValue(null, null);
         }
+        // the plug-in manager's once-only Init flag outlives the app of an earlier test
+        typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     // Boots the game from the startup scene and runs the given frames.

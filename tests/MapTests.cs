@@ -1,5 +1,9 @@
+using System;
+using Object = UnityEngine.Object;
 using System.Linq;
+using System.Reflection;
 using TallenorCommon.SceneManagement;
+using Unibill;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +29,35 @@ public class MapTests
         Click("Main_Start");
         EngineLoop.RunFrames(100);
         return tMain;
+    }
+
+    private static void PressBackKey()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(KeyCode.Escape, false);
+        EngineLoop.RunFrames(60);
+    }
+
+    // Buys the park: the store answers paid, so the stand-in's failure is held back and the
+    // purchase event raised.
+    private static void BuyPark()
+    {
+        FieldInfo tFailed = typeof(Unibiller).GetField("onPurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic);
+        object tFailedHandlers = tFailed.GetValue(null);
+        tFailed.SetValue(null, null);
+        string tId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Feed);
+        GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct(tId));
+        tFailed.SetValue(null, tFailedHandlers);
+        Delegate tCompleted = (Delegate)typeof(Unibiller).GetField("onPurchaseCompleteEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        tCompleted.DynamicInvoke(new PurchaseEvent(Unibiller.AllPurchasableItems.First(i => i.LocalId == tId)));
+        EngineLoop.RunFrames(5);
+    }
+
+    private static void CloseTip(string pButton = "Button_Close")
+    {
+        UICamera.Notify(GameObject.Find(pButton), "OnPress", false);
+        EngineLoop.RunFrames(40);
     }
 
     private static void Click(string pName)
@@ -150,5 +183,160 @@ public class MapTests
         Assert.Equal(pExpectedScene, Controller.CurrentSceneId);
         Assert.False(Controller.IsPowerLessTipShow);
         Assert.Null(GameObject.Find("PonyPwerLessTip(Clone)"));
+    }
+
+    [Theory]
+    [InlineData(false, false, 1, true)]
+    [InlineData(false, true, 0, false)]
+    [InlineData(true, false, 0, false)]
+    public void J19_NewDayAddsAParkInvitationUnlessTheParkIsBought(bool pParkBought, bool pCardTakenToday, int pExpectedCards, bool pCardShown)
+    {
+        GameTestSupport.BootToMain();
+        PlayerPrefs.SetInt("HaveEnteredDressScene", 0);
+        if (pParkBought)
+        {
+            BuyPark();
+            Assert.True(GameData.SharedData.IsSceneReleasedAllowEnter(GameSceneId.FeedOutdoor));
+        }
+        if (pCardTakenToday)
+        {
+            GameData.SharedData.DailyPresentSaveDate();
+        }
+        Click("Main_Start");
+        EngineLoop.RunFrames(100);
+
+        Assert.Equal(pExpectedCards, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Equal(pCardShown, GameObject.Find("TextureInvitation") != null);
+        string tCountdown = GameObject.Find("Label_Invitation_Time").GetComponent<UILabel>().text;
+        Assert.Equal(!pParkBought && pExpectedCards == 0, System.Text.RegularExpressions.Regex.IsMatch(tCountdown, @"^\d\d:\d\d:\d\d$"));
+        if (pCardShown)
+        {
+            Click("Race_Continue");
+            EngineLoop.RunFrames(150);
+            Assert.Equal(GameSceneId.FeedOutdoor, Controller.CurrentSceneId);
+        }
+    }
+
+    [Fact]
+    public void J19_OneInvitationADayIsSaved()
+    {
+        OpenMap(false, false);
+        Click("Race_Back");
+        EngineLoop.RunFrames(300);
+        Assert.Null(GameObject.Find("TextureInvitation"));
+
+        ReturnFrom(GameSceneId.Hospital);
+        Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Null(GameObject.Find("TextureInvitation"));
+        GameData.SharedData.Init();
+        Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Equal(0, GameData.SharedData.DailyPresentIntervalDays);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J20_FirstVisitNudgesToDressUp()
+    {
+        OpenMap(true);
+        Assert.True(Controller.IsPowerLessTipShow);
+        Assert.Equal(GameSceneId.Dressup, Controller.PowerLessTipTargetId);
+        Assert.Equal("txt_powerless_play_dress", Object.FindObjectOfType<GamePowerLessTipController>().targetTipLabel.text);
+        Assert.False(PlayerPrefs.HasKey("HaveEnteredDressScene"));
+
+        CloseTip("Button_Home");
+        EngineLoop.RunFrames(100);
+        Assert.Equal(GameSceneId.Dressup, Controller.CurrentSceneId);
+        Assert.True(PlayerPrefs.HasKey("HaveEnteredDressScene"));
+    }
+
+    [Theory]
+    [InlineData(GameSceneId.Race, true)]
+    [InlineData(GameSceneId.Hospital, false)]
+    public void J20_BackFromTheRaceNudgesToShowerOrHospital(GameSceneId pLeftScene, bool pExpectTip)
+    {
+        OpenMap();
+        ReturnFrom(pLeftScene);
+
+        Assert.Equal(pExpectTip, Controller.IsPowerLessTipShow);
+        if (pExpectTip)
+        {
+            GameSceneId tTarget = Controller.PowerLessTipTargetId;
+            Assert.Contains(tTarget, new GameSceneId[] { GameSceneId.Shower, GameSceneId.Hospital });
+            CloseTip("Button_Home");
+            EngineLoop.RunFrames(100);
+            Assert.Equal(tTarget, Controller.CurrentSceneId);
+        }
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J22_RateUsAfterTheSecondRaceThenOnEachReturnFromRaceOrPark()
+    {
+        OpenMap();
+        ReturnFrom(GameSceneId.Race);
+        Assert.Null(Object.FindObjectOfType<GameRetaus>());
+        CloseTip();
+
+        ReturnFrom(GameSceneId.Race);
+        Assert.NotNull(Object.FindObjectOfType<GameRetaus>());
+        Assert.False(Controller.IsPowerLessTipShow);
+        Click("Gutaus_Close");
+        EngineLoop.RunFrames(100);
+        Assert.Null(Object.FindObjectOfType<GameRetaus>());
+        Assert.True(Controller.IsPowerLessTipShow);
+        CloseTip();
+
+        ReturnFrom(GameSceneId.Hospital);
+        Assert.Null(Object.FindObjectOfType<GameRetaus>());
+
+        ReturnFrom(GameSceneId.FeedOutdoor);
+        Assert.NotNull(Object.FindObjectOfType<GameRetaus>());
+        PressBackKey();
+        Assert.Null(Object.FindObjectOfType<GameRetaus>());
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(false, false, true)]
+    [InlineData(true, true, false)]
+    public void J23_BuildingNamesShowLockStateAndTheGiftShowsWhileGiftsRemain(bool pCardTakenToday, bool pGiftOpened, bool pParkOpen)
+    {
+        OpenMap(false, pCardTakenToday);
+        if (pGiftOpened)
+        {
+            GameData.SharedData.AddFeedGiftCount(-1);
+            ReturnFrom(GameSceneId.FeedIndoor);
+        }
+
+        Func<string, Transform> tName = n => GameObject.Find(n).transform.Find("name");
+        Assert.Equal(Color.white, tName("building_FeedIndoor").GetComponent<UITexture>().color);
+        Assert.Equal(Color.gray, tName("building_Hospital").GetComponent<UITexture>().color);
+        Assert.Equal(pParkOpen ? Color.white : Color.gray, tName("building_FeedOutdoor").GetComponent<UITexture>().color);
+        Assert.Equal(Vector3.one, tName("building_Race").localScale);
+        GameObject tGift = GameObject.Find("map_gift");
+        Assert.Equal(!pGiftOpened, tGift != null);
+        if (tGift != null)
+        {
+            Assert.Contains(true, Enumerable.Range(0, 250).Select(i => { EngineLoop.RunFrame(); return tGift.GetComponent<Animation>().isPlaying; }).ToArray());
+        }
+    }
+
+    [Fact]
+    public void J53_J54_PonyWakeUpCounterAndWalletDefaultsAreKeptInPlayerPrefs()
+    {
+        GameTestSupport.Boot();
+        Assert.Equal(0, Controller.GameGetPonyStatusValue);
+        Assert.Equal(100, PlayerPrefs.GetInt("mGoldValue"));
+        Assert.Equal(3, PlayerPrefs.GetInt("mCarrotValue"));
+        Assert.Equal(10f, PlayerPrefs.GetFloat("mStatusValue"));
+        Controller.GameGetPonyStatusValue++;
+        Controller.UserData.SetUserData("mGoldValue", 40);
+
+        EngineLoop.Reset();
+        StartupScene.Build();
+        EngineLoop.RunFrames(5);
+        Assert.Equal(1, Controller.GameGetPonyStatusValue);
+        Assert.Equal(40, Controller.UserData.mGoldValue);
+        Assert.Equal(1, Controller.UserData.mStrawberryNumValue);
     }
 }

@@ -97,6 +97,8 @@ public static class ScenePrefabs
             GameObject tName = Child(tBuilding.transform, "name");
             tName.AddComponent<UITexture>();
             tName.AddComponent<GameMapBuildingNameController>().targetSceneId = tSceneId;
+            tName.GetComponent<GameMapBuildingNameController>().targetUnLockedColor = Color.white;
+            tName.GetComponent<GameMapBuildingNameController>().targetLockedColor = Color.gray;
         }
         GameObject tGift = Child(tEnvironment.transform, "map_gift");
         tGift.AddComponent<Animation>().clip = new AnimationClip { name = "gift_jump", length = 0.5f };
