@@ -107,6 +107,11 @@ public class MapTests
         GameObject tStart = GameObject.Find("Main_Start");
         GameObject tForParents = GameObject.Find("Main_ForParents");
         Assert.Equal(AppShelfSceneStatus.CoverPage, Controller.CurrentSceneStatus);
+        Click("Common_Music");
+        Assert.False(Controller.MusicIsOn);
+        Assert.Equal("music_off", GameObject.Find("Common_Music").GetComponent<UISprite>().spriteName);
+        Click("Common_Music");
+        Assert.Equal("music_on", GameObject.Find("Common_Music").GetComponent<UISprite>().spriteName);
 
         UICamera.Notify(tStart, "OnClick", null);
         EngineLoop.RunFrames(100);
@@ -142,6 +147,24 @@ public class MapTests
         Assert.Equal(0.12f, tPanX.localPosition.x, 2);
         Assert.Equal(-0.11f, tPanY.localPosition.y, 2);
         Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData("building_FeedOutdoor", false, true)]
+    [InlineData("building_FeedOutdoor", true, false)]
+    [InlineData("building_Hospital", false, false)]
+    public void J17_ADragStartingOnABuildingOpensItsGateOnlyIfItMayBeEntered(string pBuilding, bool pCardTakenToday, bool pGateOpens)
+    {
+        OpenMap(false, pCardTakenToday);
+        if (!pCardTakenToday)
+        {
+            Click("Race_Back");
+            EngineLoop.RunFrames(60);
+        }
+        SpendButtonTouch();
+
+        ((ITallenorSceneManagerController)Controller).GestureDragRecognizer.RaiseDrag(ContinuousGesturePhase.Started, ScreenPosOf(pBuilding), Vector2.zero, null);
+        Assert.Equal(pGateOpens, GameObject.Find(pBuilding).GetComponentInChildren<Animation>().isPlaying);
     }
 
     [Fact]

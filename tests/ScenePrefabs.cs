@@ -64,7 +64,9 @@ public static class ScenePrefabs
     {
         Transform tUI;
         GameMainSceneManager tManager = SceneManager<GameMainSceneManager>("scene_manager_main", out tUI);
-        Button<GameUISwitchSpriteIDButton>(tUI, GameButtonId.Common_Music);
+        GameUISwitchSpriteIDButton tMusic = Button<GameUISwitchSpriteIDButton>(tUI, GameButtonId.Common_Music);
+        tMusic.onSpriteName = "music_on";
+        tMusic.offSpriteName = "music_off";
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_Start).gameObject.AddComponent<TallenorUITransitionPlayer>();
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_ForParents);
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_TermsOfuse);
