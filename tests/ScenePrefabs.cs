@@ -55,11 +55,15 @@ public static class ScenePrefabs
     {
         Transform tUI;
         GameMainSceneManager tManager = SceneManager<GameMainSceneManager>("scene_manager_main", out tUI);
-        Button<GameUISwitchSpriteIDButton>(tUI, GameButtonId.Common_Music);
+        GameUISwitchSpriteIDButton tMusic = Button<GameUISwitchSpriteIDButton>(tUI, GameButtonId.Common_Music);
+        tMusic.onSpriteName = "music_on";
+        tMusic.offSpriteName = "music_off";
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_Start).gameObject.AddComponent<TallenorUITransitionPlayer>();
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_ForParents);
         Button<GameUISpriteIDButton>(tUI, GameButtonId.Main_TermsOfuse);
-        Child(tUI, "TextureInvitation");
+        Transform tInvitationUI = Child(Child(tUI, "InvitationPanel").transform, "TextureInvitation").transform;
+        Button<GameUISpriteIDButton>(tInvitationUI, GameButtonId.Race_Continue);
+        Button<GameUISpriteIDButton>(tInvitationUI, GameButtonId.Race_Back);
         Child(tUI, "PlayUICenter");
         Child(tUI, "Sprite (main_name)");
 
@@ -74,22 +78,37 @@ public static class ScenePrefabs
             Child(tPathParent.transform, "main_camera_focus");
             Child(tPathParent.transform, "main_camera_path").transform.localPosition = new Vector3(0f, 2f, 5f);
         }
-        foreach (GameSceneId tSceneId in new GameSceneId[] { GameSceneId.FeedIndoor, GameSceneId.FeedOutdoor, GameSceneId.Race, GameSceneId.Hospital, GameSceneId.Shower, GameSceneId.Store })
+        foreach (GameSceneId tSceneId in new GameSceneId[] { GameSceneId.Dressup, GameSceneId.FeedIndoor, GameSceneId.FeedOutdoor, GameSceneId.Race, GameSceneId.Hospital, GameSceneId.Shower, GameSceneId.Store })
         {
             GameObject tBuilding = Child(tEnvironment.transform, "building_" + tSceneId);
+            tBuilding.transform.localPosition = new Vector3(((int)tSceneId - 6) * 1.2f, 0f, 0f);
             tBuilding.AddComponent<BoxCollider>();
             GameMainMapBuildingData tBuildingData = tBuilding.AddComponent<GameMainMapBuildingData>();
             tBuildingData.targetSceneId = tSceneId;
             tBuildingData.targetAnimation = Child(tBuilding.transform, "model").AddComponent<Animation>();
+            tBuildingData.targetAnimation.clip = new AnimationClip { name = "gate_open", length = 1f };
             GameObject tName = Child(tBuilding.transform, "name");
             tName.AddComponent<UITexture>();
             tName.AddComponent<GameMapBuildingNameController>().targetSceneId = tSceneId;
+            tName.GetComponent<GameMapBuildingNameController>().targetUnLockedColor = Color.white;
+            tName.GetComponent<GameMapBuildingNameController>().targetLockedColor = Color.gray;
         }
+        GameObject tGift = Child(tEnvironment.transform, "map_gift");
+        tGift.AddComponent<Animation>().clip = new AnimationClip { name = "gift_jump", length = 0.5f };
+        tGift.AddComponent<GameMapGiftController>();
         Resources.Register("map_environment", tEnvironment);
         tEnvironment.SetActive(true);
         tManager.mEnvironmentPrefab = tEnvironment;
 
         Register("scene_manager_main", tManager);
+
+        GameObject tInvitationCard = new GameObject("InvatationPrefab");
+        tInvitationCard.SetActive(false);
+        Child(tInvitationCard.transform, "Label_Invitation_Time").AddComponent<UILabel>();
+        Resources.Register("InvatationPrefab", tInvitationCard);
+        tInvitationCard.SetActive(true);
+        Register("PonyPwerLessTip", PowerLessTip());
+        Register("common_retaus", Retaus());
         return tManager;
     }
     // The shower: scene_manager_shower with its UI (under its own UI camera, one unit a pixel, away from the pony), the
@@ -270,6 +289,36 @@ public static class ScenePrefabs
     {
         Transform tUI;
         GameStoreSceneManager tManager = SceneManager<GameStoreSceneManager>("scene_manager_store", out tUI);
+        foreach (string tName in new string[] { "Grid_SmallMiddle", "Grid_SmallUp", "Grid_SmallDown" })
+        {
+            Child(tUI, tName).AddComponent<UIGrid>();
+        }
+        foreach (GameButtonId tId in pButtonIds)
+        {
+            Button<GameUISpriteIDButton>(tUI, tId);
+        }
+        Register("scene_manager_store", tManager);
+        return tManager;
+    }
+
+    // The animated scene transition "UI Root (2D) - Transition" (played on screens above 1280): its in, idle and
+    // out clips, a sprite, a texture and the progress label and slider.
+    public static GameObject Transition()
+    {
+        GameObject tRoot = new GameObject("UI Root (2D) - Transition");
+        tRoot.SetActive(false);
+        Animation tAnimation = Child(tRoot.transform, "Curtain").AddComponent<Animation>();
+        foreach (string tClip in new string[] { "in", "idle", "out" })
+        {
+            tAnimation.AddClip(new AnimationClip { name = tClip, length = 0.5f }, tClip);
+        }
+        Child(tRoot.transform, "Sprite").AddComponent<UISprite>();
+        Child(tRoot.transform, "Texture").AddComponent<UITexture>();
+        Child(tRoot.transform, "Label_Progress").AddComponent<UILabel>();
+        Child(tRoot.transform, "Slider_Progress").AddComponent<UISlider>().value = 0f;
+        Resources.Register(tRoot.name, tRoot);
+        tRoot.SetActive(true);
+        return tRoot;
     }
 
     // An inactive prefab root; call Register when it is filled.
@@ -295,10 +344,6 @@ public static class ScenePrefabs
         foreach (string tName in new string[] { "Grid_SmallMiddle", "Grid_SmallUp", "Grid_SmallDown" })
         {
             Child(tUI, tName).AddComponent<UIGrid>();
-        }
-        foreach (GameButtonId tId in pButtonIds)
-        {
-            Button<GameUISpriteIDButton>(tUI, tId);
         }
         GameObject[] tItems = new GameObject[3];
         string[] tItemNames = { "store_item_big", "store_item_medium", "store_item_small" };
@@ -326,25 +371,6 @@ public static class ScenePrefabs
         return tManager;
     }
 
-    // The animated scene transition "UI Root (2D) - Transition" (played on screens above 1280): its in, idle and
-    // out clips, a sprite, a texture and the progress label and slider.
-    public static GameObject Transition()
-    {
-        GameObject tRoot = new GameObject("UI Root (2D) - Transition");
-        tRoot.SetActive(false);
-        Animation tAnimation = Child(tRoot.transform, "Curtain").AddComponent<Animation>();
-        foreach (string tClip in new string[] { "in", "idle", "out" })
-        {
-            tAnimation.AddClip(new AnimationClip { name = tClip, length = 0.5f }, tClip);
-        }
-        Child(tRoot.transform, "Sprite").AddComponent<UISprite>();
-        Child(tRoot.transform, "Texture").AddComponent<UITexture>();
-        Child(tRoot.transform, "Label_Progress").AddComponent<UILabel>();
-        Child(tRoot.transform, "Slider_Progress").AddComponent<UISlider>().value = 0f;
-        Resources.Register(tRoot.name, tRoot);
-        tRoot.SetActive(true);
-        return tRoot;
-    }
     // The lock mask of a locked scene (common_scene_lock_mask, with its mask UI prefab) and the
     // one-product mini store (common_mini_store).
     public static void LockMaskAndMiniStore()
@@ -395,5 +421,35 @@ public static class ScenePrefabs
         }
         Register("scene_manager_hospital", tManager);
         return tManager;
+    }
+
+    // The power-less tip (PonyPwerLessTip): a picture, a text, the "go" button and its close sibling.
+    public static GamePowerLessTipController PowerLessTip()
+    {
+        GameObject tRoot = new GameObject("PonyPwerLessTip");
+        tRoot.SetActive(false);
+        GameObject tClose = Child(tRoot.transform, "Button_Close");
+        tClose.AddComponent<BoxCollider>();
+        tClose.AddComponent<UIPlaySound>();
+        GameObject tHome = Child(tRoot.transform, "Button_Home");
+        tHome.AddComponent<BoxCollider>();
+        tHome.AddComponent<UIPlaySound>();
+        GamePowerLessTipController tTip = tHome.AddComponent<GamePowerLessTipController>();
+        tTip.targetParentObj = tRoot;
+        tTip.targetBrotherBotton = tClose;
+        tTip.targetTipTexture = Child(tRoot.transform, "Texture_Tip").AddComponent<UITexture>();
+        tTip.targetTipLabel = Child(tRoot.transform, "Label_Tip").AddComponent<UILabel>();
+        tTip.targetButtonLabel = Child(tHome.transform, "Label").AddComponent<UILabel>();
+        return tTip;
+    }
+
+    // The rate-us popup (common_retaus) with its rate and close buttons.
+    public static GameRetaus Retaus()
+    {
+        GameObject tRoot = new GameObject("common_retaus");
+        tRoot.SetActive(false);
+        Button<GameUISpriteIDButton>(tRoot.transform, GameButtonId.Gutaus_GoGutaus);
+        Button<GameUISpriteIDButton>(tRoot.transform, GameButtonId.Gutaus_Close);
+        return tRoot.AddComponent<GameRetaus>();
     }
 }
