@@ -66,6 +66,23 @@ public static class GameTestSupport
         return tScene;
     }
 
+    // A purchase made paid by the test: the biller's failure is held back and its completion raised.
+    public static void PayStoreProduct(GameStoreProductId pProductId)
+    {
+        FieldInfo tFailed = typeof(Unibill.Unibiller).GetField("onPurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic);
+        FieldInfo tCompleted = typeof(Unibill.Unibiller).GetField("onPurchaseCompleteEvent", BindingFlags.Static | BindingFlags.NonPublic);
+        object tFailedHandlers = tFailed.GetValue(null);
+        tFailed.SetValue(null, null);
+        string tBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(pProductId);
+        GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct(tBundleId));
+        Unibill.PurchasableItem tItem = Unibill.Unibiller.AllPurchasableItems.First(i => i.LocalId == tBundleId);
+        ((Delegate)tCompleted.GetValue(null)).DynamicInvoke(new Unibill.PurchaseEvent(tItem));
+        tFailed.SetValue(null, tFailedHandlers);
+        EngineLoop.RunFrames(3);
+        Prime31.EtceteraAndroidManager.ClickAlertButton(Localization.Get("txt_prompt_button_ok"));
+        EngineLoop.RunFrames(3);
+    }
+
     public static string[] Errors()
     {
         return UnityEngine.Debug.Logs.Where(l => l.StartsWith("[Error]")).ToArray();

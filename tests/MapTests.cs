@@ -39,21 +39,6 @@ public class MapTests
         EngineLoop.RunFrames(60);
     }
 
-    // Buys the park: the store answers paid, so the stand-in's failure is held back and the
-    // purchase event raised.
-    private static void BuyPark()
-    {
-        FieldInfo tFailed = typeof(Unibiller).GetField("onPurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic);
-        object tFailedHandlers = tFailed.GetValue(null);
-        tFailed.SetValue(null, null);
-        string tId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Feed);
-        GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct(tId));
-        tFailed.SetValue(null, tFailedHandlers);
-        Delegate tCompleted = (Delegate)typeof(Unibiller).GetField("onPurchaseCompleteEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        tCompleted.DynamicInvoke(new PurchaseEvent(Unibiller.AllPurchasableItems.First(i => i.LocalId == tId)));
-        EngineLoop.RunFrames(5);
-    }
-
     private static void CloseTip(string pButton = "Button_Close")
     {
         UICamera.Notify(GameObject.Find(pButton), "OnPress", false);
@@ -218,7 +203,7 @@ public class MapTests
         PlayerPrefs.SetInt("HaveEnteredDressScene", 0);
         if (pParkBought)
         {
-            BuyPark();
+            GameTestSupport.PayStoreProduct(GameStoreProductId.SceneLimitation_Feed);
             Assert.True(GameData.SharedData.IsSceneReleasedAllowEnter(GameSceneId.FeedOutdoor));
         }
         if (pCardTakenToday)

@@ -123,23 +123,6 @@ public class SceneTests
         Assert.Equal(tPonyScale, tPony.localScale);
     }
 
-    // A purchase made paid by the test: the biller's failure is held back and its completion raised.
-    private static void PayStoreProduct(GameStoreProductId pProductId)
-    {
-        FieldInfo tFailed = typeof(Unibill.Unibiller).GetField("onPurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic);
-        FieldInfo tCompleted = typeof(Unibill.Unibiller).GetField("onPurchaseCompleteEvent", BindingFlags.Static | BindingFlags.NonPublic);
-        object tFailedHandlers = tFailed.GetValue(null);
-        tFailed.SetValue(null, null);
-        string tBundleId = GamePluginManager.ShareManager.StoreProductBundleIdentifier(pProductId);
-        GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct(tBundleId));
-        Unibill.PurchasableItem tItem = Unibill.Unibiller.AllPurchasableItems.First(i => i.LocalId == tBundleId);
-        ((Delegate)tCompleted.GetValue(null)).DynamicInvoke(new Unibill.PurchaseEvent(tItem));
-        tFailed.SetValue(null, tFailedHandlers);
-        EngineLoop.RunFrames(3);
-        EtceteraAndroidManager.ClickAlertButton(Localization.Get("txt_prompt_button_ok"));
-        EngineLoop.RunFrames(3);
-    }
-
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -148,7 +131,7 @@ public class SceneTests
         GameTestSupport.BootToMain();
         if (pAdsRemoved)
         {
-            PayStoreProduct(GameStoreProductId.RemoveAds);
+            GameTestSupport.PayStoreProduct(GameStoreProductId.RemoveAds);
         }
         ScenePrefabs.SwitchStore();
 

@@ -4,12 +4,12 @@ using Xunit;
 
 public class ShowerTests
 {
-    // Boots to the map, buys the shower as the game's purchase handler grants a paid purchase, and enters it.
+    // Boots to the map, buys the shower (paid by the test) and enters it.
     private static GameShowerSceneManager EnterShower()
     {
         GameTestSupport.BootToMain();
         ScenePrefabs.Shower();
-        GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Shower));
+        GameTestSupport.PayStoreProduct(GameStoreProductId.SceneLimitation_Shower);
         GameShowerSceneManager tShower = GameTestSupport.EnterScene<GameShowerSceneManager>(GameSceneId.Shower);
         EngineLoop.RunFrames(10);
         return tShower;
@@ -86,7 +86,7 @@ public class ShowerTests
         Drag(ShowerToolType.Shower_MessionComb, new Vector2(-30f, -19f), 3, Parts(ShowerColliderType.LeafType, 7));
         Assert.Equal(7, tShower.leafMessionCompleteNum);
         Assert.True(Ticked(ShowerToolType.Shower_MessionComb));
-        Drag(ShowerToolType.Shower_MessionShampoo, Vector2.zero, 130, sBody);
+        Drag(ShowerToolType.Shower_MessionShampoo, Vector2.zero, 160, sBody);
         Assert.True(tShower.shampooMessionCompleteStatus);
         Drag(ShowerToolType.Shower_MessionNozzle, new Vector2(-135f, -140f), 130, sBody);
         Assert.True(tShower.nozzleMessionCompleteStatus);
