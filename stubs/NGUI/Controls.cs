@@ -1,4 +1,4 @@
-// Stand-in for NGUI's controls (Unity plug-in): UIProgressBar/UISlider hold a 0..1 value, UIGrid lays out its children, buttons and sounds only hold their settings.
+// Stand-in for NGUI's controls (Unity plug-in): UIProgressBar/UISlider hold a 0..1 value, UIGrid lays out its children, UIDragDropItem follows a drag, buttons and sounds only hold their settings.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -124,9 +124,31 @@ public class UIDragScrollView : MonoBehaviour
 
 public class UIDragDropItem : MonoBehaviour
 {
-    // No drag is carried out here, so there is nothing to stop.
+    private bool mIsDragging;
+
+    void OnDragStart()
+    {
+        mIsDragging = enabled;
+    }
+
+    // While enabled, the item follows the drag: the delta is in pixels, a local unit under the UI root.
+    void OnDrag(Vector2 pDelta)
+    {
+        if (mIsDragging && enabled)
+        {
+            transform.localPosition += new Vector3(pDelta.x, pDelta.y, 0f);
+        }
+    }
+
+    void OnDragEnd()
+    {
+        mIsDragging = false;
+    }
+
+    // Ends the drag: the item stays where it is.
     public void StopDragging(GameObject pGo)
     {
+        mIsDragging = false;
     }
 }
 

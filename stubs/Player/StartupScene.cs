@@ -9,11 +9,15 @@ public static class StartupScene
         Transform tScreenRoot = NewObject("Screen Root", "Screen_Root", null).transform;
         NewObject("Screen Mask", null, tScreenRoot).AddComponent<TallenorCommon.GlobalCommon.TallenorUIScreenMask>();
 
-        Transform tUIRoot = NewObject("UI Root (2D)", "UI_Root", null).transform;
-        GameObject tUICamera = NewObject("Camera", null, tUIRoot);
+        // NGUI's 2D root: a unit is a screen pixel, away from the 3D world; its tagged camera holds the scenes' UI.
+        Transform tUIRoot = NewObject("UI Root (2D)", null, null).transform;
+        GameObject tUICamera = NewObject("Camera", "UI_Root", tUIRoot);
         tUICamera.AddComponent<Camera>().orthographic = true;
+        tUICamera.GetComponent<Camera>().orthographicSize = 1f;
         tUICamera.AddComponent<UICamera>();
         NewObject("Gesture Panel", "UIPanel_GestureIcon", tUIRoot).AddComponent<GameGesturePanel>();
+        tUIRoot.position = new Vector3(0f, 1000f, 0f);
+        tUIRoot.localScale = Vector3.one * (2f / 720f);
 
         Transform tSceneRoot = NewObject("Scene Root", "Scene_Root", null).transform;
         GameObject tMainCamera = NewObject("Main Camera", "MainCamera", tSceneRoot);
