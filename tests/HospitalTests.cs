@@ -73,4 +73,72 @@ public class HospitalTests
         Assert.Equal("12%", CureList.targetProgressLabel.text);
         Assert.Empty(GameTestSupport.Errors());
     }
+
+    [Fact]
+    public void J44_XRayFindsTheBrokenBoneAndThreeSplicedBonesCompleteTheMission()
+    {
+        EnterHospital();
+        GameObject tTool = Press("XRayMession");
+        string tBroken = new string[] { "XRayCollider0", "XRayCollider1", "XRayCollider2" }.First(n => GameObject.Find(n) != null);
+        DragTo(tTool, tBroken, Vector2.zero, 60);
+        UICamera.Notify(tTool, "OnDragEnd", null);
+        EngineLoop.RunFrames(40);
+        Assert.NotNull(GameObject.Find("Center").GetComponentInChildren<GameHospitalSpliceBones>());
+
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject tBone = GameObject.Find("Bone_" + i);
+            UICamera.Notify(tBone, "OnPress", true);
+            UICamera.Notify(tBone, "OnDragStart", null);
+            Vector3 tDelta = GameObject.Find("Place_" + i).transform.localPosition - tBone.transform.localPosition;
+            UICamera.Notify(tBone, "OnDrag", new Vector2(tDelta.x, tDelta.y));
+            UICamera.Notify(tBone, "OnDrag", Vector2.zero);
+            UICamera.Notify(tBone, "OnDragEnd", null);
+            EngineLoop.RunFrames(20);
+        }
+        EngineLoop.RunFrames(60);
+
+        Assert.True(CureList.xRayFinishObj.activeSelf);
+        Assert.Equal(0.125f, CureList.targetProgressSlider.value, 3);
+        Assert.Null(GameObject.Find("Center").GetComponentInChildren<GameHospitalSpliceBones>());
+        Assert.Null(GameObject.Find(tBroken));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J45_ThreePlastersCoverTheWoundsAndPeeledToTheTrayCompleteTheMission()
+    {
+        EnterHospital();
+        GameObject tTool = GameObject.Find("WoundplastMession");
+        for (int i = 0; i < 3; i++)
+        {
+            Press("WoundplastMession");
+            DragTo(tTool, "Wound_" + i, Vector2.zero, 5);
+            UICamera.Notify(tTool, "OnDragEnd", null);
+            EngineLoop.RunFrames(30);
+            // the first plaster takes the chosen design; closing the plate takes the default one
+            GameObject tChoice = GameObject.Find(i == 0 ? "Hospital_woundplast_5" : "Close");
+            UICamera.Notify(tChoice, "OnPress", true);
+            UICamera.Notify(tChoice, "OnPress", false);
+            EngineLoop.RunFrames(40);
+        }
+        EngineLoop.RunFrames(520);
+
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject tPlaster = GameObject.Find("Woundplast_" + i);
+            Assert.Equal(i == 0 ? "Hospital_woundplast_5" : "Hospital_woundplast_3", tPlaster.GetComponent<UISprite>().spriteName);
+            UICamera.Notify(tPlaster, "OnDragStart", null);
+            EngineLoop.RunFrames(30);
+            Vector3 tDelta = GameObject.Find("Sprite_Tray").transform.localPosition - tPlaster.transform.localPosition;
+            UICamera.Notify(tPlaster, "OnDrag", new Vector2(tDelta.x, tDelta.y));
+            UICamera.Notify(tPlaster, "OnDragEnd", null);
+            EngineLoop.RunFrames(40);
+        }
+        EngineLoop.RunFrames(30);
+
+        Assert.True(CureList.woundplastFinishObj.activeSelf);
+        Assert.Equal(0.125f, CureList.targetProgressSlider.value, 3);
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }

@@ -326,13 +326,13 @@ public static class ScenePrefabs
         GameObject tCloseGray = UIChild(tPanel.transform, "CloseGray", 250f, 250f, 40f);
         for (int i = 0; i < 3; i++)
         {
-            GameObject tBone = UIChild(tPanel.transform, "Bone_" + i, -200f + 200f * i, -200f, 40f);
+            GameObject tBone = UIChild(tPanel.transform, "Bone_" + i, -200f + 200f * i, -240f, 40f);
             tBone.AddComponent<UISprite>();
             tBone.AddComponent<ExampleDragDropItem>();
             tBone.AddComponent<GameHospitalChangeUIDepth>().targetUIWidgets = new UIWidget[0];
             GameHospitalSpliceBones tSplice = tBone.AddComponent<GameHospitalSpliceBones>();
             tSplice.recordScaleVec = Vector3.one;
-            tSplice.targetColliderTrans = UIChild(tPanel.transform, "Place_" + i, -200f + 200f * i, 100f, 60f).transform;
+            tSplice.targetColliderTrans = UIChild(tPanel.transform, "Place_" + i, -200f + 200f * i, -120f, 60f).transform;
             tSplice.targetBoneShieldCollider = tShield;
             tSplice.mCloseSpriteObj = tClose;
             tSplice.mCLoseSpriteGrayObj = tCloseGray;
