@@ -141,4 +141,73 @@ public class HospitalTests
         Assert.Equal(0.125f, CureList.targetProgressSlider.value, 3);
         Assert.Empty(GameTestSupport.Errors());
     }
+
+    private static void Click(GameButtonId pId)
+    {
+        UICamera.Notify(GameObject.Find(pId.ToString()), "OnClick", null);
+        EngineLoop.RunFrames(40);
+    }
+
+    private static void Key(KeyCode pKey)
+    {
+        Input.SetKey(pKey, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(pKey, false);
+        EngineLoop.RunFrames(40);
+    }
+
+    [Fact]
+    public void J46_CheckListShieldRotationAndLeavingToTheMap()
+    {
+        EnterHospital();
+        Click(GameButtonId.Race_Back);
+        Assert.True(CureList.IsCheckListShow);
+        Key(KeyCode.Escape);
+        Assert.False(CureList.IsCheckListShow);
+        Click(GameButtonId.Race_Back);
+        Click(GameButtonId.Hospital_CloseCheckList);
+        Assert.False(CureList.IsCheckListShow);
+
+        UICamera.Notify(GameObject.Find("TopRight"), "OnPress", true);
+        Assert.NotNull(GameObject.Find("ShieldMenus"));
+        Assert.False(GameObject.Find("SpriteCheckList").GetComponent<Collider>().enabled);
+        UICamera.Notify(GameObject.Find("TopRight"), "OnPress", false);
+        Assert.Null(GameObject.Find("ShieldMenus"));
+
+        // a drag turns the pony only in the state flow, which the Q key opens
+        Transform tPonyParent = GameMainController.SharedController.SceneCharaterParentTrans;
+        DragRecognizer tDrag = ((TallenorCommon.SceneManagement.ITallenorSceneManagerController)GameMainController.SharedController).GestureDragRecognizer;
+        tDrag.RaiseDrag(ContinuousGesturePhase.Started, new Vector2(640f, 360f), new Vector2(100f, 0f), null);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(0f, tPonyParent.localEulerAngles.y, 1);
+        Key(KeyCode.Q);
+        tDrag.RaiseDrag(ContinuousGesturePhase.Updated, new Vector2(740f, 360f), new Vector2(100f, 0f), null);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(344f, tPonyParent.localEulerAngles.y, 0);
+
+        Click(GameButtonId.Race_Pause);
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J46_TheEighthCompletedMissionGivesOneGiftAndReturnsToTheMap()
+    {
+        GameHospitalSceneManager tScene = EnterHospital();
+        int tGifts = GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift);
+        GameHospitalMessionType[] tMissions = { GameHospitalMessionType.ClipMession, GameHospitalMessionType.WashMession, GameHospitalMessionType.SprayMession, GameHospitalMessionType.WoundplastMession, GameHospitalMessionType.InjectionMession, GameHospitalMessionType.XRayMession, GameHospitalMessionType.MedicineMession };
+        foreach (GameHospitalMessionType tMission in tMissions)
+        {
+            tScene.GetMessionCompleteMessage(tMission);
+            EngineLoop.RunFrames(20);
+        }
+        EngineLoop.RunFrames(600);
+        Assert.Equal(tGifts, GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
+        Assert.Equal(0.875f, CureList.targetProgressSlider.value, 3);
+
+        tScene.GetMessionCompleteMessage(GameHospitalMessionType.EchormeterMession);
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        Assert.Equal(tGifts + 1, GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }

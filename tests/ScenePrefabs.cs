@@ -277,6 +277,11 @@ public static class ScenePrefabs
         tGift.background2Trans = Child(tGift.transform, "Bg2").transform;
         tGift.mGrayBgObj = Child(tGift.transform, "Gray");
         tManager.mGetGiftPrefab = tGift.gameObject;
+        foreach (GameObject tPrefab in new GameObject[] { tManager.mFireWorkPrefab, tManager.mCongratulationPrefab, tManager.mAllCompleteStrengthPrefab, tManager.mGetGiftPrefab })
+        {
+            Resources.Register("hospital_" + tPrefab.name, tPrefab);
+            tPrefab.SetActive(true);
+        }
         foreach (string tName in tManager.spliceBoneResName)
         {
             SpliceBones(tName);
