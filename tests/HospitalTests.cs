@@ -210,4 +210,46 @@ public class HospitalTests
         Assert.Equal(tGifts + 1, GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
         Assert.Empty(GameTestSupport.Errors());
     }
+
+    // The thermometer puts its spot back when done, so the medicine finds it; a second dose counts nothing.
+    [Fact]
+    public void ThermometerAndMedicineShareTheirSpotAndEachCountsOnce()
+    {
+        EnterHospital();
+        string[] tTools = { "ThermometerMession", "MedicineMession", "MedicineMession", "ThermometerMession" };
+        Vector2[] tOffsets = { new Vector2(35f, 55f), new Vector2(-25f, -25f), new Vector2(-25f, -25f), new Vector2(35f, 55f) };
+        for (int i = 0; i < tTools.Length; i++)
+        {
+            GameObject tTool = Press(tTools[i]);
+            DragTo(tTool, "ThermometerSpot", tOffsets[i], 5);
+            UICamera.Notify(tTool, "OnDragEnd", null);
+            EngineLoop.RunFrames(300);
+        }
+
+        Assert.True(CureList.thermometerFinishObj.activeSelf);
+        Assert.True(CureList.medicineFinishObj.activeSelf);
+        Assert.Equal(0.25f, CureList.targetProgressSlider.value, 3);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // Not bought: the clinic waits behind the lock mask and its mini store, takes no button, and the map button leaves.
+    [Fact]
+    public void LockedClinicTakesNoButtonAndItsMaskLeavesToTheMap()
+    {
+        GameTestSupport.BootToMain();
+        ScenePrefabs.Hospital();
+        ScenePrefabs.LockMaskAndMiniStore();
+        GameTestSupport.EnterScene<GameHospitalSceneManager>(GameSceneId.Hospital);
+        EngineLoop.RunFrames(60);
+        Assert.NotNull(Object.FindObjectOfType<GameMiniStoreManager>());
+        Click(GameButtonId.Race_Back);
+        Assert.False(CureList.IsCheckListShow);
+
+        Click(GameButtonId.Store_Close);
+        Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
+        Click(GameButtonId.Common_Map);
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Hospital));
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }

@@ -345,4 +345,26 @@ public static class ScenePrefabs
         Resources.Register(pName, tPanel);
         tPanel.SetActive(true);
     }
+
+    // the lock mask over a scene not bought yet, with its map button, and the mini store it opens
+    public static void LockMaskAndMiniStore()
+    {
+        GameObject tContent = new GameObject("lock_mask_content");
+        tContent.SetActive(false);
+        Button<GameUISpriteIDButton>(tContent.transform, GameButtonId.Common_Map);
+        Resources.Register("lock_mask_content", tContent);
+        tContent.SetActive(true);
+        GameObject tMask = new GameObject("common_scene_lock_mask");
+        tMask.SetActive(false);
+        tMask.AddComponent<GameSceneLockMask>().lockMaskObjectPrefab = tContent;
+        Resources.Register("common_scene_lock_mask", tMask);
+        tMask.SetActive(true);
+        GameObject tStore = new GameObject("common_mini_store");
+        tStore.SetActive(false);
+        tStore.AddComponent<GameMiniStoreManager>();
+        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Preview_Buy);
+        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Close);
+        Resources.Register("common_mini_store", tStore);
+        tStore.SetActive(true);
+    }
 }
