@@ -16,6 +16,8 @@ public static class GameTestSupport
         Directory.CreateDirectory(tDataDir);
         Environment.SetEnvironmentVariable("PONY_DATA_DIR", tDataDir);
         EngineLoop.Reset();
+        // a new run of the game: the plug-in manager's once-per-process start guard starts over
+        typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         // the biller's static events outlive the destroyed plug-in manager of an earlier test
         foreach (FieldInfo tField in typeof(Unibill.Unibiller).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
             .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
