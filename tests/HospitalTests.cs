@@ -74,15 +74,22 @@ public class HospitalTests
         Assert.Empty(GameTestSupport.Errors());
     }
 
-    [Fact]
-    public void J44_XRayFindsTheBrokenBoneAndThreeSplicedBonesCompleteTheMission()
+    // drags the x-ray over the one broken bone the clinic kept; the splice panel opens
+    private static string ScanTheBrokenBone()
     {
-        EnterHospital();
         GameObject tTool = Press("XRayMession");
         string tBroken = new string[] { "XRayCollider0", "XRayCollider1", "XRayCollider2" }.First(n => GameObject.Find(n) != null);
         DragTo(tTool, tBroken, Vector2.zero, 60);
         UICamera.Notify(tTool, "OnDragEnd", null);
         EngineLoop.RunFrames(40);
+        return tBroken;
+    }
+
+    [Fact]
+    public void J44_XRayFindsTheBrokenBoneAndThreeSplicedBonesCompleteTheMission()
+    {
+        EnterHospital();
+        string tBroken = ScanTheBrokenBone();
         Assert.NotNull(GameObject.Find("Center").GetComponentInChildren<GameHospitalSpliceBones>());
 
         for (int i = 0; i < 3; i++)
@@ -250,6 +257,22 @@ public class HospitalTests
         Click(GameButtonId.Common_Map);
         Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
         Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Hospital));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // The back key first closes the splice panel, leaving the x-ray mission open, and then leaves to the map.
+    [Fact]
+    public void BackKeyClosesTheSplicePanelBeforeLeaving()
+    {
+        EnterHospital();
+        ScanTheBrokenBone();
+        Key(KeyCode.Escape);
+        Assert.Null(GameObject.Find("Center").GetComponentInChildren<GameHospitalSpliceBones>());
+        Assert.False(CureList.xRayFinishObj.activeSelf);
+        Assert.NotNull(Object.FindObjectOfType<GameHospitalSceneManager>());
+
+        Key(KeyCode.Escape);
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
         Assert.Empty(GameTestSupport.Errors());
     }
 }
