@@ -111,7 +111,7 @@ public static class ScenePrefabs
         Register("common_retaus", Retaus());
         return tManager;
     }
-    // The shower: scene_manager_shower with its UI (under its own UI camera, one unit a pixel, away from the pony), the
+    // The shower: scene_manager_shower with its UI (inactive till the framework puts it under the startup scene's UI camera), the
     // objects of the "Shower" level (bubbles, particles, leaves and hairs on the pony's left side,
     // the side the shower camera sees) and the pony model's body, bones and clips.
     public static GameShowerSceneManager Shower()
@@ -134,10 +134,6 @@ public static class ScenePrefabs
         tGiftEffect.autoDisappear = true;
         tManager.mGetGiftPrefab = tGift;
 
-        Camera tUICamera = tUI.gameObject.AddComponent<Camera>();
-        tUICamera.orthographic = true;
-        tUICamera.orthographicSize = 360f;
-        tUI.gameObject.AddComponent<UICamera>();
         UIAtlas tAtlas = Child(tManager.transform, "atlas").AddComponent<UIAtlas>();
         tAtlas.spriteMaterial = new Material();
         tAtlas.spriteMaterial.mainTexture = new Texture2D(4, 4);
@@ -211,7 +207,7 @@ public static class ScenePrefabs
             Child(tToolObject.transform, "effect").AddComponent<ParticleSystem>();
             Child(tToolObject.transform, "shrink").AddComponent<UIPlayTween>();
         }
-        tUI.localPosition = new Vector3(0f, 0f, 5000f);
+        tUI.gameObject.SetActive(false);
         Register("scene_manager_shower", tManager);
 
         // the level
