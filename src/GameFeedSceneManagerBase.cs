@@ -1025,7 +1025,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 				// 小马鼓励值弹出物增加数值的监控脚本
 				GameFeedPopEffect feedPopEffect = popObject.GetComponent<GameFeedPopEffect>();
 				feedPopEffect.popData = feedPopData;
-				feedPopEffect.popType = popType;
+				feedPopEffect.popType = (pDisappearTrans == mUIFeelingSliderTrans) ? FeedPopEffectType.FeelingEffect : FeedPopEffectType.PowerEffect;
 				feedPopEffect.popValue = popValue;
 				feedPopEffect.uiPopTargetTrans = pDisappearTrans;
 				feedPopEffect.dropTargetPos = targetData.pos;

@@ -101,4 +101,134 @@ public static class ScenePrefabs
         Register("scene_manager_main", tManager);
         return tManager;
     }
+    // The feed scenes (home: scene_manager_feed_indoor, park: scene_manager_feed_outdoor): the UI
+    // prefab and the objects of the level that Application.LoadLevel would load.
+    public static T Feed<T>(string pName) where T : GameFeedSceneManagerBase
+    {
+        Transform tUI;
+        T tManager = SceneManager<T>(pName, out tUI);
+        Child(tUI, "FlyTips");
+        Child(tUI, "DragTriggerTips");
+        Child(tUI, "Anchor (Bottom)");
+        Child(tUI, "PromptPanel", "UIPanel_FeedPrompt").AddComponent<UIPanel>();
+        Child(tUI, "StrengthPopPanel", "UIPanel_FeedStrengthPop").AddComponent<UIPanel>();
+        foreach (string tTag in new string[] { "Feed_PowerSlider", "Feed_FeelingSlider" })
+        {
+            GameObject tSlider = Child(tUI, tTag, tTag);
+            tSlider.AddComponent<UIProgressBar>();
+            Child(tSlider.transform, "Label").AddComponent<UILabel>();
+            Child(tSlider.transform, "LightEffect");
+        }
+        Transform tCategory = Child(tUI, "FeedCategory").transform;
+        tCategory.gameObject.AddComponent<TallenorUITransitionPlayer>();
+        GameObject tPanel = Child(tCategory, "CategoryPanel", "UIPanel_FeedCategory");
+        tPanel.AddComponent<UIPanel>();
+        Transform tView = Child(tPanel.transform, "View").transform;
+        foreach (string tPage in new string[] { "Grid_page1", "Grid_page2" })
+        {
+            Child(tView, tPage).AddComponent<UIGrid>();
+        }
+        foreach (string tArrow in new string[] { "Arrow_up", "Arrow_down" })
+        {
+            GameDragViewArrowButton tArrowButton = Child(tPanel.transform, tArrow).AddComponent<GameDragViewArrowButton>();
+            tArrowButton.targetMoveTrans = tView;
+        }
+        foreach (GameButtonId tId in new GameButtonId[] { GameButtonId.Feed_Gift, GameButtonId.Scene_Fly, GameButtonId.Scene_Race })
+        {
+            Button<GameUISpriteIDButton>(tUI, tId).gameObject.AddComponent<TweenScale>();
+        }
+
+        GameObject tButton = new GameObject("feed_category_button");
+        tButton.SetActive(false);
+        tButton.AddComponent<BoxCollider>();
+        tButton.AddComponent<GameUnlockItemController>();
+        GameFeedDragFrameButton tDragButton = tButton.AddComponent<GameFeedDragFrameButton>();
+        tDragButton.iconSprite = Child(tButton.transform, "Icon").AddComponent<UISprite>();
+        tDragButton.countLabel = Child(tButton.transform, "Count").AddComponent<UILabel>();
+        tDragButton.getFreeObject = Child(tButton.transform, "GetFree");
+        tManager.uiCategoryButtonObjectPrefab = Asset(tButton);
+
+        GameObject tPrompt = new GameObject("feed_prompt");
+        tPrompt.SetActive(false);
+        GameFeedPrompt tFeedPrompt = tPrompt.AddComponent<GameFeedPrompt>();
+        tFeedPrompt.bubbleTrans = Child(tPrompt.transform, "Bubble").transform;
+        tFeedPrompt.categorySprite = Child(tFeedPrompt.bubbleTrans, "Icon").AddComponent<UISprite>();
+        Button<GameUISpriteIDButton>(tFeedPrompt.bubbleTrans, GameButtonId.Feed_Prompt);
+        tManager.feedBubblePromptPrefab = Asset(tPrompt);
+
+        GameObject tPop = new GameObject("strength_pop");
+        tPop.SetActive(false);
+        GameFeedPopEffect tPopEffect = tPop.AddComponent<GameFeedPopEffect>();
+        tPopEffect.shineParticle = Child(tPop.transform, "Shine").AddComponent<ParticleSystem>();
+        tPopEffect.disappearParticle = Child(tPop.transform, "Disappear").AddComponent<ParticleSystem>();
+        Child(tPop.transform, "Texture").AddComponent<UITexture>();
+        tManager.uiStrengthPopPrefab = Asset(tPop);
+        tManager.uiPopEffectTexture = Resources.Load("feed_pop_rainbow", typeof(Texture)) as Texture;
+        tManager.feedPopData = new GameFeedPopData();
+        return tManager;
+    }
+
+    // an Inspector prefab: an asset that scenes instantiate
+    public static GameObject Asset(GameObject pPrefab)
+    {
+        Resources.Register(pPrefab.name, pPrefab);
+        pPrefab.SetActive(true);
+        return pPrefab;
+    }
+
+    // The pony model's clips: every animation the feed scenes play on it, two seconds each.
+    public static void FeedPonyClips()
+    {
+        Animation tAnimation = GameMainController.SharedController.SceneCharacterTrans.GetComponent<Animation>();
+        System.Collections.Generic.List<string> tNames = new System.Collections.Generic.List<string> { "idle", "idle_look_around", "idle_swish_tail", "eat_food", "eat_ground", "open_gift" };
+        foreach (System.Reflection.FieldInfo tField in typeof(GameData).GetFields())
+        {
+            if (tField.FieldType == typeof(TallenorRoleIdleAnimData))
+            {
+                tNames.Add(((TallenorRoleIdleAnimData)tField.GetValue(GameData.SharedData)).AnimName);
+            }
+        }
+        foreach (string tName in tNames)
+        {
+            AnimationClip tClip = new AnimationClip();
+            tClip.length = 2f;
+            tAnimation.AddClip(tClip, tName);
+        }
+    }
+
+    // The Resources prefabs of the items a feed scene brings in (foods, the gift box, toys), each with its clips.
+    public static void FeedItems(params GameFeedCategory[] pCategorys)
+    {
+        foreach (GameFeedCategory tCategory in pCategorys)
+        {
+            string tName = GameData.SharedData.GetInteractionPrefabName(tCategory);
+            GameObject tItem = new GameObject(tName);
+            tItem.SetActive(false);
+            tItem.AddComponent<BoxCollider>();
+            tItem.AddComponent<AudioSource>();
+            Animation tAnimation = tItem.AddComponent<Animation>();
+            foreach (string tClip in new string[] { tName + "_01", tName + "_02" })
+            {
+                tAnimation.AddClip(new AnimationClip(), tClip);
+            }
+            Asset(tItem);
+        }
+    }
+
+    // The objects of the home level: the room, its bed, food target and sleep place.
+    public static Transform FeedIndoorLevel()
+    {
+        Transform tRoot = Child(null, "feed_indoor", "Feed_Scene_Root").transform;
+        Child(tRoot, "HomePrefab");
+        Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
+        Child(tRoot, "feed_floor").AddComponent<BoxCollider>();
+        Child(tRoot, "FoodTarget", "FeedIndoor_FoodTarget").transform.position = new Vector3(0.5f, 0f, 1f);
+        GameObject tBed = Child(tRoot, "indoor_bed_001", "FeedIndoor_Bed");
+        tBed.AddComponent<BoxCollider>();
+        tBed.AddComponent<Animation>();
+        Child(tRoot, "FeedSleepTips").AddComponent<GameSleepTipsController>();
+        Child(tRoot, "SleepOrigin").transform.position = new Vector3(-2f, 0f, 1f);
+        Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>();
+        return tRoot;
+    }
 }
