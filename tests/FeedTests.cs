@@ -12,10 +12,7 @@ public class FeedTests
         ((TallenorCommon.SceneManagement.ITallenorSceneManagerController)GameMainController.SharedController).SceneUIRootTrans.gameObject.AddComponent<Camera>().orthographic = true;
         GameMainController.SharedController.SceneCharacterTrans.gameObject.AddComponent<TallenorCommon.GlobalCommon.TallenorRoleIdleAnimationPlayer>();
         ScenePrefabs.FeedPonyClips();
-        ScenePrefabs.Register("scene_manager_feed_indoor", ScenePrefabs.Feed<GameFeedIndoorSceneManager>("scene_manager_feed_indoor"));
-        ScenePrefabs.FeedIndoorLevel();
-        ScenePrefabs.FeedItems(GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Grass, GameFeedCategory.Icecream,
-                               GameFeedCategory.Water, GameFeedCategory.Lemon, GameFeedCategory.Lolly, GameFeedCategory.Gift);
+        ScenePrefabs.FeedIndoor();
         return GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
     }
 
@@ -38,9 +35,88 @@ public class FeedTests
         UICamera.Notify(tButton, "OnPress", false);
     }
 
+    private static TallenorCommon.SceneManagement.ITallenorSceneManagerController Controller
+    {
+        get { return GameMainController.SharedController; }
+    }
+
+    // a finger tap on the scene object
+    private static void Tap(GameObject pObject)
+    {
+        Controller.GestureTapRecognizer.RaiseTap(Camera.main.WorldToScreenPoint(pObject.transform.position), null);
+    }
+
     private static void Dump()
     {
-        System.IO.File.WriteAllText("/tmp/wt6err.txt", string.Join("\n", GameTestSupport.Errors().Distinct().Take(3)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("Strength"))));
+        System.IO.File.WriteAllText("/tmp/wt6err.txt", string.Join("\n", GameTestSupport.Errors().Distinct().Take(3)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("Strength") || l.Contains("urchase") || l.Contains("tore"))));
+    }
+
+    [Fact]
+    public void J31_ItemWithNoUsesLeftOffersTheMiniStoreAndIsRefused()
+    {
+        EnterHome();
+        GameData tData = GameData.SharedData;
+        tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        ScenePrefabs.FeedMiniStore();
+        float tPower = GameStrengthController.SharedController.CurrentPowerValue;
+
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(60);
+
+        // the ads SDK has no ad, so no free use is offered: the mini store for all items opens
+        Assert.False(CategoryButton(GameFeedCategory.Carrot).GetComponent<GameFeedDragFrameButton>().getFreeObject.activeSelf);
+        GameMiniStoreManager tStore = Object.FindObjectOfType<GameMiniStoreManager>();
+        Assert.Equal(GameStoreProductId.Dresses, tStore.singleStoreProductId);
+        UICamera.Notify(tStore.GetComponentsInChildren<GameUISpriteIDButton>().First(b => b.buttonId == GameButtonId.Store_Preview_Buy).gameObject, "OnClick", null);
+        EngineLoop.RunFrames(60);
+        Prime31.EtceteraAndroidManager.ClickAlertButton("txt_prompt_button_ok");
+        EngineLoop.RunFrames(60);
+
+        Dump();
+        Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
+        Assert.Equal(0, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        Assert.Null(GameObject.FindWithTag("FeedIndoor_Food"));
+        Assert.True(GameStrengthController.SharedController.CurrentPowerValue <= tPower);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J33_GiftBoxOpensOneGiftLessAndOneOrTwoOfARandomFoodMore()
+    {
+        EnterHome(2);
+        GameData tData = GameData.SharedData;
+        GameFeedCategory[] tFoods = { GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Icecream, GameFeedCategory.Lemon, GameFeedCategory.Lolly };
+        int tFoodCount = tFoods.Sum(c => tData.FeedRemainingCount(c));
+
+        // on entry the pony fetches the box; it opens by itself after 10 s
+        EngineLoop.RunFrames(1200);
+
+        Dump();
+        Assert.Equal(1, tData.FeedRemainingCount(GameFeedCategory.Gift));
+        Assert.Equal("1", GameObject.Find("Feed_Gift").GetComponentInChildren<UILabel>().text);
+        Assert.InRange(tFoods.Sum(c => tData.FeedRemainingCount(c)), tFoodCount + 1, tFoodCount + 2);
+        Assert.Equal(1, PlayerPrefs.GetInt("OpenGiftTipsShowed"));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J34_TappingTheBedPutsThePonyToSleepAndGivesPower()
+    {
+        EnterHome();
+        GameStrengthController tStrength = GameStrengthController.SharedController;
+        float tPower = tStrength.CurrentPowerValue;
+
+        Tap(GameObject.Find("indoor_bed_001"));
+        EngineLoop.RunFrames(150);
+        Assert.Equal(GameObject.Find("SleepOrigin").transform.position.x, GameMainController.SharedController.SceneCharacterRootTrans.position.x, 2);
+        EngineLoop.RunFrames(1500);
+
+        Dump();
+        // the pony is back from the bed, with up to 37 points more (first pony status)
+        Assert.Equal(0f, GameMainController.SharedController.SceneCharacterRootTrans.position.x, 2);
+        Assert.InRange(tStrength.CurrentPowerValue, tPower + 20f, tPower + 37f);
+        Assert.Equal(0f, tStrength.CurrentFeelingValue);
+        Assert.Empty(GameTestSupport.Errors());
     }
 
     [Fact]

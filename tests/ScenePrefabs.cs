@@ -215,6 +215,41 @@ public static class ScenePrefabs
         }
     }
 
+    // The mini store popup (common_mini_store) with its buy and close buttons.
+    public static GameMiniStoreManager FeedMiniStore()
+    {
+        GameObject tStore = new GameObject("common_mini_store");
+        tStore.SetActive(false);
+        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Preview_Buy);
+        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Close);
+        GameMiniStoreManager tManager = tStore.AddComponent<GameMiniStoreManager>();
+        Asset(tStore);
+        return tManager;
+    }
+
+    // The home: scene_manager_feed_indoor with its gift effects, the level's objects and the foods.
+    public static GameFeedIndoorSceneManager FeedIndoor()
+    {
+        GameFeedIndoorSceneManager tManager = Feed<GameFeedIndoorSceneManager>("scene_manager_feed_indoor");
+        GameObject tOpenGift = new GameObject("open_gift_effect");
+        tOpenGift.SetActive(false);
+        tManager.openGiftEffectPrefab = Asset(tOpenGift);
+        GameObject tGift = new GameObject("ui_gift_effect");
+        tGift.SetActive(false);
+        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
+        tGiftEffect.giftIconTrans = Child(tGift.transform, "Icon").AddComponent<UITexture>().transform;
+        tGiftEffect.giftNumberTrans = Child(tGift.transform, "Number").AddComponent<UISprite>().transform;
+        tGiftEffect.background1Trans = Child(tGift.transform, "Background1").transform;
+        tGiftEffect.background2Trans = Child(tGift.transform, "Background2").transform;
+        tGiftEffect.mGrayBgObj = Child(tGift.transform, "GrayBackground");
+        tManager.uiGiftEffectPrefab = Asset(tGift);
+        Register("scene_manager_feed_indoor", tManager);
+        FeedIndoorLevel();
+        FeedItems(GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Grass, GameFeedCategory.Icecream,
+                  GameFeedCategory.Water, GameFeedCategory.Lemon, GameFeedCategory.Lolly, GameFeedCategory.Gift);
+        return tManager;
+    }
+
     // The objects of the home level: the room, its bed, food target and sleep place.
     public static Transform FeedIndoorLevel()
     {
@@ -224,6 +259,7 @@ public static class ScenePrefabs
         Child(tRoot, "feed_floor").AddComponent<BoxCollider>();
         Child(tRoot, "FoodTarget", "FeedIndoor_FoodTarget").transform.position = new Vector3(0.5f, 0f, 1f);
         GameObject tBed = Child(tRoot, "indoor_bed_001", "FeedIndoor_Bed");
+        tBed.transform.position = new Vector3(-1.5f, 0.5f, 1f);
         tBed.AddComponent<BoxCollider>();
         tBed.AddComponent<Animation>();
         Child(tRoot, "FeedSleepTips").AddComponent<GameSleepTipsController>();
