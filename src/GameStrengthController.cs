@@ -3,18 +3,20 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The pony's power and feeling, each 0 to 100. One instance lives across the scenes: SharedController
-/// creates it on first use. While a feed scene allows it, power slowly goes down.
+/// creates it on first use. While a feed scene allows it, power goes down by one point every few
+/// seconds, so a full pony stays full (and glowing) for a while.
 /// </summary>
 public class GameStrengthController : MonoBehaviour
 {
     public const float MaxStrengthValue = 100f;
-    public const float AutoReducePowerPerSecond = 0.2f;
+    public const float AutoReducePowerInterval = 5f;
 
     private static GameStrengthController mSharedController = null;
 
     private float mPowerValue = 50f;
     private float mFeelingValue = 0f;
     private bool mAllowAutoReducePower = false;
+    private float mAutoReducePassedTime = 0f;
     private bool mInteractSleepFirstTime = true;
 
     public List<EventDelegate> onPowerChanged = new List<EventDelegate>();
@@ -66,7 +68,11 @@ public class GameStrengthController : MonoBehaviour
 
     public bool AllowAutoReducePower
     {
-        set { mAllowAutoReducePower = value; }
+        set
+        {
+            mAllowAutoReducePower = value;
+            mAutoReducePassedTime = 0f;
+        }
     }
 
     public bool InteractSleepFirstTime
@@ -131,9 +137,15 @@ public class GameStrengthController : MonoBehaviour
 
     private void Update()
     {
-        if (mAllowAutoReducePower && mPowerValue > 0f)
+        if (!mAllowAutoReducePower)
         {
-            AddStrengthValue(-AutoReducePowerPerSecond * Time.deltaTime, 0f);
+            return;
+        }
+        mAutoReducePassedTime += Time.deltaTime;
+        if (mAutoReducePassedTime >= AutoReducePowerInterval)
+        {
+            mAutoReducePassedTime = 0f;
+            AddStrengthValue(-1f, 0f);
         }
     }
 }

@@ -6,6 +6,8 @@ public class FeedTests
 {
     private static GameFeedIndoorSceneManager EnterHome(int pGifts = 0)
     {
+        // the plug-in manager's "initialised" flag is static and outlives the manager of an earlier test
+        typeof(GamePluginManager).GetField("mInitialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         GameTestSupport.BootToMain();
         GameData.SharedData.AddFeedGiftCount(pGifts - GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
         // the startup scene's pony carries its idle player and clips, and its UI root the UI camera the feed scenes take
@@ -116,6 +118,52 @@ public class FeedTests
         Assert.Equal(0f, GameMainController.SharedController.SceneCharacterRootTrans.position.x, 2);
         Assert.InRange(tStrength.CurrentPowerValue, tPower + 20f, tPower + 37f);
         Assert.Equal(0f, tStrength.CurrentFeelingValue);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J35_IdlePromptBubbleAsksForAFoodThatATapFeeds()
+    {
+        EnterHome();
+        GameData tData = GameData.SharedData;
+
+        EngineLoop.RunFrames(8 * 50 + 20);
+        GameFeedPrompt tPrompt = Object.FindObjectOfType<GameFeedPrompt>();
+        GameFeedCategory tCategory = tPrompt.FeedPromptCategory;
+        Assert.Contains(tCategory, tData.FeedStepOrderCategorys(GameFeedMainCategory.Fish));
+        int tCount = tData.FeedRemainingCount(tCategory);
+        EngineLoop.RunFrames(100);
+        UICamera.Notify(tPrompt.GetComponentInChildren<GameUISpriteIDButton>().gameObject, "OnClick", null);
+        EngineLoop.RunFrames(300);
+
+        Dump();
+        Assert.Null(Object.FindObjectOfType<GameFeedPrompt>());
+        Assert.Equal(tCount - 1, tData.FeedRemainingCount(tCategory));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J36_LowPowerPromptsSleepAndFullPowerOffersTheRace()
+    {
+        EnterHome();
+        ScenePrefabs.FeedPowerLessTip();
+        GameStrengthController tStrength = GameStrengthController.SharedController;
+
+        tStrength.AddStrengthValue(-100f, 0f);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(GameFeedCategory.Sleep, Object.FindObjectOfType<GameFeedPrompt>().FeedPromptCategory);
+        Assert.Equal("0/100", GameObject.FindWithTag("Feed_PowerSlider").GetComponentInChildren<UILabel>().text);
+
+        tStrength.AddStrengthValue(100f, 0f);
+        EngineLoop.RunFrames(150);
+        Assert.True(GameObject.FindWithTag("Feed_PowerSlider").transform.Find("LightEffect").gameObject.activeSelf);
+        GamePowerLessTipController tTip = Object.FindObjectOfType<GamePowerLessTipController>();
+        UICamera.Notify(tTip.gameObject, "OnPress", false);
+        EngineLoop.RunFrames(200);
+
+        Dump();
+        Assert.Equal(GameSceneId.Race, GameMainController.SharedController.CurrentSceneId);
+        Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("no asset at scene_manager_race"));
         Assert.Empty(GameTestSupport.Errors());
     }
 

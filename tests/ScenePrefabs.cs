@@ -163,6 +163,10 @@ public static class ScenePrefabs
         tPopEffect.disappearParticle = Child(tPop.transform, "Disappear").AddComponent<ParticleSystem>();
         Child(tPop.transform, "Texture").AddComponent<UITexture>();
         tManager.uiStrengthPopPrefab = Asset(tPop);
+        GameObject tFullEffect = new GameObject("full_strength_effect");
+        tFullEffect.SetActive(false);
+        tFullEffect.AddComponent<ParticleSystem>();
+        tManager.fullStrengthEffectPrefab = Asset(tFullEffect);
         tManager.uiPopEffectTexture = Resources.Load("feed_pop_rainbow", typeof(Texture)) as Texture;
         tManager.feedPopData = new GameFeedPopData();
         return tManager;
@@ -227,6 +231,24 @@ public static class ScenePrefabs
         return tManager;
     }
 
+    // The "power is full / low" tip (PonyPwerLessTip): a go button and its close button.
+    public static GamePowerLessTipController FeedPowerLessTip()
+    {
+        GameObject tTip = new GameObject("PonyPwerLessTip");
+        tTip.SetActive(false);
+        GameObject tGo = Child(tTip.transform, "Go");
+        tGo.AddComponent<BoxCollider>();
+        GamePowerLessTipController tController = tGo.AddComponent<GamePowerLessTipController>();
+        tController.targetParentObj = tTip;
+        tController.targetBrotherBotton = Child(tTip.transform, "Close");
+        tController.targetBrotherBotton.AddComponent<BoxCollider>();
+        tController.targetTipTexture = Child(tTip.transform, "Picture").AddComponent<UITexture>();
+        tController.targetTipLabel = Child(tTip.transform, "Tip").AddComponent<UILabel>();
+        tController.targetButtonLabel = Child(tGo.transform, "Label").AddComponent<UILabel>();
+        Asset(tTip);
+        return tController;
+    }
+
     // The home: scene_manager_feed_indoor with its gift effects, the level's objects and the foods.
     public static GameFeedIndoorSceneManager FeedIndoor()
     {
@@ -262,7 +284,9 @@ public static class ScenePrefabs
         tBed.transform.position = new Vector3(-1.5f, 0.5f, 1f);
         tBed.AddComponent<BoxCollider>();
         tBed.AddComponent<Animation>();
-        Child(tRoot, "FeedSleepTips").AddComponent<GameSleepTipsController>();
+        GameObject tSleepTips = Child(tRoot, "FeedSleepTips");
+        tSleepTips.AddComponent<BoxCollider>();
+        tSleepTips.AddComponent<GameSleepTipsController>();
         Child(tRoot, "SleepOrigin").transform.position = new Vector3(-2f, 0f, 1f);
         Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>();
         return tRoot;
