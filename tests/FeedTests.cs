@@ -18,6 +18,14 @@ public class FeedTests
         return GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
     }
 
+    private static GameFeedOutdoorSceneManager EnterPark(int pInvitations)
+    {
+        EnterHome();
+        GameData.SharedData.InvitationAddRemainingTimes(pInvitations);
+        ScenePrefabs.FeedOutdoor();
+        return GameTestSupport.EnterScene<GameFeedOutdoorSceneManager>(GameSceneId.FeedOutdoor);
+    }
+
     private static GameObject CategoryButton(GameFeedCategory pCategory)
     {
         return Object.FindObjectsOfType<GameFeedDragFrameButton>().First(b => ((GameFeedDragFrameButtonData)b.ItemData).Category == pCategory).gameObject;
@@ -164,6 +172,40 @@ public class FeedTests
         Dump();
         Assert.Equal(GameSceneId.Race, GameMainController.SharedController.CurrentSceneId);
         Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("no asset at scene_manager_race"));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J40_EnteringTheParkUsesOneInvitation()
+    {
+        GameFeedOutdoorSceneManager tPark = EnterPark(2);
+
+        EngineLoop.RunFrames(10);
+        Dump();
+        Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Null(Object.FindObjectOfType<GameSceneLockMask>());
+        Assert.Equal(7, Object.FindObjectsOfType<GameFeedDragFrameButton>().Count(b => GameData.SharedData.FeedStepOrderCategorys(GameFeedMainCategory.Toy).Contains(((GameFeedDragFrameButtonData)b.ItemData).Category)));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(GameFeedCategory.Kiss)]
+    [InlineData(GameFeedCategory.Heart)]
+    [InlineData(GameFeedCategory.Whistle)]
+    [InlineData(GameFeedCategory.Toyball)]
+    [InlineData(GameFeedCategory.Radio)]
+    public void J41_ParkToyDraggedOntoThePonyTakesOneUseAndRaisesFeeling(GameFeedCategory pToy)
+    {
+        EnterPark(1);
+        GameData tData = GameData.SharedData;
+        int tCount = tData.FeedRemainingCount(pToy);
+
+        DragOntoPony(pToy);
+        EngineLoop.RunFrames(1500);
+
+        Dump();
+        Assert.Equal(tCount - 1, tData.FeedRemainingCount(pToy));
+        Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 10f, 20f);
         Assert.Empty(GameTestSupport.Errors());
     }
 

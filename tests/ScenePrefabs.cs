@@ -180,11 +180,13 @@ public static class ScenePrefabs
         return pPrefab;
     }
 
-    // The pony model's clips: every animation the feed scenes play on it, two seconds each.
+    // The pony model's head bones and clips: every animation the feed scenes play on it, two seconds each.
     public static void FeedPonyClips()
     {
-        Animation tAnimation = GameMainController.SharedController.SceneCharacterTrans.GetComponent<Animation>();
-        System.Collections.Generic.List<string> tNames = new System.Collections.Generic.List<string> { "idle", "idle_look_around", "idle_swish_tail", "eat_food", "eat_ground", "open_gift" };
+        Transform tPony = GameMainController.SharedController.SceneCharacterTrans;
+        Child(Child(tPony, "Horse001Scull").transform, "Horse001Jaw");
+        Animation tAnimation = tPony.GetComponent<Animation>();
+        System.Collections.Generic.List<string> tNames = new System.Collections.Generic.List<string> { "idle", "idle_look_around", "idle_swish_tail", "eat_food", "eat_ground", "open_gift", "dress_04", "toscreen" };
         foreach (System.Reflection.FieldInfo tField in typeof(GameData).GetFields())
         {
             if (tField.FieldType == typeof(TallenorRoleIdleAnimData))
@@ -270,6 +272,65 @@ public static class ScenePrefabs
         FeedItems(GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Grass, GameFeedCategory.Icecream,
                   GameFeedCategory.Water, GameFeedCategory.Lemon, GameFeedCategory.Lolly, GameFeedCategory.Gift);
         return tManager;
+    }
+
+    // The park: scene_manager_feed_outdoor showing the toys, its ride effects, the level's objects and the toys.
+    public static GameFeedOutdoorSceneManager FeedOutdoor()
+    {
+        GameFeedOutdoorSceneManager tManager = Feed<GameFeedOutdoorSceneManager>("scene_manager_feed_outdoor");
+        tManager.feedMainCategory = GameFeedMainCategory.Toy;
+        tManager.kissFaceObjectPrefab = EffectAsset("kiss_face");
+        tManager.flyGiftObjectPrefab = EffectAsset("fly_gift");
+        tManager.flyCharacterParticleSystemPrefab = EffectAsset("fly_particles");
+        tManager.flySpeedLinePrefab = EffectAsset("fly_speed_line");
+        tManager.flySpeedLinePrefab.AddComponent<GameRaceSpeedLineController>();
+        GameObject tGift = new GameObject("ui_fly_gift_effect");
+        tGift.SetActive(false);
+        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
+        tGiftEffect.giftIconTrans = Child(tGift.transform, "Icon").AddComponent<UITexture>().transform;
+        tGiftEffect.giftNumberTrans = Child(tGift.transform, "Number").AddComponent<UISprite>().transform;
+        tGiftEffect.background1Trans = Child(tGift.transform, "Background1").transform;
+        tGiftEffect.background2Trans = Child(tGift.transform, "Background2").transform;
+        tGiftEffect.mGrayBgObj = Child(tGift.transform, "GrayBackground");
+        tGiftEffect.autoDisappear = true;
+        tManager.uiGiftEffectPrefab = Asset(tGift);
+        Register("scene_manager_feed_outdoor", tManager);
+
+        Transform tRoot = Child(null, "feed_outdoor", "Feed_Scene_Root").transform;
+        Child(tRoot, "feed_floor").AddComponent<BoxCollider>().size = new Vector3(20f, 0.1f, 20f);
+        Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
+        Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>();
+        Transform tCameraParent = Child(tRoot, "camera_move_parent_001").transform;
+        Clips(tCameraParent.gameObject.AddComponent<Animation>(), "home_camera_001_01", "home_camera_001_02", "home_camera_001_03", "home_camera_001_04");
+        Child(tCameraParent, "camera_move_path_001").transform.localPosition = new Vector3(0f, 2f, 5f);
+        Child(tCameraParent, "camera_move_focus_001");
+        Transform tRoute = Child(tRoot, "play_route_002").transform;
+        Clips(tRoute.gameObject.AddComponent<Animation>(), "play_route_002");
+        Child(tRoute, "play_route_001");
+        Clips(Child(tRoot, "play_balloon_003").AddComponent<Animation>(), "play_balloon_003");
+        Child(tRoot, "home_box_004");
+        FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
+                  GameFeedCategory.Toyball, GameFeedCategory.Radio);
+        return tManager;
+    }
+
+    private static GameObject EffectAsset(string pName)
+    {
+        GameObject tEffect = new GameObject(pName);
+        tEffect.SetActive(false);
+        tEffect.AddComponent<ParticleSystem>();
+        return Asset(tEffect);
+    }
+
+    private static void Clips(Animation pAnimation, params string[] pNames)
+    {
+        foreach (string tName in pNames)
+        {
+            AnimationClip tClip = new AnimationClip();
+            tClip.name = tName;
+            pAnimation.AddClip(tClip, tName);
+        }
+        pAnimation.clip = pAnimation.GetClip(pNames[0]);
     }
 
     // The objects of the home level: the room, its bed, food target and sleep place.
