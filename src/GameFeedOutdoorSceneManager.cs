@@ -492,9 +492,6 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 		
 		HideFeedCategoryPanel();
 		
-		mData.AddFeedRemainingCount(pCategory, -1);
-		UpdateCategroyRemainingCount(pCategory);
-		
 		bool continueInteraction = true;
 		if( pCategory == GameFeedCategory.Nozzle ) {
 			
@@ -522,6 +519,9 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 			}
 		}
 		if( continueInteraction ) {
+			
+			mData.AddFeedRemainingCount(pCategory, -1);
+			UpdateCategroyRemainingCount(pCategory);
 			
 			switch( pInteractType ) {
 			case FeedInteractType.Kiss:
@@ -960,7 +960,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 		
 		mCharacterIsWaitingForFly = true;
 		mFlyTipsObject.SetActive(true);
-		mFlyingAnimationCurrentSpeed = mFlyingAnimationMaxSpeed;
+		mFlyingAnimationCurrentSpeed = mFlyingAnimationMinSpeed;
 		PlayInteractionAnimationLoop(mData.animCharacterInteractionFlying, mFlyingAnimationCurrentSpeed);
 		mCameraMoveParentObject.GetComponent<Animation>().Play("home_camera_001_02");
 		

@@ -31,11 +31,11 @@ public class FeedTests
         return Object.FindObjectsOfType<GameFeedDragFrameButton>().First(b => ((GameFeedDragFrameButtonData)b.ItemData).Category == pCategory).gameObject;
     }
 
-    // drags the item's button from the panel onto the pony (the screen centre)
-    private static void DragOntoPony(GameFeedCategory pCategory)
+    // drags the item's button from the panel onto the pony (the screen centre) or elsewhere, and lets go
+    private static void DragOntoPony(GameFeedCategory pCategory, float pScreenX = 640f)
     {
         GameObject tButton = CategoryButton(pCategory);
-        UICamera.currentTouch.pos = new Vector2(640f, 360f);
+        UICamera.currentTouch.pos = new Vector2(pScreenX, 360f);
         UICamera.Notify(tButton, "OnPress", true);
         UICamera.Notify(tButton, "OnDragStart", null);
         EngineLoop.RunFrame();
@@ -206,6 +206,59 @@ public class FeedTests
         Dump();
         Assert.Equal(tCount - 1, tData.FeedRemainingCount(pToy));
         Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 10f, 20f);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ADragLetGoAwayFromThePonyCostsNoUse(bool pInPark)
+    {
+        if (pInPark)
+        {
+            EnterPark(1);
+        }
+        else
+        {
+            EnterHome();
+        }
+        GameFeedCategory tCategory = pInPark ? GameFeedCategory.Kiss : GameFeedCategory.Carrot;
+        int tCount = GameData.SharedData.FeedRemainingCount(tCategory);
+
+        DragOntoPony(tCategory, 100f);
+        EngineLoop.RunFrames(300);
+
+        Dump();
+        Assert.Equal(tCount, GameData.SharedData.FeedRemainingCount(tCategory));
+        Assert.Equal(0f, GameStrengthController.SharedController.CurrentFeelingValue);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J42_FullFeelingStartsTheFlyRideThatTapsSpeedUpAndThatGivesAGift()
+    {
+        EnterPark(1);
+        GameData tData = GameData.SharedData;
+        int tGifts = tData.FeedRemainingCount(GameFeedCategory.Gift);
+
+        GameStrengthController.SharedController.AddStrengthValue(0f, 100f);
+        EngineLoop.RunFrames(200);
+        // the pony waits on the ground until taps help it take off
+        Assert.True(GameObject.Find("FlyTips").activeSelf);
+        EngineLoop.RunFrames(200);
+        Assert.True(GameObject.Find("FlyTips").activeSelf);
+        for (int i = 0; i < 10; i++)
+        {
+            Controller.GestureTapRecognizer.RaiseTap(Camera.main.WorldToScreenPoint(new Vector3(0.5f, 0f, 1f)), null);
+            EngineLoop.RunFrames(5);
+        }
+        Assert.Null(GameObject.Find("FlyTips"));
+        EngineLoop.RunFrames(1500);
+
+        Dump();
+        Assert.Equal(tGifts + 1, tData.FeedRemainingCount(GameFeedCategory.Gift));
+        Assert.Equal(0f, GameStrengthController.SharedController.CurrentFeelingValue);
+        Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
         Assert.Empty(GameTestSupport.Errors());
     }
 
