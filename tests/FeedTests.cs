@@ -58,7 +58,7 @@ public class FeedTests
 
     private static void Dump()
     {
-        System.IO.File.WriteAllText("/tmp/wt6err.txt", string.Join("\n", GameTestSupport.Errors().Distinct().Take(3)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("Strength") || l.Contains("urchase") || l.Contains("tore"))));
+        System.IO.File.WriteAllText("/tmp/wt6err.txt", string.Join("\n", GameTestSupport.Errors().Distinct().Take(3)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("DBG") || l.Contains("Stroke")).Take(10)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("Strength") || l.Contains("urchase") || l.Contains("tore"))));
     }
 
     [Fact]
@@ -259,6 +259,30 @@ public class FeedTests
         Assert.Equal(tGifts + 1, tData.FeedRemainingCount(GameFeedCategory.Gift));
         Assert.Equal(0f, GameStrengthController.SharedController.CurrentFeelingValue);
         Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J37_StrokingThePonyRaisesFeeling()
+    {
+        EnterHome();
+        Transform tPony = GameMainController.SharedController.SceneCharacterRootTrans;
+        DragRecognizer tDrag = Controller.GestureDragRecognizer;
+
+        // a drag that begins on the pony starts stroking; the finger stays on its body for 4 s
+        tDrag.RaiseDrag(ContinuousGesturePhase.Started, Camera.main.WorldToScreenPoint(tPony.position + Vector3.up), Vector2.zero, null);
+        EngineLoop.RunFrames(60);
+        for (int i = 0; i < 200; i++)
+        {
+            tDrag.RaiseDrag(ContinuousGesturePhase.Updated, Camera.main.WorldToScreenPoint(tPony.position + Vector3.up), Vector2.one, null);
+            EngineLoop.RunFrame();
+        }
+        tDrag.RaiseDrag(ContinuousGesturePhase.Ended, Camera.main.WorldToScreenPoint(tPony.position + Vector3.up), Vector2.zero, null);
+        EngineLoop.RunFrames(1000);
+
+        Dump();
+        Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 5f, 10f);
+        Assert.Null(Object.FindObjectOfType<GameFeedStrokeController>());
         Assert.Empty(GameTestSupport.Errors());
     }
 

@@ -163,6 +163,8 @@ public static class ScenePrefabs
         tPopEffect.disappearParticle = Child(tPop.transform, "Disappear").AddComponent<ParticleSystem>();
         Child(tPop.transform, "Texture").AddComponent<UITexture>();
         tManager.uiStrengthPopPrefab = Asset(tPop);
+        tManager.strokeHeartParticleSystemPrefab = EffectAsset("stroke_hearts");
+        tManager.strokeFingerParticleSystemprefab = EffectAsset("stroke_finger");
         GameObject tFullEffect = new GameObject("full_strength_effect");
         tFullEffect.SetActive(false);
         tFullEffect.AddComponent<ParticleSystem>();
@@ -349,7 +351,7 @@ public static class ScenePrefabs
         tSleepTips.AddComponent<BoxCollider>();
         tSleepTips.AddComponent<GameSleepTipsController>();
         Child(tRoot, "SleepOrigin").transform.position = new Vector3(-2f, 0f, 1f);
-        Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>();
+        Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>().transform.localPosition = new Vector3(0f, 1f, 0f);
         return tRoot;
     }
 }

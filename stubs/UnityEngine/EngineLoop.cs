@@ -75,6 +75,8 @@ namespace UnityEngine
             CallAll("Update");
             ResumeAfterUpdate();
             RunInvokes();
+            // a behaviour added during Update starts before that frame's LateUpdate
+            StartPending();
             CallAll("LateUpdate");
             ResumeWaiting(Coroutine.WaitKind.EndOfFrame);
             ProcessDestroyQueue();
