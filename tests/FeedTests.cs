@@ -23,7 +23,22 @@ public class FeedTests
         EnterHome();
         GameData.SharedData.InvitationAddRemainingTimes(pInvitations);
         ScenePrefabs.FeedOutdoor();
+        Object.Destroy(GameObject.FindWithTag("Feed_Scene_Root"));
+        ScenePrefabs.FeedOutdoorLevel();
         return GameTestSupport.EnterScene<GameFeedOutdoorSceneManager>(GameSceneId.FeedOutdoor);
+    }
+
+    // clicks a scene button and, once the next feed scene has loaded its level, puts that level in place of the last one
+    private static T SwitchFeedScene<T>(GameButtonId pButtonId, System.Func<Transform> pBuildLevel) where T : GameFeedSceneManagerBase
+    {
+        UICamera.Notify(GameObject.Find(pButtonId.ToString()), "OnClick", null);
+        for (int i = 0; i < 500 && Object.FindObjectOfType<T>() == null; i++)
+        {
+            EngineLoop.RunFrame();
+        }
+        Object.Destroy(GameObject.FindWithTag("Feed_Scene_Root"));
+        pBuildLevel();
+        return GameTestSupport.RunUntilScene<T>();
     }
 
     private static GameObject CategoryButton(GameFeedCategory pCategory)
@@ -283,6 +298,48 @@ public class FeedTests
         Dump();
         Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 5f, 10f);
         Assert.Null(Object.FindObjectOfType<GameFeedStrokeController>());
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J38_TapsWalkThePonyAndOpenAndCloseFurniture()
+    {
+        EnterHome();
+        Transform tPony = GameMainController.SharedController.SceneCharacterRootTrans;
+
+        Controller.GestureTapRecognizer.RaiseTap(Camera.main.WorldToScreenPoint(new Vector3(-1f, 0f, 1f)), null);
+        EngineLoop.RunFrames(150);
+        Assert.InRange(tPony.position.x, -1.2f, -0.8f);
+        Assert.InRange(tPony.position.z, 0.8f, 1.2f);
+
+        GameObject tCupboard = GameObject.Find("indoor_cupboard_001");
+        Tap(tCupboard);
+        Assert.True(tCupboard.GetComponent<Animation>().IsPlaying("indoor_cupboard_001_open"));
+        EngineLoop.RunFrames(60);
+        Tap(tCupboard);
+        Assert.True(tCupboard.GetComponent<Animation>().IsPlaying("indoor_cupboard_001_close"));
+
+        Dump();
+        Assert.False(tCupboard.GetComponent<GameIndoorSceneItemData>().IsOpening);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J39_FlyBetweenHomeAndParkThenGoToTheRace()
+    {
+        EnterHome();
+        GameData.SharedData.InvitationAddRemainingTimes(1);
+        ScenePrefabs.FeedOutdoor();
+
+        Assert.NotNull(SwitchFeedScene<GameFeedOutdoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedOutdoorLevel));
+        Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
+        Assert.NotNull(SwitchFeedScene<GameFeedIndoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedIndoorLevel));
+        UICamera.Notify(GameObject.Find("Scene_Race"), "OnClick", null);
+        EngineLoop.RunFrames(100);
+
+        Dump();
+        Assert.Equal(GameSceneId.Race, GameMainController.SharedController.CurrentSceneId);
+        Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("no asset at scene_manager_race"));
         Assert.Empty(GameTestSupport.Errors());
     }
 

@@ -163,6 +163,7 @@ public static class ScenePrefabs
         tPopEffect.disappearParticle = Child(tPop.transform, "Disappear").AddComponent<ParticleSystem>();
         Child(tPop.transform, "Texture").AddComponent<UITexture>();
         tManager.uiStrengthPopPrefab = Asset(tPop);
+        tManager.hitGroundTipsPrefab = EffectAsset("hit_ground_tips");
         tManager.strokeHeartParticleSystemPrefab = EffectAsset("stroke_hearts");
         tManager.strokeFingerParticleSystemprefab = EffectAsset("stroke_finger");
         GameObject tFullEffect = new GameObject("full_strength_effect");
@@ -297,7 +298,14 @@ public static class ScenePrefabs
         tGiftEffect.autoDisappear = true;
         tManager.uiGiftEffectPrefab = Asset(tGift);
         Register("scene_manager_feed_outdoor", tManager);
+        FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
+                  GameFeedCategory.Toyball, GameFeedCategory.Radio);
+        return tManager;
+    }
 
+    // The objects of the park level: the lawn and the ride's camera path, route, balloon and gift box.
+    public static Transform FeedOutdoorLevel()
+    {
         Transform tRoot = Child(null, "feed_outdoor", "Feed_Scene_Root").transform;
         Child(tRoot, "feed_floor").AddComponent<BoxCollider>().size = new Vector3(20f, 0.1f, 20f);
         Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
@@ -311,9 +319,7 @@ public static class ScenePrefabs
         Child(tRoute, "play_route_001");
         Clips(Child(tRoot, "play_balloon_003").AddComponent<Animation>(), "play_balloon_003");
         Child(tRoot, "home_box_004");
-        FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
-                  GameFeedCategory.Toyball, GameFeedCategory.Radio);
-        return tManager;
+        return tRoot;
     }
 
     private static GameObject EffectAsset(string pName)
@@ -330,6 +336,7 @@ public static class ScenePrefabs
         {
             AnimationClip tClip = new AnimationClip();
             tClip.name = tName;
+            tClip.length = 1f;
             pAnimation.AddClip(tClip, tName);
         }
         pAnimation.clip = pAnimation.GetClip(pNames[0]);
@@ -341,7 +348,14 @@ public static class ScenePrefabs
         Transform tRoot = Child(null, "feed_indoor", "Feed_Scene_Root").transform;
         Child(tRoot, "HomePrefab");
         Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
-        Child(tRoot, "feed_floor").AddComponent<BoxCollider>();
+        Child(tRoot, "feed_floor").AddComponent<BoxCollider>().size = new Vector3(20f, 0.1f, 20f);
+        GameObject tCupboard = Child(tRoot, "indoor_cupboard_001");
+        tCupboard.transform.position = new Vector3(1.5f, 1f, 0f);
+        tCupboard.AddComponent<BoxCollider>();
+        GameIndoorSceneItemData tCupboardData = tCupboard.AddComponent<GameIndoorSceneItemData>();
+        tCupboardData.animOpenName = "indoor_cupboard_001_open";
+        tCupboardData.animCloseName = "indoor_cupboard_001_close";
+        Clips(tCupboard.AddComponent<Animation>(), tCupboardData.animOpenName, tCupboardData.animCloseName);
         Child(tRoot, "FoodTarget", "FeedIndoor_FoodTarget").transform.position = new Vector3(0.5f, 0f, 1f);
         GameObject tBed = Child(tRoot, "indoor_bed_001", "FeedIndoor_Bed");
         tBed.transform.position = new Vector3(-1.5f, 0.5f, 1f);
