@@ -104,14 +104,15 @@ public class GameStrengthController : MonoBehaviour
         }
     }
 
-    // low power asks for sleep, full power for the race, else a random food of the scene's feeding set
+    // At home (the food set) low power asks for sleep and full power for the race; otherwise, and
+    // always in the park, a random item of the scene's feeding set.
     public GameFeedCategory GetFeedPromptCategory(GameFeedMainCategory pMainCategory)
     {
-        if (mPowerValue < 20f)
+        if ((pMainCategory == GameFeedMainCategory.Fish) && (mPowerValue < 20f))
         {
             return GameFeedCategory.Sleep;
         }
-        if (IsCharacterPowerFull)
+        if ((pMainCategory == GameFeedMainCategory.Fish) && IsCharacterPowerFull)
         {
             return GameFeedCategory.WantToRace;
         }

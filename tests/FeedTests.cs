@@ -71,11 +71,6 @@ public class FeedTests
         Controller.GestureTapRecognizer.RaiseTap(Camera.main.WorldToScreenPoint(pObject.transform.position), null);
     }
 
-    private static void Dump()
-    {
-        System.IO.File.WriteAllText("/tmp/wt6err.txt", string.Join("\n", GameTestSupport.Errors().Distinct().Take(3)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("DBG") || l.Contains("Stroke")).Take(10)) + string.Join("\n", UnityEngine.Debug.Logs.Where(l => l.Contains("Strength") || l.Contains("urchase") || l.Contains("tore"))));
-    }
-
     [Fact]
     public void J31_ItemWithNoUsesLeftOffersTheMiniStoreAndIsRefused()
     {
@@ -97,7 +92,6 @@ public class FeedTests
         Prime31.EtceteraAndroidManager.ClickAlertButton("txt_prompt_button_ok");
         EngineLoop.RunFrames(60);
 
-        Dump();
         Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
         Assert.Equal(0, tData.FeedRemainingCount(GameFeedCategory.Carrot));
         Assert.Null(GameObject.FindWithTag("FeedIndoor_Food"));
@@ -116,7 +110,6 @@ public class FeedTests
         // on entry the pony fetches the box; it opens by itself after 10 s
         EngineLoop.RunFrames(1200);
 
-        Dump();
         Assert.Equal(1, tData.FeedRemainingCount(GameFeedCategory.Gift));
         Assert.Equal("1", GameObject.Find("Feed_Gift").GetComponentInChildren<UILabel>().text);
         Assert.InRange(tFoods.Sum(c => tData.FeedRemainingCount(c)), tFoodCount + 1, tFoodCount + 2);
@@ -136,7 +129,6 @@ public class FeedTests
         Assert.Equal(GameObject.Find("SleepOrigin").transform.position.x, GameMainController.SharedController.SceneCharacterRootTrans.position.x, 2);
         EngineLoop.RunFrames(1500);
 
-        Dump();
         // the pony is back from the bed, with up to 37 points more (first pony status)
         Assert.Equal(0f, GameMainController.SharedController.SceneCharacterRootTrans.position.x, 2);
         Assert.InRange(tStrength.CurrentPowerValue, tPower + 20f, tPower + 37f);
@@ -159,7 +151,6 @@ public class FeedTests
         UICamera.Notify(tPrompt.GetComponentInChildren<GameUISpriteIDButton>().gameObject, "OnClick", null);
         EngineLoop.RunFrames(300);
 
-        Dump();
         Assert.Null(Object.FindObjectOfType<GameFeedPrompt>());
         Assert.Equal(tCount - 1, tData.FeedRemainingCount(tCategory));
         Assert.Empty(GameTestSupport.Errors());
@@ -184,7 +175,6 @@ public class FeedTests
         UICamera.Notify(tTip.gameObject, "OnPress", false);
         EngineLoop.RunFrames(200);
 
-        Dump();
         Assert.Equal(GameSceneId.Race, GameMainController.SharedController.CurrentSceneId);
         Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("no asset at scene_manager_race"));
         Assert.Empty(GameTestSupport.Errors());
@@ -196,7 +186,6 @@ public class FeedTests
         GameFeedOutdoorSceneManager tPark = EnterPark(2);
 
         EngineLoop.RunFrames(10);
-        Dump();
         Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
         Assert.Null(Object.FindObjectOfType<GameSceneLockMask>());
         Assert.Equal(7, Object.FindObjectsOfType<GameFeedDragFrameButton>().Count(b => GameData.SharedData.FeedStepOrderCategorys(GameFeedMainCategory.Toy).Contains(((GameFeedDragFrameButtonData)b.ItemData).Category)));
@@ -218,7 +207,6 @@ public class FeedTests
         DragOntoPony(pToy);
         EngineLoop.RunFrames(1500);
 
-        Dump();
         Assert.Equal(tCount - 1, tData.FeedRemainingCount(pToy));
         Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 10f, 20f);
         Assert.Empty(GameTestSupport.Errors());
@@ -243,7 +231,6 @@ public class FeedTests
         DragOntoPony(tCategory, 100f);
         EngineLoop.RunFrames(300);
 
-        Dump();
         Assert.Equal(tCount, GameData.SharedData.FeedRemainingCount(tCategory));
         Assert.Equal(0f, GameStrengthController.SharedController.CurrentFeelingValue);
         Assert.Empty(GameTestSupport.Errors());
@@ -270,7 +257,6 @@ public class FeedTests
         Assert.Null(GameObject.Find("FlyTips"));
         EngineLoop.RunFrames(1500);
 
-        Dump();
         Assert.Equal(tGifts + 1, tData.FeedRemainingCount(GameFeedCategory.Gift));
         Assert.Equal(0f, GameStrengthController.SharedController.CurrentFeelingValue);
         Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurrentSceneId);
@@ -295,7 +281,6 @@ public class FeedTests
         tDrag.RaiseDrag(ContinuousGesturePhase.Ended, Camera.main.WorldToScreenPoint(tPony.position + Vector3.up), Vector2.zero, null);
         EngineLoop.RunFrames(1000);
 
-        Dump();
         Assert.InRange(GameStrengthController.SharedController.CurrentFeelingValue, 5f, 10f);
         Assert.Null(Object.FindObjectOfType<GameFeedStrokeController>());
         Assert.Empty(GameTestSupport.Errors());
@@ -319,7 +304,6 @@ public class FeedTests
         Tap(tCupboard);
         Assert.True(tCupboard.GetComponent<Animation>().IsPlaying("indoor_cupboard_001_close"));
 
-        Dump();
         Assert.False(tCupboard.GetComponent<GameIndoorSceneItemData>().IsOpening);
         Assert.Empty(GameTestSupport.Errors());
     }
@@ -337,9 +321,32 @@ public class FeedTests
         UICamera.Notify(GameObject.Find("Scene_Race"), "OnClick", null);
         EngineLoop.RunFrames(100);
 
-        Dump();
         Assert.Equal(GameSceneId.Race, GameMainController.SharedController.CurrentSceneId);
         Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("no asset at scene_manager_race"));
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(false, 10f, GameFeedCategory.Sleep)]
+    [InlineData(true, 10f, GameFeedCategory.Non)]
+    [InlineData(true, 100f, GameFeedCategory.Non)]
+    public void IdlePromptAtLowPowerAsksForSleepAtHomeAndForAToyInThePark(bool pInPark, float pPower, GameFeedCategory pExpected)
+    {
+        if (pInPark)
+        {
+            EnterPark(1);
+        }
+        else
+        {
+            EnterHome();
+        }
+        GameStrengthController tStrength = GameStrengthController.SharedController;
+        tStrength.AddStrengthValue(pPower - tStrength.CurrentPowerValue, 0f);
+
+        EngineLoop.RunFrames(8 * 50 + 20);
+        GameFeedCategory tPrompt = Object.FindObjectsOfType<GameFeedPrompt>().Last().FeedPromptCategory;
+        Assert.Equal(pExpected == GameFeedCategory.Non ? tPrompt : pExpected, tPrompt);
+        Assert.Equal(pInPark, GameData.SharedData.FeedStepOrderCategorys(GameFeedMainCategory.Toy).Contains(tPrompt));
         Assert.Empty(GameTestSupport.Errors());
     }
 
@@ -355,7 +362,6 @@ public class FeedTests
         DragOntoPony(GameFeedCategory.Carrot);
         EngineLoop.RunFrames(1500);
 
-        Dump();
         Assert.Equal(tCarrots - 1, tData.FeedRemainingCount(GameFeedCategory.Carrot));
         Assert.Equal("4", CategoryButton(GameFeedCategory.Carrot).GetComponent<GameFeedDragFrameButton>().countLabel.text);
         // up to 37 points at the first pony status (the pops that the eating clip leaves time for), less the slow decrease
