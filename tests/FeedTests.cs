@@ -198,6 +198,7 @@ public class FeedTests
     [InlineData(GameFeedCategory.Whistle)]
     [InlineData(GameFeedCategory.Toyball)]
     [InlineData(GameFeedCategory.Radio)]
+    [InlineData(GameFeedCategory.Balloon)]
     public void J41_ParkToyDraggedOntoThePonyTakesOneUseAndRaisesFeeling(GameFeedCategory pToy)
     {
         EnterPark(1);

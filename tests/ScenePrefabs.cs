@@ -183,10 +183,11 @@ public static class ScenePrefabs
         return pPrefab;
     }
 
-    // The pony model's head bones and clips: every animation the feed scenes play on it, two seconds each.
+    // The pony model's head bones, its voice and its clips: every animation the feed scenes play on it, two seconds each.
     public static void FeedPonyClips()
     {
         Transform tPony = GameMainController.SharedController.SceneCharacterTrans;
+        tPony.gameObject.AddComponent<AudioSource>();
         Child(Child(tPony, "Horse001Scull").transform, "Horse001Jaw");
         Animation tAnimation = tPony.GetComponent<Animation>();
         System.Collections.Generic.List<string> tNames = new System.Collections.Generic.List<string> { "idle", "idle_look_around", "idle_swish_tail", "eat_food", "eat_ground", "open_gift", "dress_04", "toscreen" };
@@ -283,6 +284,7 @@ public static class ScenePrefabs
         GameFeedOutdoorSceneManager tManager = Feed<GameFeedOutdoorSceneManager>("scene_manager_feed_outdoor");
         tManager.feedMainCategory = GameFeedMainCategory.Toy;
         tManager.kissFaceObjectPrefab = EffectAsset("kiss_face");
+        tManager.playBallonEffectPrefab = EffectAsset("play_balloon_effect");
         tManager.flyGiftObjectPrefab = EffectAsset("fly_gift");
         tManager.flyCharacterParticleSystemPrefab = EffectAsset("fly_particles");
         tManager.flySpeedLinePrefab = EffectAsset("fly_speed_line");
@@ -300,6 +302,10 @@ public static class ScenePrefabs
         Register("scene_manager_feed_outdoor", tManager);
         FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
                   GameFeedCategory.Toyball, GameFeedCategory.Radio);
+        GameObject tBalloon = Child(((GameObject)Resources.Load(GameData.SharedData.GetInteractionPrefabName(GameFeedCategory.Balloon))).transform, "balloon", "Feed_Balloon");
+        tBalloon.AddComponent<BoxCollider>();
+        tBalloon.AddComponent<AudioSource>();
+        Clips(tBalloon.AddComponent<Animation>(), "balloon_bomb");
         return tManager;
     }
 
