@@ -3,18 +3,20 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The pony's power and feeling, each 0 to 100. One instance lives across the scenes: SharedController
-/// creates it on first use. While a feed scene allows it, power slowly goes down.
+/// creates it on first use. While a feed scene allows it, power goes down by one point every few
+/// seconds, so a full pony stays full (and glowing) for a while.
 /// </summary>
 public class GameStrengthController : MonoBehaviour
 {
     public const float MaxStrengthValue = 100f;
-    public const float AutoReducePowerPerSecond = 0.2f;
+    public const float AutoReducePowerInterval = 5f;
 
     private static GameStrengthController mSharedController = null;
 
     private float mPowerValue = 50f;
     private float mFeelingValue = 0f;
     private bool mAllowAutoReducePower = false;
+    private float mAutoReducePassedTime = 0f;
     private bool mInteractSleepFirstTime = true;
 
     public List<EventDelegate> onPowerChanged = new List<EventDelegate>();
@@ -66,7 +68,11 @@ public class GameStrengthController : MonoBehaviour
 
     public bool AllowAutoReducePower
     {
-        set { mAllowAutoReducePower = value; }
+        set
+        {
+            mAllowAutoReducePower = value;
+            mAutoReducePassedTime = 0f;
+        }
     }
 
     public bool InteractSleepFirstTime
@@ -98,14 +104,15 @@ public class GameStrengthController : MonoBehaviour
         }
     }
 
-    // low power asks for sleep, full power for the race, else a random food of the scene's feeding set
+    // At home (the food set) low power asks for sleep and full power for the race; otherwise, and
+    // always in the park, a random item of the scene's feeding set.
     public GameFeedCategory GetFeedPromptCategory(GameFeedMainCategory pMainCategory)
     {
-        if (mPowerValue < 20f)
+        if ((pMainCategory == GameFeedMainCategory.Fish) && (mPowerValue < 20f))
         {
             return GameFeedCategory.Sleep;
         }
-        if (IsCharacterPowerFull)
+        if ((pMainCategory == GameFeedMainCategory.Fish) && IsCharacterPowerFull)
         {
             return GameFeedCategory.WantToRace;
         }
@@ -131,9 +138,15 @@ public class GameStrengthController : MonoBehaviour
 
     private void Update()
     {
-        if (mAllowAutoReducePower && mPowerValue > 0f)
+        if (!mAllowAutoReducePower)
         {
-            AddStrengthValue(-AutoReducePowerPerSecond * Time.deltaTime, 0f);
+            return;
+        }
+        mAutoReducePassedTime += Time.deltaTime;
+        if (mAutoReducePassedTime >= AutoReducePowerInterval)
+        {
+            mAutoReducePassedTime = 0f;
+            AddStrengthValue(-1f, 0f);
         }
     }
 }
