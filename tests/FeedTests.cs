@@ -6,12 +6,9 @@ public class FeedTests
 {
     private static GameFeedIndoorSceneManager EnterHome(int pGifts = 0)
     {
-        // the plug-in manager's "initialised" flag is static and outlives the manager of an earlier test
-        typeof(GamePluginManager).GetField("mInitialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         GameTestSupport.BootToMain();
         GameData.SharedData.AddFeedGiftCount(pGifts - GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
-        // the startup scene's pony carries its idle player and clips, and its UI root the UI camera the feed scenes take
-        ((TallenorCommon.SceneManagement.ITallenorSceneManagerController)GameMainController.SharedController).SceneUIRootTrans.gameObject.AddComponent<Camera>().orthographic = true;
+        // the startup scene's pony carries its idle player and clips
         GameMainController.SharedController.SceneCharacterTrans.gameObject.AddComponent<TallenorCommon.GlobalCommon.TallenorRoleIdleAnimationPlayer>();
         ScenePrefabs.FeedPonyClips();
         ScenePrefabs.FeedIndoor();
@@ -77,7 +74,7 @@ public class FeedTests
         EnterHome();
         GameData tData = GameData.SharedData;
         tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
-        ScenePrefabs.FeedMiniStore();
+        ScenePrefabs.LockMaskAndMiniStore();
         float tPower = GameStrengthController.SharedController.CurrentPowerValue;
 
         DragOntoPony(GameFeedCategory.Carrot);
@@ -160,7 +157,6 @@ public class FeedTests
     public void J36_LowPowerPromptsSleepAndFullPowerOffersTheRace()
     {
         EnterHome();
-        ScenePrefabs.FeedPowerLessTip();
         GameStrengthController tStrength = GameStrengthController.SharedController;
 
         tStrength.AddStrengthValue(-100f, 0f);

@@ -816,36 +816,6 @@ public static class ScenePrefabs
         }
     }
 
-    // The mini store popup (common_mini_store) with its buy and close buttons.
-    public static GameMiniStoreManager FeedMiniStore()
-    {
-        GameObject tStore = new GameObject("common_mini_store");
-        tStore.SetActive(false);
-        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Preview_Buy);
-        Button<GameUISpriteIDButton>(tStore.transform, GameButtonId.Store_Close);
-        GameMiniStoreManager tManager = tStore.AddComponent<GameMiniStoreManager>();
-        Asset(tStore);
-        return tManager;
-    }
-
-    // The "power is full / low" tip (PonyPwerLessTip): a go button and its close button.
-    public static GamePowerLessTipController FeedPowerLessTip()
-    {
-        GameObject tTip = new GameObject("PonyPwerLessTip");
-        tTip.SetActive(false);
-        GameObject tGo = Child(tTip.transform, "Go");
-        tGo.AddComponent<BoxCollider>();
-        GamePowerLessTipController tController = tGo.AddComponent<GamePowerLessTipController>();
-        tController.targetParentObj = tTip;
-        tController.targetBrotherBotton = Child(tTip.transform, "Close");
-        tController.targetBrotherBotton.AddComponent<BoxCollider>();
-        tController.targetTipTexture = Child(tTip.transform, "Picture").AddComponent<UITexture>();
-        tController.targetTipLabel = Child(tTip.transform, "Tip").AddComponent<UILabel>();
-        tController.targetButtonLabel = Child(tGo.transform, "Label").AddComponent<UILabel>();
-        Asset(tTip);
-        return tController;
-    }
-
     // The home: scene_manager_feed_indoor with its gift effects, the level's objects and the foods.
     public static GameFeedIndoorSceneManager FeedIndoor()
     {
