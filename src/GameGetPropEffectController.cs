@@ -8,7 +8,6 @@ public class GameGetPropEffectController : MonoBehaviour
 {
 	public void PlayEffct(bool pPlay)
 	{
-		gameObject.SetActive(true);
 		foreach (ParticleSystem tParticle in GetComponentsInChildren<ParticleSystem>())
 		{
 			if (pPlay)
