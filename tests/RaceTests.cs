@@ -159,4 +159,124 @@ public class RaceTests
         Assert.Equal(pSlowed, UnityEngine.Debug.Logs.Any(l => l.Contains("collide vine")));
         Assert.False(Shield().activeSelf);
     }
+
+    [Theory]
+    [InlineData(50, false, 2)]
+    [InlineData(24, false, 0)]
+    [InlineData(50, true, 0)]
+    public void J50_TheFinishLineEndsTheRaceAndAWinGivesAGiftPerTwentyFiveStars(int pCoins, bool pLose, int pGifts)
+    {
+        EnterRace();
+        int tGifts = GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift);
+        foreach (GameObject tCoin in TrackObjects(GameObstacleType.Coin).Take(pCoins))
+        {
+            RunInto(tCoin);
+        }
+        for (int i = 0; i < (pLose ? 3 : 0); i++)
+        {
+            RunInto(TrackObjects(GameObstacleType.BottomVine)[i]);
+            EngineLoop.RunFrames(110);
+        }
+        EngineLoop.RunFrames(200);
+        RunInto(GameObject.Find("EndLineParent").GetComponentInChildren<GameRaceObstacleData>().gameObject);
+        for (int i = 0; i < 2000 && GameObject.Find("UI - Sprite Button - Next") == null; i++)
+        {
+            EngineLoop.RunFrame();
+        }
+        EngineLoop.RunFrames(100);
+
+        Assert.Equal(pGifts, GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift) - tGifts);
+        Assert.Equal(pGifts.ToString(), GameObject.Find("Label - TotalGold").GetComponent<UILabel>().text);
+        Assert.Equal(pCoins.ToString(), GameObject.Find("Label - TotalScore").GetComponent<UILabel>().text);
+        Assert.Equal(pLose ? "txt_race_lose" : "txt_race_win", GameObject.Find("Sprite - FinalRank").GetComponent<UISprite>().spriteName);
+        Click("UI - Sprite Button - Next");
+        Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J51_FirstRaceShowsTheTipsOnceAndRemembersIt()
+    {
+        EnterRace(false);
+        Assert.NotNull(GameObject.Find("TeachTipParent(Clone)"));
+        GameAIPlayerController tRival = Object.FindObjectOfType<GameAIPlayerController>();
+        float tRivalZ = tRival.transform.position.z;
+
+        RunInto(GameObject.Find("TipLeft"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(GameObject.Find("LeftTip"));
+        Swipe(new Vector2(440f, 360f), 2);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(GameObject.Find("LeftTip"));
+        EngineLoop.RunFrames(40);
+        Assert.Equal(-2.2f, Pony().transform.parent.localPosition.x, 1);
+        Assert.Equal(tRivalZ, tRival.transform.position.z);
+        Assert.False(PlayerPrefs.HasKey("HaveEnteredRace"));
+
+        RunInto(GameObject.Find("TipGetStar"));
+        EngineLoop.RunFrames(5);
+        UICamera.Notify(GameObject.Find("BottomTipShield"), "OnClick", null);
+        EngineLoop.RunFrames(40);
+        Assert.True(PlayerPrefs.HasKey("HaveEnteredRace"));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(tRival.transform.position.z < tRivalZ - 10f);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J52_PauseAndContinueWithACountdownAndPauseWhenTheAppReturns()
+    {
+        EnterRace();
+        Click(GameButtonId.Race_Pause.ToString());
+        Assert.NotNull(GameObject.Find("SystemUI"));
+        Assert.Equal(0f, Time.timeScale);
+        EngineLoop.RunFrames(30);
+        Click(GameButtonId.Race_Continue.ToString());
+        EngineLoop.RunFrames(30);
+        Assert.Null(GameObject.Find("SystemUI"));
+        Assert.Equal(0f, Time.timeScale);
+        EngineLoop.RunFrames(130);
+        Assert.Equal(1f, Time.timeScale);
+
+        EngineLoop.SendApplicationPause(false);
+        Assert.NotNull(GameObject.Find("SystemUI"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Theory]
+    [InlineData(GameButtonId.Race_Back, true)]
+    [InlineData(GameButtonId.Common_Back, false)]
+    [InlineData(GameButtonId.Race_Restart, true)]
+    public void J52_BackGoesToTheMapAndRestartEntersTheRaceAgain(GameButtonId pButton, bool pFromPause)
+    {
+        GameRaceSceneManager tRace = EnterRace();
+        if (pFromPause)
+        {
+            Click(GameButtonId.Race_Pause.ToString());
+            EngineLoop.RunFrames(30);
+        }
+        int tLevels = Application.LoadedLevels.Count;
+        Click(pButton.ToString());
+
+        if (pButton != GameButtonId.Race_Restart)
+        {
+            Assert.NotNull(GameTestSupport.RunUntilScene<GameMainSceneManager>());
+        }
+        else
+        {
+            for (int i = 0; i < 1500 && Application.LoadedLevels.Skip(tLevels).Count(l => l == "Race") == 0; i++)
+            {
+                EngineLoop.RunFrame();
+            }
+            ScenePrefabs.RaceLevel();
+            GameRaceSceneManager tNewRace = GameTestSupport.RunUntilScene<GameRaceSceneManager>();
+            Assert.True(tRace == null);
+            Assert.NotNull(tNewRace);
+            EngineLoop.RunFrames(300);
+            Assert.NotNull(GameObject.Find("Label - Rank"));
+        }
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }
