@@ -24,20 +24,16 @@ public class GameRaceSpeedLineController : MonoBehaviour
 
 	public void SetCurUseColor(int pIndex)
 	{
-		Renderer tRenderer = GetComponent<Renderer>();
-		if (tRenderer != null && pIndex >= 0 && pIndex < useColors.Length)
-		{
-			tRenderer.material.color = useColors[pIndex];
-		}
+		GetComponent<Renderer>().material.color = useColors[pIndex];
 	}
 
 	void Update()
 	{
-		Renderer tRenderer = GetComponent<Renderer>();
-		if (!mShouldChangeUV || tRenderer == null)
+		if (!mShouldChangeUV)
 		{
 			return;
 		}
+		Renderer tRenderer = GetComponent<Renderer>();
 		Vector2 tTextureOffset = tRenderer.material.mainTextureOffset;
 		float tOffsetY = tTextureOffset.y - Time.deltaTime * uvChangeSpeed;
 		if (tOffsetY < 0)
