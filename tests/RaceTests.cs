@@ -82,16 +82,10 @@ public class RaceTests
     }
 
     [Fact]
-    public void J49_SwipesChangeLaneAndJumpAndFasterSprints()
+    public void J49_SwipesChangeLaneAndJump()
     {
         EnterRace();
         Transform tLane = Pony().transform.parent;
-        Click(GameButtonId.Race_Faster.ToString());
-        EngineLoop.RunFrames(5);
-        GameRaceSpeedLineController tSprintLine = GameObject.FindWithTag("SpeedLineSmall").GetComponent<GameRaceSpeedLineController>();
-        Assert.NotEqual(0f, tSprintLine.GetComponent<Renderer>().material.mainTextureOffset.y);
-        Assert.Equal(tSprintLine.useColors[0], tSprintLine.GetComponent<Renderer>().material.color);
-
         Swipe(new Vector2(840f, 360f));
         EngineLoop.RunFrames(40);
         Assert.Equal(2.2f, tLane.localPosition.x, 1);
@@ -106,6 +100,36 @@ public class RaceTests
         EngineLoop.RunFrames(30);
         Assert.Equal(-0.7f, Pony().transform.localPosition.y, 1);
         Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // Faster sprints (sprint colour) only in the short window after the start; later it only speeds up.
+    [Theory]
+    [InlineData(0, 0)]
+    [InlineData(60, 1)]
+    public void J49_FasterSprintsOnlyRightAfterTheStart(int pWaitFrames, int pColor)
+    {
+        EnterRace();
+        EngineLoop.RunFrames(pWaitFrames);
+        Click(GameButtonId.Race_Faster.ToString());
+        EngineLoop.RunFrames(5);
+        GameRaceSpeedLineController tSprintLine = GameObject.FindWithTag("SpeedLineSmall").GetComponent<GameRaceSpeedLineController>();
+        Assert.NotEqual(0f, tSprintLine.GetComponent<Renderer>().material.mainTextureOffset.y);
+        Assert.Equal(tSprintLine.useColors[pColor], tSprintLine.GetComponent<Renderer>().material.color);
+    }
+
+    // A rival's look-ahead collider meeting a vine makes the rival jump a low one, crouch under a high one.
+    [Theory]
+    [InlineData(GameObstacleType.BottomVine)]
+    [InlineData(GameObstacleType.MiddleVine)]
+    public void J49_ARivalJumpsALowVineAndCrouchesUnderAHighOne(GameObstacleType pType)
+    {
+        EnterRace();
+        GameAIPlayerController tRival = Object.FindObjectOfType<GameAIPlayerController>();
+        RunInto(TrackObjects(pType)[0], tRival.transform.parent.GetComponent<Collider>());
+        EngineLoop.RunFrames(10);
+
+        Assert.Equal(pType == GameObstacleType.BottomVine, tRival.transform.localPosition.y > 0f);
+        Assert.Equal(pType == GameObstacleType.MiddleVine, tRival.GetComponent<Animation>().IsPlaying("race_crouch"));
     }
 
     [Fact]
@@ -205,6 +229,8 @@ public class RaceTests
         RunInto(GameObject.Find("TipLeft"));
         Assert.Equal(0f, Time.timeScale);
         Assert.NotNull(GameObject.Find("LeftTip"));
+        Swipe(new Vector2(840f, 360f), 2);
+        Assert.Equal(0f, Time.timeScale);
         Swipe(new Vector2(440f, 360f), 2);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(GameObject.Find("LeftTip"));

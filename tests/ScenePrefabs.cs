@@ -118,7 +118,7 @@ public static class ScenePrefabs
     {
         foreach (string tClip in new string[] { "idle", "fly_glide", "race_run", "race_jump", "race_crouch", "race_win", "race_lose", "race_collide", "dress_01", "dress_04" })
         {
-            pAnimation.AddClip(new AnimationClip(), tClip);
+            pAnimation.AddClip(new AnimationClip { length = 1f }, tClip);
         }
     }
 
@@ -245,6 +245,7 @@ public static class ScenePrefabs
         {
             RaceTrackObject(tPropGroup.transform, "level_prop_" + tProps[i], tProps[i]).transform.position = new Vector3(0f, 0f, -300f - 100f * i);
         }
+        RaceTrackObject(GameObject.FindWithTag("ObstacleGroup").transform, "level_high_vine", GameObstacleType.MiddleVine).transform.position = new Vector3(2.2f, 0f, -800f);
         GameObject tEndLine = Child(tLevel, "EndLineParent");
         RaceTrackObject(tEndLine.transform, "end_line", GameObstacleType.None).GetComponent<GameRaceObstacleData>().interactionType = GameInteractionType.EndLine;
         GameObject tCameraPath = Child(tLevel, "camera_race_intro");
