@@ -34,6 +34,15 @@ public class RaceTests
         pTrackObject.SendMessage("OnTriggerEnter", pCollider ?? Pony().GetComponent<Collider>());
     }
 
+    private static void RunUntilPaused()
+    {
+        for (int i = 0; i < 600 && Time.timeScale != 0f; i++)
+        {
+            EngineLoop.RunFrame();
+        }
+        Assert.Equal(0f, Time.timeScale);
+    }
+
     private static GameObject[] TrackObjects(GameObstacleType pType)
     {
         return Object.FindObjectsOfType<GameSceneContentInteractionDatas>().Where(d => d.obstacleType == pType).Select(d => d.gameObject).ToArray();
@@ -85,6 +94,7 @@ public class RaceTests
     public void J49_SwipesChangeLaneAndJump()
     {
         EnterRace();
+        EngineLoop.RunFrames(120); // the pony pulls ahead of the rivals in the lanes beside it
         Transform tLane = Pony().transform.parent;
         Swipe(new Vector2(840f, 360f));
         EngineLoop.RunFrames(40);
@@ -202,7 +212,7 @@ public class RaceTests
             EngineLoop.RunFrames(110);
         }
         EngineLoop.RunFrames(200);
-        RunInto(GameObject.Find("EndLineParent").GetComponentInChildren<GameRaceObstacleData>().gameObject);
+        GameObject.Find("EndLineParent").transform.position = Pony().transform.position + new Vector3(0f, 0f, -2f); // the finish line just ahead
         for (int i = 0; i < 2000 && GameObject.Find("UI - Sprite Button - Next") == null; i++)
         {
             EngineLoop.RunFrame();
@@ -226,8 +236,7 @@ public class RaceTests
         GameAIPlayerController tRival = Object.FindObjectOfType<GameAIPlayerController>();
         float tRivalZ = tRival.transform.position.z;
 
-        RunInto(GameObject.Find("TipLeft"));
-        Assert.Equal(0f, Time.timeScale);
+        RunUntilPaused(); // the pony runs into the left tip
         Assert.NotNull(GameObject.Find("LeftTip"));
         Swipe(new Vector2(840f, 360f), 2);
         Assert.Equal(0f, Time.timeScale);
@@ -239,7 +248,7 @@ public class RaceTests
         Assert.Equal(tRivalZ, tRival.transform.position.z);
         Assert.False(PlayerPrefs.HasKey("HaveEnteredRace"));
 
-        RunInto(GameObject.Find("TipGetStar"));
+        RunUntilPaused(); // then into the star tip
         EngineLoop.RunFrames(5);
         UICamera.Notify(GameObject.Find("BottomTipShield"), "OnClick", null);
         EngineLoop.RunFrames(40);

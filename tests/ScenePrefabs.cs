@@ -541,9 +541,14 @@ public static class ScenePrefabs
             {
                 Child(Child(d.transform, tName).transform, "Arrow").AddComponent<TweenPosition>();
             }
-            foreach (GameObstacleType tTip in new GameObstacleType[] { GameObstacleType.TipLeft, GameObstacleType.TipRight, GameObstacleType.TipUp, GameObstacleType.TipGetStar })
+            // the tips lie across the track ahead of the start: left first, the star next, right and up far on
+            GameObstacleType[] tTips = { GameObstacleType.TipLeft, GameObstacleType.TipGetStar, GameObstacleType.TipRight, GameObstacleType.TipUp };
+            float[] tTipZ = { -30f, -150f, -2000f, -2100f };
+            for (int i = 0; i < 4; i++)
             {
-                RaceTrackObject(d.transform, tTip.ToString(), tTip);
+                GameObject tTip = RaceTrackObject(d.transform, tTips[i].ToString(), tTips[i]);
+                tTip.transform.localPosition = new Vector3(0f, 0f, tTipZ[i]);
+                tTip.GetComponent<BoxCollider>().size = new Vector3(10f, 2f, 1f);
             }
         });
         Register("scene_manager_race", tManager);
@@ -598,7 +603,10 @@ public static class ScenePrefabs
         }
         RaceTrackObject(GameObject.FindWithTag("ObstacleGroup").transform, "level_high_vine", GameObstacleType.MiddleVine).transform.position = new Vector3(2.2f, 0f, -800f);
         GameObject tEndLine = Child(tLevel, "EndLineParent");
-        RaceTrackObject(tEndLine.transform, "end_line", GameObstacleType.None).GetComponent<GameRaceObstacleData>().interactionType = GameInteractionType.EndLine;
+        GameObject tEndLineTrigger = RaceTrackObject(tEndLine.transform, "end_line", GameObstacleType.None);
+        tEndLineTrigger.GetComponent<GameRaceObstacleData>().interactionType = GameInteractionType.EndLine;
+        tEndLineTrigger.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 4f);
+        tEndLine.transform.position = tTrack.mPathPoints[6];
         GameObject tCameraPath = Child(tLevel, "camera_race_intro");
         tCameraPath.AddComponent<Animation>();
         Child(tCameraPath.transform, "camera_move_focus_001");
