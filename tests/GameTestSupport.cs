@@ -31,8 +31,19 @@ public static class GameTestSupport
     {
         NewRun();
         GameMainController tController = StartupScene.Build();
+        RestartGameGlobalDefs();
         EngineLoop.RunFrames(pFrames);
         return tController;
+    }
+
+    // GameGlobalDefs caches the pony of the first run in its static constructor: a new run of the game starts it again.
+    private static void RestartGameGlobalDefs()
+    {
+        foreach (FieldInfo tField in typeof(GameGlobalDefs).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("mCharacter")))
+        {
+            tField.SetValue(null, null);
+        }
+        typeof(GameGlobalDefs).TypeInitializer.Invoke(null, null);
     }
 
     // Boots to the cover page (scene_manager_main from ScenePrefabs.Main) and runs until it plays.
@@ -41,6 +52,7 @@ public static class GameTestSupport
         NewRun();
         ScenePrefabs.Main();
         StartupScene.Build();
+        RestartGameGlobalDefs();
         EngineLoop.RunFrames(60);
         return UnityEngine.Object.FindObjectOfType<GameMainSceneManager>();
     }
