@@ -8,8 +8,7 @@ public class FeedTests
     {
         GameTestSupport.BootToMain();
         GameData.SharedData.AddFeedGiftCount(pGifts - GameData.SharedData.FeedRemainingCount(GameFeedCategory.Gift));
-        // the startup scene's pony carries its idle player and clips
-        GameMainController.SharedController.SceneCharacterTrans.gameObject.AddComponent<TallenorCommon.GlobalCommon.TallenorRoleIdleAnimationPlayer>();
+        // the pony's idle player comes from GameGlobalDefs at boot; the startup scene's pony carries its clips
         ScenePrefabs.FeedPonyClips();
         ScenePrefabs.FeedIndoor();
         return GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);

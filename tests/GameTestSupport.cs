@@ -32,18 +32,21 @@ public static class GameTestSupport
         NewRun();
         GameMainController tController = StartupScene.Build();
         RestartGameGlobalDefs();
-        EngineLoop.RunFrames(pFrames);
+        EngineLoop.RunFrames(pFrames - 1);
         return tController;
     }
 
-    // GameGlobalDefs caches the pony of the first run in its static constructor: a new run of the game starts it again.
-    private static void RestartGameGlobalDefs()
+    // GameGlobalDefs caches the pony of the first run in its static constructor: a new run of the game starts it again,
+    // after the first frame, where the main controller's Start finds the pony.
+    private static unsafe void RestartGameGlobalDefs()
     {
+        EngineLoop.RunFrame();
         foreach (FieldInfo tField in typeof(GameGlobalDefs).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("mCharacter")))
         {
             tField.SetValue(null, null);
         }
-        typeof(GameGlobalDefs).TypeInitializer.Invoke(null, null);
+        // the runtime runs a type initializer once per process (Invoke does nothing more): its code is called directly
+        ((delegate*<void>)typeof(GameGlobalDefs).TypeInitializer.MethodHandle.GetFunctionPointer())();
     }
 
     // Boots to the cover page (scene_manager_main from ScenePrefabs.Main) and runs until it plays.
@@ -53,7 +56,7 @@ public static class GameTestSupport
         ScenePrefabs.Main();
         StartupScene.Build();
         RestartGameGlobalDefs();
-        EngineLoop.RunFrames(60);
+        EngineLoop.RunFrames(59);
         return UnityEngine.Object.FindObjectOfType<GameMainSceneManager>();
     }
 
