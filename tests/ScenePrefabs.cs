@@ -770,8 +770,7 @@ public static class ScenePrefabs
     // an Inspector prefab: an asset that scenes instantiate
     public static GameObject Asset(GameObject pPrefab)
     {
-        Resources.Register(pPrefab.name, pPrefab);
-        pPrefab.SetActive(true);
+        Register(pPrefab.name, pPrefab.transform);
         return pPrefab;
     }
 
@@ -817,6 +816,20 @@ public static class ScenePrefabs
         }
     }
 
+    // The "you got a gift" UI effect (GameFeedGiftEffect) with its icon, number and backgrounds.
+    private static GameObject GiftEffect(string pName, bool pAutoDisappear)
+    {
+        GameObject tGift = Prefab(pName);
+        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
+        tGiftEffect.giftIconTrans = Child(tGift.transform, "Icon").AddComponent<UITexture>().transform;
+        tGiftEffect.giftNumberTrans = Child(tGift.transform, "Number").AddComponent<UISprite>().transform;
+        tGiftEffect.background1Trans = Child(tGift.transform, "Background1").transform;
+        tGiftEffect.background2Trans = Child(tGift.transform, "Background2").transform;
+        tGiftEffect.mGrayBgObj = Child(tGift.transform, "GrayBackground");
+        tGiftEffect.autoDisappear = pAutoDisappear;
+        return Asset(tGift);
+    }
+
     // The home: scene_manager_feed_indoor with its gift effects, the level's objects and the foods.
     public static GameFeedIndoorSceneManager FeedIndoor()
     {
@@ -824,15 +837,7 @@ public static class ScenePrefabs
         GameObject tOpenGift = new GameObject("open_gift_effect");
         tOpenGift.SetActive(false);
         tManager.openGiftEffectPrefab = Asset(tOpenGift);
-        GameObject tGift = new GameObject("ui_gift_effect");
-        tGift.SetActive(false);
-        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
-        tGiftEffect.giftIconTrans = Child(tGift.transform, "Icon").AddComponent<UITexture>().transform;
-        tGiftEffect.giftNumberTrans = Child(tGift.transform, "Number").AddComponent<UISprite>().transform;
-        tGiftEffect.background1Trans = Child(tGift.transform, "Background1").transform;
-        tGiftEffect.background2Trans = Child(tGift.transform, "Background2").transform;
-        tGiftEffect.mGrayBgObj = Child(tGift.transform, "GrayBackground");
-        tManager.uiGiftEffectPrefab = Asset(tGift);
+        tManager.uiGiftEffectPrefab = GiftEffect("ui_gift_effect", false);
         Register("scene_manager_feed_indoor", tManager);
         FeedIndoorLevel();
         FeedItems(GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Grass, GameFeedCategory.Icecream,
@@ -851,16 +856,7 @@ public static class ScenePrefabs
         tManager.flyCharacterParticleSystemPrefab = EffectAsset("fly_particles");
         tManager.flySpeedLinePrefab = EffectAsset("fly_speed_line");
         tManager.flySpeedLinePrefab.AddComponent<GameRaceSpeedLineController>();
-        GameObject tGift = new GameObject("ui_fly_gift_effect");
-        tGift.SetActive(false);
-        GameFeedGiftEffect tGiftEffect = tGift.AddComponent<GameFeedGiftEffect>();
-        tGiftEffect.giftIconTrans = Child(tGift.transform, "Icon").AddComponent<UITexture>().transform;
-        tGiftEffect.giftNumberTrans = Child(tGift.transform, "Number").AddComponent<UISprite>().transform;
-        tGiftEffect.background1Trans = Child(tGift.transform, "Background1").transform;
-        tGiftEffect.background2Trans = Child(tGift.transform, "Background2").transform;
-        tGiftEffect.mGrayBgObj = Child(tGift.transform, "GrayBackground");
-        tGiftEffect.autoDisappear = true;
-        tManager.uiGiftEffectPrefab = Asset(tGift);
+        tManager.uiGiftEffectPrefab = GiftEffect("ui_fly_gift_effect", true);
         Register("scene_manager_feed_outdoor", tManager);
         FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
                   GameFeedCategory.Toyball, GameFeedCategory.Radio);
@@ -940,12 +936,9 @@ public static class ScenePrefabs
     // An inactive prefab registered under pName; returns it active (as an asset).
     private static GameObject Asset(string pName, System.Action<GameObject> pFill)
     {
-        GameObject tObject = new GameObject(pName);
-        tObject.SetActive(false);
+        GameObject tObject = Prefab(pName);
         pFill(tObject);
-        Resources.Register(pName, tObject);
-        tObject.SetActive(true);
-        return tObject;
+        return Asset(tObject);
     }
 
     private static void RaceClips(Animation pAnimation)
