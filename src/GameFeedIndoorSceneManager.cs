@@ -289,6 +289,7 @@ public class GameFeedIndoorSceneManager : GameFeedSceneManagerBase
 	protected override void PlayStart()
 	{
 		base.PlayStart();
+		mGameMainController.GesturePromptResetIcons(SceneId, TallenorGestureType.Drag);
 		
 		StartCoroutine(CheckShowGift());
 	}

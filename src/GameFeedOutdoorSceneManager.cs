@@ -86,6 +86,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 	protected override void PlayStart ()
 	{
 		base.PlayStart ();
+		mGameMainController.GesturePromptResetIcons(SceneId, TallenorGestureType.Drag, TallenorGestureType.Pinch);
 		mData.InvitationAddRemainingTimes(-1);
 	}
 	

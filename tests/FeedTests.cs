@@ -283,6 +283,28 @@ public class FeedTests
     }
 
     [Fact]
+    public void GestureHintsShowInEachFeedSceneUntilUsedThere()
+    {
+        EnterHome();
+        Transform tPanel = Object.FindObjectOfType<GameGesturePanel>().transform;
+        GameObject tDragIcon = tPanel.Find("Drag Icon").gameObject;
+        Assert.True(tDragIcon.activeSelf);
+
+        Controller.GestureDragRecognizer.RaiseDrag(ContinuousGesturePhase.Started, new Vector2(50f, 50f), Vector2.zero, null);
+        Controller.GestureDragRecognizer.RaiseDrag(ContinuousGesturePhase.Ended, new Vector2(50f, 50f), Vector2.zero, null);
+        Assert.False(tDragIcon.activeSelf);
+
+        // the park keeps its own hints; back home the used one stays hidden
+        GameData.SharedData.InvitationAddRemainingTimes(1);
+        ScenePrefabs.FeedOutdoor();
+        SwitchFeedScene<GameFeedOutdoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedOutdoorLevel);
+        Assert.True(tDragIcon.activeSelf && tPanel.Find("Pinch Icon").gameObject.activeSelf);
+        Assert.NotNull(SwitchFeedScene<GameFeedIndoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedIndoorLevel));
+        Assert.False(tDragIcon.activeSelf);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J38_TapsWalkThePonyAndOpenAndCloseFurniture()
     {
         EnterHome();

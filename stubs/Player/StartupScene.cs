@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's startup scene: builds the objects that GameMainController looks up.
 using UnityEngine;
+using TallenorCommon.SceneManagement;
 
 public static class StartupScene
 {
@@ -15,7 +16,9 @@ public static class StartupScene
         tUICamera.AddComponent<Camera>().orthographic = true;
         tUICamera.GetComponent<Camera>().orthographicSize = 1f;
         tUICamera.AddComponent<UICamera>();
-        NewObject("Gesture Panel", "UIPanel_GestureIcon", tUIRoot).AddComponent<GameGesturePanel>();
+        GameGesturePanel tGesturePanel = NewObject("Gesture Panel", "UIPanel_GestureIcon", tUIRoot).AddComponent<GameGesturePanel>();
+        tGesturePanel.gestureTypes = new TallenorGestureType[] { TallenorGestureType.Drag, TallenorGestureType.Pinch };
+        tGesturePanel.gestureIconTranses = new Transform[] { NewObject("Drag Icon", null, tGesturePanel.transform).transform, NewObject("Pinch Icon", null, tGesturePanel.transform).transform };
         tUIRoot.position = new Vector3(0f, 1000f, 0f);
         tUIRoot.localScale = Vector3.one * (2f / 720f);
 
