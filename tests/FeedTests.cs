@@ -71,6 +71,7 @@ public class FeedTests
     public void J31_ItemWithNoUsesLeftOffersTheMiniStoreAndIsRefused()
     {
         EnterHome();
+        TabTale.Plugins.PSDK.PSDKMgr.HasAds = false;
         GameData tData = GameData.SharedData;
         tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
         ScenePrefabs.LockMaskAndMiniStore();
@@ -92,6 +93,32 @@ public class FeedTests
         Assert.Equal(0, tData.FeedRemainingCount(GameFeedCategory.Carrot));
         Assert.Null(GameObject.FindWithTag("FeedIndoor_Food"));
         Assert.True(GameStrengthController.SharedController.CurrentPowerValue <= tPower);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
+    public void J31_ItemWithNoUsesLeftGetsTwoMoreAtHomeThroughTheRewardedVideo()
+    {
+        GameTestSupport.BootToMain();
+        GameData tData = GameData.SharedData;
+        tData.AddFeedGiftCount(-tData.FeedRemainingCount(GameFeedCategory.Gift));
+        tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        ScenePrefabs.FeedPonyClips();
+        ScenePrefabs.FeedIndoor();
+        GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
+        GameFeedDragFrameButton tButton = CategoryButton(GameFeedCategory.Carrot).GetComponent<GameFeedDragFrameButton>();
+        Assert.True(tButton.getFreeObject.activeSelf);
+
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(10);
+
+        Assert.Contains("[Log] PSDK: ShowAd", UnityEngine.Debug.Logs);
+        Assert.Equal(2, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        Assert.Equal("2", tButton.countLabel.text);
+        Assert.True(GameMainController.SharedController.MusicIsOn);
+        EngineLoop.SendApplicationPause(true);
+        tData.Init();
+        Assert.Equal(2, tData.FeedRemainingCount(GameFeedCategory.Carrot));
         Assert.Empty(GameTestSupport.Errors());
     }
 

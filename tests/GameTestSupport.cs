@@ -24,6 +24,8 @@ public static class GameTestSupport
         {
             tField.SetValue(null, null);
         }
+        // a new run of the game has ads; the tests of the no-ad branches turn them off
+        TabTale.Plugins.PSDK.PSDKMgr.HasAds = true;
     }
 
     // Boots the game from the startup scene and runs the given frames.

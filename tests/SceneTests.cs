@@ -126,7 +126,7 @@ public class SceneTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void J4_TheSwitchAsksForAnInterstitialUnlessAdsAreRemoved(bool pAdsRemoved)
+    public void J4_TheSwitchPlaysAnInterstitialUnlessAdsAreRemovedAndTheNewScenePlaysAfterIt(bool pAdsRemoved)
     {
         GameTestSupport.BootToMain();
         if (pAdsRemoved)
@@ -136,9 +136,13 @@ public class SceneTests
         ScenePrefabs.SwitchStore();
 
         GameStoreSceneManager tStore = GameTestSupport.EnterScene<GameStoreSceneManager>(GameSceneId.Store);
+        EngineLoop.RunFrames(2);
 
         Assert.Equal(pAdsRemoved, GameData.SharedData.AdsIsRemoved);
         Assert.Equal(!pAdsRemoved, UnityEngine.Debug.Logs.Contains("[Log] PSDK: ReportLocation sceneTransitions"));
+        // the interstitial's wait ends when it closes, before the store's play starts
+        int tClosed = UnityEngine.Debug.Logs.IndexOf("[Log] ShowInteri->3");
+        Assert.InRange(tClosed, pAdsRemoved ? -1 : 0, UnityEngine.Debug.Logs.IndexOf("[Log] PSDK analytics: LogEvent store_duration_unlocked timed"));
         Assert.NotNull(tStore);
         Assert.Empty(GameTestSupport.Errors());
     }
@@ -276,7 +280,10 @@ public class SceneTests
     [Fact]
     public void J11_SessionStartAdIsGivenUpWhenNoneIsReady()
     {
-        GameTestSupport.Boot(560);
+        GameTestSupport.NewRun();
+        PSDKMgr.HasAds = false;
+        StartupScene.Build();
+        EngineLoop.RunFrames(560);
 
         Assert.Contains(UnityEngine.Debug.Logs, l => l.Contains("SessionStart pLocation sessionStart") && l.Contains("not ready"));
         Assert.DoesNotContain("[Log] PSDK: ReportLocation sessionStart", UnityEngine.Debug.Logs);
@@ -285,9 +292,28 @@ public class SceneTests
     }
 
     [Fact]
+    public void J11_SessionStartAdHoldsTheUIUntilItClosesThenMoreAppsShowsTheShelf()
+    {
+        GameTestSupport.NewRun();
+        StartupScene.Build();
+        GameObject tMoreApps = ScenePrefabs.Child(ScenePrefabs.Child(null, "AppShelf", "MoreApps_AppShelf").transform, "Texture_MoreApp");
+        EngineLoop.RunFrame();
+
+        UICamera.Notify(tMoreApps, "OnClick", null);
+        Assert.Contains("[Log] PSDK: Show sessionStart", UnityEngine.Debug.Logs);
+        Assert.DoesNotContain("[Log] PSDK: ReportLocation moreApps", UnityEngine.Debug.Logs);
+
+        EngineLoop.RunFrame();
+        UICamera.Notify(tMoreApps, "OnClick", null);
+        Assert.Contains("[Log] PSDK: Show moreApps", UnityEngine.Debug.Logs);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J12_MoreAppsButtonCountsTheClickAndShowsNoShelfWithoutAnAd()
     {
         GameTestSupport.NewRun();
+        PSDKMgr.HasAds = false;
         PSDKMgr.AnalyticsLog.Clear();
         ScenePrefabs.Main();
         StartupScene.Build();

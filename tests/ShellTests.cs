@@ -39,4 +39,16 @@ public class ShellTests
         Assert.Equal(tSavedInvitations, tData.InvitationRemainingTimes);
         Assert.Equal(tSavedCarrots, tData.FeedRemainingCount(GameFeedCategory.Carrot));
     }
+
+    [Fact]
+    public void J11_AResumeAfterAPauseTellsTheAdsSdkTheAppIsReady()
+    {
+        GameTestSupport.Boot();
+        EngineLoop.SendApplicationPause(true);
+        Assert.DoesNotContain("[Log] PSDK: AppIsReady", UnityEngine.Debug.Logs);
+
+        EngineLoop.SendApplicationPause(false);
+
+        Assert.Contains("[Log] PSDK: AppIsReady", UnityEngine.Debug.Logs);
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's event parts (Unity plug-in): EventDelegate lists, UIEventListener and UICamera; touches come from callers through UICamera.Notify, no raycast is made.
+// Stand-in for NGUI's event parts (Unity plug-in): EventDelegate lists, UIEventListener and UICamera; touches come from callers through UICamera.Notify, no raycast is made; none arrives while the NGUI cameras take no input.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -148,12 +148,26 @@ public class UICamera : MonoBehaviour
         return hoveredObject != null;
     }
 
-    // Sends the NGUI event pFuncName ("OnClick", "OnPress", "OnDrag"...) with pObj to pGo.
+    // Sends the NGUI event pFuncName ("OnClick", "OnPress", "OnDrag"...) with pObj to pGo; sends nothing while the
+    // scene's NGUI cameras take no input (all disabled, or touch and mouse both off).
     public static void Notify(GameObject pGo, string pFuncName, object pObj)
     {
-        if (pGo != null && pGo.activeInHierarchy)
+        if (pGo != null && pGo.activeInHierarchy && TakesInput())
         {
             pGo.SendMessage(pFuncName, pObj, SendMessageOptions.DontRequireReceiver);
         }
+    }
+
+    private static bool TakesInput()
+    {
+        UICamera[] tCameras = FindObjectsOfType<UICamera>();
+        foreach (UICamera tCamera in tCameras)
+        {
+            if (tCamera.enabled && (tCamera.useTouch || tCamera.useMouse))
+            {
+                return true;
+            }
+        }
+        return tCameras.Length == 0;
     }
 }

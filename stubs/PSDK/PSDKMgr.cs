@@ -1,4 +1,4 @@
-// Stand-in for the ads/analytics SDK's PSDKMgr (Unity plug-in): sets up at once, has no ad to show, logs analytics, handles no back key.
+// Stand-in for the ads/analytics SDK's PSDKMgr (Unity plug-in): sets up at once, has a plain ad for each location and a rewarded video (none when a test sets HasAds off), logs analytics, handles no back key.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +11,15 @@ namespace TabTale.Plugins.PSDK
         /// <summary>Every analytics call, in order, as "LogEvent name {key=value, ...}" and the like.</summary>
         public static readonly List<string> AnalyticsLog = new List<string>();
 
+        /// <summary>Whether every location and the rewarded video are ready; only tests set it off, for the "no ad" branches.</summary>
+        public static bool HasAds
+        {
+            get { return mHasAds; }
+            set { mHasAds = value; }
+        }
+
+        static bool mHasAds = true;
+
         public static PSDKMgr Instance
         {
             get { return mInstance; }
@@ -18,7 +27,7 @@ namespace TabTale.Plugins.PSDK
 
         public bool Setup(string pConfigJson, string pLanguage)
         {
-            Debug.Log("PSDK: Setup (no ads, analytics logged only)");
+            Debug.Log("PSDK: Setup" + (mHasAds ? string.Empty : " (no ads)"));
             PsdkSingleton<PsdkEventSystem>.Instance.RaisePsdkReady();
             return true;
         }
@@ -45,7 +54,7 @@ namespace TabTale.Plugins.PSDK
 
         public bool IsLocationReady(string pLocation)
         {
-            return false;
+            return mHasAds;
         }
 
         public void ReportLocation(string pLocation)
@@ -53,9 +62,15 @@ namespace TabTale.Plugins.PSDK
             Debug.Log("PSDK: ReportLocation " + pLocation);
         }
 
-        /// <summary>Shows nothing: answers 0 and raises onLocationFailedEvent for the location.</summary>
+        /// <summary>Raises onShownEvent, then onClosedEvent on the next frame; with no ad answers 0 and raises onLocationFailedEvent.</summary>
         public long Show(string pLocation)
         {
+            if (mHasAds)
+            {
+                Debug.Log("PSDK: Show " + pLocation);
+                PsdkSingleton<PsdkEventSystem>.Instance.PlayLocation(pLocation);
+                return 1;
+            }
             Debug.Log("PSDK: Show " + pLocation + " failed: no ad");
             PsdkSingleton<PsdkEventSystem>.Instance.RaiseLocationFailed(pLocation, "no ad");
             return 0;
@@ -63,17 +78,23 @@ namespace TabTale.Plugins.PSDK
 
         public bool IsAdReady()
         {
-            return false;
+            return mHasAds;
         }
 
         public bool IsAdPlaying()
         {
-            return false;
+            return PsdkSingleton<PsdkEventSystem>.Instance.mIsRewardedAdPlaying;
         }
 
-        /// <summary>Shows nothing: raises onRewardedAdDidClosedWithResultEvent(false) and answers false.</summary>
+        /// <summary>Raises onRewardedAdWillShowEvent, then closes the video as watched on the next frame; with no ad closes it unwatched and answers false.</summary>
         public bool ShowAd()
         {
+            if (mHasAds)
+            {
+                Debug.Log("PSDK: ShowAd");
+                PsdkSingleton<PsdkEventSystem>.Instance.PlayRewardedAd();
+                return true;
+            }
             Debug.Log("PSDK: ShowAd failed: no ad");
             PsdkSingleton<PsdkEventSystem>.Instance.RaiseRewardedAdClosed(false);
             return false;

@@ -5,6 +5,7 @@ namespace TabTale.Plugins.PSDK
 {
     public enum AppLifeCycleResumeState
     {
+        Resume
     }
 
     public interface IPsdkAnalytics

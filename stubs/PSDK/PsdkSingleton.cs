@@ -1,4 +1,4 @@
-// Stand-in for the ads/analytics SDK's PsdkSingleton<T> (Unity plug-in): one component of T on its own GameObject, made on first use.
+// Stand-in for the ads/analytics SDK's PsdkSingleton<T> (Unity plug-in): one component of T on its own GameObject, made on first use, kept across level loads.
 using UnityEngine;
 
 namespace TabTale.Plugins.PSDK
@@ -13,7 +13,9 @@ namespace TabTale.Plugins.PSDK
             {
                 if (mInstance == null)
                 {
-                    mInstance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    GameObject tObject = new GameObject(typeof(T).Name);
+                    DontDestroyOnLoad(tObject);
+                    mInstance = tObject.AddComponent<T>();
                 }
                 return mInstance;
             }
