@@ -1,12 +1,11 @@
-// Stand-in for FingerGestures' gesture and finger event records (Unity plug-in): plain data filled by the recognizers' Raise methods.
+// Stand-in for FingerGestures' gesture records (Unity plug-in): plain data filled by the recognizers' Raise methods.
 using UnityEngine;
 
 public enum ContinuousGesturePhase
 {
-    None,
-    Started,
-    Updated,
-    Ended
+    Started = 1,
+    Updated = 2,
+    Ended = 3
 }
 
 public class Gesture
@@ -16,24 +15,12 @@ public class Gesture
     public GameObject Selection { get; set; }
 }
 
-public class DiscreteGesture : Gesture
-{
-}
-
 public class ContinuousGesture : Gesture
 {
     public ContinuousGesturePhase Phase { get; set; }
 }
 
-public class TapGesture : DiscreteGesture
-{
-}
-
-public class SwipeGesture : DiscreteGesture
-{
-}
-
-public class LongPressGesture : DiscreteGesture
+public class TapGesture : Gesture
 {
 }
 
@@ -45,18 +32,4 @@ public class DragGesture : ContinuousGesture
 public class PinchGesture : ContinuousGesture
 {
     public float Delta { get; set; }
-}
-
-public class FingerEvent
-{
-    public Vector2 Position { get; set; }
-    public GameObject Selection { get; set; }
-}
-
-public class FingerDownEvent : FingerEvent
-{
-}
-
-public class FingerUpEvent : FingerEvent
-{
 }

@@ -1,10 +1,8 @@
 // Stand-in for FingerGestures' gesture recognizers and finger detectors (Unity plug-in): they hold their settings and read no touches;
-// a caller feeds them instead, and each call builds the gesture and raises OnGesture / OnFingerDown / OnFingerUp at once:
-//   TapRecognizer.RaiseTap(position, selection)          SwipeRecognizer.RaiseSwipe(position, selection)
-//   LongPressRecognizer.RaiseLongPress(position, selection)
+// a caller feeds the tap, drag and pinch recognizers instead, and each call builds the gesture and raises OnGesture at once:
+//   TapRecognizer.RaiseTap(position, selection)
 //   DragRecognizer.RaiseDrag(phase, position, deltaMove, selection)   (StartPosition is kept from the Started call)
 //   PinchRecognizer.RaisePinch(phase, position, delta, selection)
-//   FingerDownDetector.RaiseFingerDown(position, selection)  FingerUpDetector.RaiseFingerUp(position, selection)
 // The selection is whatever the caller passes (null when nothing is picked).
 using System;
 using UnityEngine;
@@ -63,20 +61,12 @@ public class TapRecognizer : GestureRecognizerTS<TapGesture>
     }
 }
 
-public class SwipeRecognizer : GestureRecognizerTS<SwipeGesture>
+public class SwipeRecognizer : GestureRecognizer
 {
-    public SwipeGesture RaiseSwipe(Vector2 pPosition, GameObject pSelection)
-    {
-        return RaiseNew(pPosition, pSelection);
-    }
 }
 
-public class LongPressRecognizer : GestureRecognizerTS<LongPressGesture>
+public class LongPressRecognizer : GestureRecognizer
 {
-    public LongPressGesture RaiseLongPress(Vector2 pPosition, GameObject pSelection)
-    {
-        return RaiseNew(pPosition, pSelection);
-    }
 }
 
 public class DragRecognizer : GestureRecognizerTS<DragGesture>
@@ -99,44 +89,11 @@ public class PinchRecognizer : GestureRecognizerTS<PinchGesture>
     }
 }
 
-public class FingerEventDetector : MonoBehaviour
+public class FingerDownDetector : MonoBehaviour
+{
+}
+
+public class FingerUpDetector : MonoBehaviour
 {
     public bool UseSendMessage = true;
-
-    protected static T Fill<T>(T pEvent, Vector2 pPosition, GameObject pSelection) where T : FingerEvent
-    {
-        pEvent.Position = pPosition;
-        pEvent.Selection = pSelection;
-        return pEvent;
-    }
-}
-
-public class FingerDownDetector : FingerEventDetector
-{
-    public event Action<FingerDownEvent> OnFingerDown;
-
-    public FingerDownEvent RaiseFingerDown(Vector2 pPosition, GameObject pSelection)
-    {
-        FingerDownEvent tEvent = Fill(new FingerDownEvent(), pPosition, pSelection);
-        if (OnFingerDown != null)
-        {
-            OnFingerDown(tEvent);
-        }
-        return tEvent;
-    }
-}
-
-public class FingerUpDetector : FingerEventDetector
-{
-    public event Action<FingerUpEvent> OnFingerUp;
-
-    public FingerUpEvent RaiseFingerUp(Vector2 pPosition, GameObject pSelection)
-    {
-        FingerUpEvent tEvent = Fill(new FingerUpEvent(), pPosition, pSelection);
-        if (OnFingerUp != null)
-        {
-            OnFingerUp(tEvent);
-        }
-        return tEvent;
-    }
 }
