@@ -1,29 +1,14 @@
-// Stand-in for NGUI's controls (Unity plug-in): UIProgressBar/UISlider hold a 0..1 value, UIGrid lays out its children, UIDragDropItem follows a drag, buttons and sounds only hold their settings.
-using System.Collections.Generic;
+// Stand-in for NGUI's controls (Unity plug-in): UIProgressBar/UISlider hold a 0..1 value, UIGrid lays out its children, UIDragDropItem follows a drag, buttons and sounds are only switched on and off.
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
+public class UIProgressBar : MonoBehaviour
 {
-}
-
-public class UIProgressBar : UIWidgetContainer
-{
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-
     private float mValue = 1f;
 
     public float value
     {
         get { return mValue; }
-        set
-        {
-            float tValue = Mathf.Clamp01(value);
-            if (tValue != mValue)
-            {
-                mValue = tValue;
-                EventDelegate.Execute(onChange);
-            }
-        }
+        set { mValue = Mathf.Clamp01(value); }
     }
 }
 
@@ -31,25 +16,8 @@ public class UISlider : UIProgressBar
 {
 }
 
-public class UIGrid : UIWidgetContainer
+public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public enum Sorting
-    {
-        None,
-        Alphabetic,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool repositionNow;
 
     void Start()
@@ -66,44 +34,22 @@ public class UIGrid : UIWidgetContainer
         }
     }
 
-    // Places the active children cell by cell from the grid's origin, wrapping after maxPerLine.
-    public void Reposition()
+    // Places the active children in one row from the grid's origin, a 200-wide cell each.
+    private void Reposition()
     {
-        List<Transform> tChildren = new List<Transform>();
+        int tCell = 0;
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform tChild = transform.GetChild(i);
             if (tChild.gameObject.activeSelf)
             {
-                tChildren.Add(tChild);
-            }
-        }
-        if (sorting == Sorting.Alphabetic)
-        {
-            tChildren.Sort((tA, tB) => string.CompareOrdinal(tA.name, tB.name));
-        }
-        int tLine = 0;
-        int tCell = 0;
-        foreach (Transform tChild in tChildren)
-        {
-            float tZ = tChild.localPosition.z;
-            tChild.localPosition = (arrangement == Arrangement.Horizontal)
-                ? new Vector3(cellWidth * tCell, -cellHeight * tLine, tZ)
-                : new Vector3(cellWidth * tLine, -cellHeight * tCell, tZ);
-            if (++tCell >= maxPerLine && maxPerLine > 0)
-            {
-                tCell = 0;
-                ++tLine;
+                tChild.localPosition = new Vector3(200f * tCell++, 0f, tChild.localPosition.z);
             }
         }
     }
 }
 
-public class UIButtonColor : UIWidgetContainer
-{
-}
-
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
 }
 
@@ -111,11 +57,9 @@ public class UIButtonScale : MonoBehaviour
 {
 }
 
-// Plays nothing: the clip and volume are only held.
+// Plays nothing: it is only switched on and off.
 public class UIPlaySound : MonoBehaviour
 {
-    public AudioClip audioClip;
-    public float volume = 1f;
 }
 
 public class UIDragScrollView : MonoBehaviour

@@ -44,43 +44,6 @@ public static class NGUITools
     {
         return null;
     }
-
-    // Instantiates pPrefab (or a new empty object) under pParent with a reset local transform and the parent's layer.
-    public static GameObject AddChild(GameObject pParent, GameObject pPrefab)
-    {
-        GameObject tGo = (pPrefab != null) ? (GameObject)Object.Instantiate(pPrefab) : new GameObject();
-        if (pParent != null)
-        {
-            Transform tTrans = tGo.transform;
-            tTrans.parent = pParent.transform;
-            tTrans.localPosition = Vector3.zero;
-            tTrans.localRotation = Quaternion.identity;
-            tTrans.localScale = Vector3.one;
-            tGo.layer = pParent.layer;
-        }
-        return tGo;
-    }
-
-    public static T AddChild<T>(GameObject pParent) where T : Component
-    {
-        GameObject tGo = AddChild(pParent, null);
-        tGo.name = typeof(T).Name;
-        return tGo.AddComponent<T>();
-    }
-
-    public static void SetActive(GameObject pGo, bool pState)
-    {
-        if (pGo != null)
-        {
-            pGo.SetActive(pState);
-        }
-    }
-
-    // The first T on pGo or one of its parents.
-    public static T FindInParents<T>(GameObject pGo) where T : Component
-    {
-        return (pGo != null) ? pGo.GetComponentInParent<T>() : null;
-    }
 }
 
 public static class NGUIMath

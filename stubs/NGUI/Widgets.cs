@@ -1,18 +1,7 @@
-// Stand-in for NGUI's widgets (Unity plug-in): UIRect, UIWidget, UIBasicSprite, UISprite, UITexture, UILabel, UIPanel, UIAtlas hold their values; nothing is drawn.
+// Stand-in for NGUI's widgets (Unity plug-in): UIWidget, UISprite, UITexture, UILabel, UIPanel, UIAtlas hold their values; nothing is drawn.
 using UnityEngine;
 
-public class UIRect : MonoBehaviour
-{
-    private float mAlpha = 1f;
-
-    public virtual float alpha
-    {
-        get { return mAlpha; }
-        set { mAlpha = value; }
-    }
-}
-
-public class UIWidget : UIRect
+public class UIWidget : MonoBehaviour
 {
     private Color mColor = Color.white;
     private Texture mTexture;
@@ -27,30 +16,29 @@ public class UIWidget : UIRect
         set { mColor = value; }
     }
 
-    public override float alpha
+    public float alpha
     {
         get { return mColor.a; }
         set { mColor.a = value; }
     }
 
-    public virtual Texture mainTexture
+    public Texture mainTexture
     {
         get { return mTexture; }
         set { mTexture = value; }
     }
 
-    public virtual void MakePixelPerfect()
-    {
-    }
-
-    public void MarkAsChanged()
+    public void MakePixelPerfect()
     {
     }
 }
 
-public class UIBasicSprite : UIWidget
+public class UISprite : UIWidget
 {
     private float mFillAmount = 1f;
+
+    public UIAtlas atlas;
+    public string spriteName;
 
     public float fillAmount
     {
@@ -59,13 +47,7 @@ public class UIBasicSprite : UIWidget
     }
 }
 
-public class UISprite : UIBasicSprite
-{
-    public UIAtlas atlas;
-    public string spriteName;
-}
-
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
     public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 }
@@ -76,7 +58,7 @@ public class UILabel : UIWidget
     public int fontSize = 16;
 }
 
-public class UIPanel : UIRect
+public class UIPanel : MonoBehaviour
 {
     public Vector2 clipOffset;
 }
