@@ -16,14 +16,6 @@ namespace UnityEngine
             a = pA;
         }
 
-        public Color(float pR, float pG, float pB)
-        {
-            r = pR;
-            g = pG;
-            b = pB;
-            a = 1f;
-        }
-
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
@@ -39,12 +31,7 @@ namespace UnityEngine
             return new Color(pA.r + (pB.r - pA.r) * pT, pA.g + (pB.g - pA.g) * pT, pA.b + (pB.b - pA.b) * pT, pA.a + (pB.a - pA.a) * pT);
         }
 
-        public static Color operator +(Color pA, Color pB) { return new Color(pA.r + pB.r, pA.g + pB.g, pA.b + pB.b, pA.a + pB.a); }
-        public static Color operator -(Color pA, Color pB) { return new Color(pA.r - pB.r, pA.g - pB.g, pA.b - pB.b, pA.a - pB.a); }
-        public static Color operator *(Color pA, Color pB) { return new Color(pA.r * pB.r, pA.g * pB.g, pA.b * pB.b, pA.a * pB.a); }
         public static Color operator *(Color pA, float pF) { return new Color(pA.r * pF, pA.g * pF, pA.b * pF, pA.a * pF); }
-        public static Color operator *(float pF, Color pA) { return new Color(pA.r * pF, pA.g * pF, pA.b * pF, pA.a * pF); }
-        public static Color operator /(Color pA, float pF) { return new Color(pA.r / pF, pA.g / pF, pA.b / pF, pA.a / pF); }
         public static bool operator ==(Color pA, Color pB) { return pA.r == pB.r && pA.g == pB.g && pA.b == pB.b && pA.a == pB.a; }
         public static bool operator !=(Color pA, Color pB) { return !(pA == pB); }
         public static implicit operator Vector4(Color pC) { return new Vector4(pC.r, pC.g, pC.b, pC.a); }

@@ -9,11 +9,8 @@ namespace UnityEngine
         public static readonly List<string> Logs = new List<string>();
 
         public static void Log(object pMessage) { Write("[Log] ", pMessage); }
-        public static void Log(object pMessage, Object pContext) { Write("[Log] ", pMessage); }
         public static void LogWarning(object pMessage) { Write("[Warning] ", pMessage); }
-        public static void LogWarning(object pMessage, Object pContext) { Write("[Warning] ", pMessage); }
         public static void LogError(object pMessage) { Write("[Error] ", pMessage); }
-        public static void LogError(object pMessage, Object pContext) { Write("[Error] ", pMessage); }
         public static void LogException(Exception pException)
         {
             // the engine's own reflection frames are left out of the trace

@@ -13,10 +13,6 @@ namespace UnityEngine
         private string mObjectName;
         private string mTag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string pName)
         {
             mObjectName = pName;
@@ -72,11 +68,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public bool CompareTag(string pTag)
-        {
-            return mTag == pTag;
         }
 
         public void SetActive(bool pValue)
@@ -197,54 +188,9 @@ namespace UnityEngine
             SendMessage(pMethodName, pValue, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string pMethodName, SendMessageOptions pOptions)
-        {
-            SendMessage(pMethodName, null, pOptions);
-        }
-
         public void SendMessage(string pMethodName, object pValue, SendMessageOptions pOptions)
         {
             EngineLoop.SendMessageTo(this, 0, pMethodName, pValue, pOptions);
-        }
-
-        public void SendMessageUpwards(string pMethodName)
-        {
-            SendMessageUpwards(pMethodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string pMethodName, object pValue)
-        {
-            SendMessageUpwards(pMethodName, pValue, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string pMethodName, SendMessageOptions pOptions)
-        {
-            SendMessageUpwards(pMethodName, null, pOptions);
-        }
-
-        public void SendMessageUpwards(string pMethodName, object pValue, SendMessageOptions pOptions)
-        {
-            EngineLoop.SendMessageTo(this, -1, pMethodName, pValue, pOptions);
-        }
-
-        public void BroadcastMessage(string pMethodName)
-        {
-            BroadcastMessage(pMethodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string pMethodName, object pValue)
-        {
-            BroadcastMessage(pMethodName, pValue, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string pMethodName, SendMessageOptions pOptions)
-        {
-            BroadcastMessage(pMethodName, null, pOptions);
-        }
-
-        public void BroadcastMessage(string pMethodName, object pValue, SendMessageOptions pOptions)
-        {
-            EngineLoop.SendMessageTo(this, 1, pMethodName, pValue, pOptions);
         }
 
         public static GameObject Find(string pName)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Handheld (Unity engine): the device activity spinner and movie player; only logged.
+// Stand-in for UnityEngine.Handheld (Unity engine): the device activity spinner; only logged.
 namespace UnityEngine
 {
     public static class Handheld
@@ -16,11 +16,6 @@ namespace UnityEngine
         public static void StopActivityIndicator()
         {
             Debug.Log("Handheld.StopActivityIndicator");
-        }
-
-        public static void PlayFullScreenMovie(string pPath)
-        {
-            Debug.Log("Handheld.PlayFullScreenMovie: " + pPath);
         }
     }
 }

@@ -1,81 +1,56 @@
-// Stand-in for UnityEngine.Input (Unity engine): pointer and key state set by the caller through static setters.
+// Stand-in for UnityEngine.Input (Unity engine): pointer position and key state set by the caller through static setters; no mouse button is down and no finger touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        private static Vector3 sMousePosition;
-        private static readonly bool[] sMouse = new bool[3];
-        private static readonly bool[] sMouseDown = new bool[3];
-        private static readonly bool[] sMouseUp = new bool[3];
-        private static readonly HashSet<KeyCode> sKeys = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> sKeysUp = new HashSet<KeyCode>();
-        private static int sTouchCount;
+        private static Vector3 mMousePosition;
+        private static readonly HashSet<KeyCode> mKeys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> mKeysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> mKeysUp = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get { return sMousePosition; } }
-        public static int touchCount { get { return sTouchCount; } }
+        public static Vector3 mousePosition { get { return mMousePosition; } }
+        public static int touchCount { get { return 0; } }
 
-        public static bool GetMouseButton(int pButton) { return sMouse[pButton]; }
-        public static bool GetMouseButtonDown(int pButton) { return sMouseDown[pButton]; }
-        public static bool GetMouseButtonUp(int pButton) { return sMouseUp[pButton]; }
-        public static bool GetKey(KeyCode pKey) { return sKeys.Contains(pKey); }
-        public static bool GetKeyDown(KeyCode pKey) { return sKeysDown.Contains(pKey); }
-        public static bool GetKeyUp(KeyCode pKey) { return sKeysUp.Contains(pKey); }
+        public static bool GetMouseButton(int pButton) { return false; }
+        public static bool GetKeyDown(KeyCode pKey) { return mKeysDown.Contains(pKey); }
+        public static bool GetKeyUp(KeyCode pKey) { return mKeysUp.Contains(pKey); }
 
         public static void SetMousePosition(Vector3 pPosition)
         {
-            sMousePosition = pPosition;
+            mMousePosition = pPosition;
         }
 
         // Down/Up read true until the end of the next frame after the change.
-        public static void SetMouseButton(int pButton, bool pPressed)
-        {
-            if (sMouse[pButton] != pPressed)
-            {
-                sMouse[pButton] = pPressed;
-                (pPressed ? sMouseDown : sMouseUp)[pButton] = true;
-            }
-        }
-
         public static void SetKey(KeyCode pKey, bool pPressed)
         {
-            if (sKeys.Contains(pKey) != pPressed)
+            if (mKeys.Contains(pKey) != pPressed)
             {
                 if (pPressed)
                 {
-                    sKeys.Add(pKey);
-                    sKeysDown.Add(pKey);
+                    mKeys.Add(pKey);
+                    mKeysDown.Add(pKey);
                 }
                 else
                 {
-                    sKeys.Remove(pKey);
-                    sKeysUp.Add(pKey);
+                    mKeys.Remove(pKey);
+                    mKeysUp.Add(pKey);
                 }
             }
-        }
-
-        public static void SetTouchCount(int pCount)
-        {
-            sTouchCount = pCount;
         }
 
         internal static void EndFrame()
         {
-            System.Array.Clear(sMouseDown, 0, 3);
-            System.Array.Clear(sMouseUp, 0, 3);
-            sKeysDown.Clear();
-            sKeysUp.Clear();
+            mKeysDown.Clear();
+            mKeysUp.Clear();
         }
 
         internal static void ResetInput()
         {
             EndFrame();
-            System.Array.Clear(sMouse, 0, 3);
-            sKeys.Clear();
-            sMousePosition = Vector3.zero;
-            sTouchCount = 0;
+            mKeys.Clear();
+            mMousePosition = Vector3.zero;
         }
     }
 }

@@ -38,22 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator pRoutine)
-        {
-            if (pRoutine != null)
-            {
-                EngineLoop.StopCoroutines(this, null, pRoutine, null);
-            }
-        }
-
-        public void StopCoroutine(Coroutine pRoutine)
-        {
-            if (pRoutine != null)
-            {
-                EngineLoop.StopCoroutines(this, null, null, pRoutine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.StopCoroutines(this, null, null, null);
@@ -62,36 +46,6 @@ namespace UnityEngine
         public void Invoke(string pMethodName, float pTime)
         {
             EngineLoop.AddInvoke(this, pMethodName, pTime, -1f);
-        }
-
-        public void InvokeRepeating(string pMethodName, float pTime, float pRepeatRate)
-        {
-            EngineLoop.AddInvoke(this, pMethodName, pTime, pRepeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string pMethodName)
-        {
-            EngineLoop.CancelInvokes(this, pMethodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.HasInvoke(this, null);
-        }
-
-        public bool IsInvoking(string pMethodName)
-        {
-            return EngineLoop.HasInvoke(this, pMethodName);
-        }
-
-        public static void print(object pMessage)
-        {
-            Debug.Log(pMessage);
         }
     }
 }

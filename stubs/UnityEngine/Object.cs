@@ -6,8 +6,8 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int sNextInstanceId;
-        private readonly int mInstanceId = ++sNextInstanceId;
+        private static int mNextInstanceId;
+        private readonly int mInstanceId = ++mNextInstanceId;
         private string mName = "";
         internal bool mIsDestroyed;
         internal bool mDontDestroyOnLoad;
@@ -26,11 +26,6 @@ namespace UnityEngine
         internal virtual void SetObjectName(string pName)
         {
             mName = pName;
-        }
-
-        public int GetInstanceID()
-        {
-            return mInstanceId;
         }
 
         public override string ToString()

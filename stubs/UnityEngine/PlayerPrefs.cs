@@ -8,9 +8,9 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        // one entry per line: key <tab> type (i, f or s) <tab> value, with \, tab and newlines escaped
-        private static Dictionary<string, KeyValuePair<char, string>> sEntries;
-        private static string sLoadedPath;
+        // one entry per line: key <tab> type (i or f) <tab> value, with \, tab and newlines escaped
+        private static Dictionary<string, KeyValuePair<char, string>> mEntries;
+        private static string mLoadedPath;
 
         private static string FilePath
         {
@@ -44,16 +44,6 @@ namespace UnityEngine
             return tValue == null ? pDefault : float.Parse(tValue, CultureInfo.InvariantCulture);
         }
 
-        public static string GetString(string pKey)
-        {
-            return GetString(pKey, "");
-        }
-
-        public static string GetString(string pKey, string pDefault)
-        {
-            return Read(pKey, 's') ?? pDefault;
-        }
-
         public static void SetInt(string pKey, int pValue)
         {
             Write(pKey, 'i', pValue.ToString(CultureInfo.InvariantCulture));
@@ -62,25 +52,6 @@ namespace UnityEngine
         public static void SetFloat(string pKey, float pValue)
         {
             Write(pKey, 'f', pValue.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static void SetString(string pKey, string pValue)
-        {
-            Write(pKey, 's', pValue ?? "");
-        }
-
-        public static void DeleteKey(string pKey)
-        {
-            if (Entries.Remove(pKey))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Entries.Clear();
-            Save();
         }
 
         public static void Save()
@@ -98,10 +69,10 @@ namespace UnityEngine
             get
             {
                 // loaded on first use, and again when the data folder changes
-                if (sEntries == null || sLoadedPath != FilePath)
+                if (mEntries == null || mLoadedPath != FilePath)
                 {
-                    sLoadedPath = FilePath;
-                    sEntries = new Dictionary<string, KeyValuePair<char, string>>();
+                    mLoadedPath = FilePath;
+                    mEntries = new Dictionary<string, KeyValuePair<char, string>>();
                     if (File.Exists(FilePath))
                     {
                         foreach (string tLine in File.ReadAllLines(FilePath))
@@ -109,12 +80,12 @@ namespace UnityEngine
                             string[] tParts = tLine.Split('\t');
                             if (tParts.Length == 3 && tParts[1].Length == 1)
                             {
-                                sEntries[Unescape(tParts[0])] = new KeyValuePair<char, string>(tParts[1][0], Unescape(tParts[2]));
+                                mEntries[Unescape(tParts[0])] = new KeyValuePair<char, string>(tParts[1][0], Unescape(tParts[2]));
                             }
                         }
                     }
                 }
-                return sEntries;
+                return mEntries;
             }
         }
 

@@ -63,12 +63,6 @@ namespace UnityEngine
             return pA.x * pB.x + pA.y * pB.y + pA.z * pB.z + pA.w * pB.w;
         }
 
-        public static float Angle(Quaternion pA, Quaternion pB)
-        {
-            float tDot = Math.Min(Math.Abs(Dot(pA, pB)), 1f);
-            return tDot > 0.999999f ? 0f : (float)(Math.Acos(tDot) * 2.0 * Mathf.Rad2Deg);
-        }
-
         public static Quaternion LookRotation(Vector3 pForward)
         {
             return LookRotation(pForward, Vector3.up);
@@ -120,13 +114,6 @@ namespace UnityEngine
                 tWb = Math.Sin(pT * tTheta) / tSin;
             }
             return Normalize(new Quaternion((float)(tWa * pA.x + tWb * pB.x), (float)(tWa * pA.y + tWb * pB.y), (float)(tWa * pA.z + tWb * pB.z), (float)(tWa * pA.w + tWb * pB.w)));
-        }
-
-        public static Quaternion Lerp(Quaternion pA, Quaternion pB, float pT)
-        {
-            pT = Mathf.Clamp01(pT);
-            float tSign = Dot(pA, pB) < 0f ? -1f : 1f;
-            return Normalize(new Quaternion(pA.x + (tSign * pB.x - pA.x) * pT, pA.y + (tSign * pB.y - pA.y) * pT, pA.z + (tSign * pB.z - pA.z) * pT, pA.w + (tSign * pB.w - pA.w) * pT));
         }
 
         public static Quaternion operator *(Quaternion pA, Quaternion pB)

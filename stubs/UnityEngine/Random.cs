@@ -3,22 +3,22 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static int sSeed = 0;
-        private static System.Random sRandom = new System.Random(0);
+        private static int mSeed = 0;
+        private static System.Random mRandom = new System.Random(0);
 
         public static int seed
         {
-            get { return sSeed; }
+            get { return mSeed; }
             set
             {
-                sSeed = value;
-                sRandom = new System.Random(value);
+                mSeed = value;
+                mRandom = new System.Random(value);
             }
         }
 
         public static float value
         {
-            get { return (float)sRandom.NextDouble(); }
+            get { return (float)mRandom.NextDouble(); }
         }
 
         public static Vector2 insideUnitCircle
@@ -34,13 +34,13 @@ namespace UnityEngine
         public static float Range(float pMin, float pMax)
         {
             // inclusive of both ends, as Unity's float Range
-            return pMin + (pMax - pMin) * (float)(sRandom.Next(0, 0x1000001) / (double)0x1000000);
+            return pMin + (pMax - pMin) * (float)(mRandom.Next(0, 0x1000001) / (double)0x1000000);
         }
 
         public static int Range(int pMin, int pMax)
         {
             // pMax exclusive; answers pMin when the range is empty
-            return pMax <= pMin ? pMin : sRandom.Next(pMin, pMax);
+            return pMax <= pMin ? pMin : mRandom.Next(pMin, pMax);
         }
     }
 }

@@ -7,14 +7,14 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        private static readonly string[] sTextExtensions = { ".json", ".txt", ".xml", ".bytes" };
-        private static readonly Dictionary<string, Object> sAssets = new Dictionary<string, Object>();
-        private static readonly Dictionary<string, Object> sPlaceholders = new Dictionary<string, Object>();
+        private static readonly string[] mTextExtensions = { ".json", ".txt", ".xml", ".bytes" };
+        private static readonly Dictionary<string, Object> mAssets = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Object> mPlaceholders = new Dictionary<string, Object>();
 
         // Registers an asset under the path the code loads; a GameObject becomes a prefab kept out of the scene.
         public static void Register(string pPath, Object pAsset)
         {
-            sAssets[pPath] = pAsset;
+            mAssets[pPath] = pAsset;
             GameObject tPrefab = pAsset as GameObject;
             if (tPrefab != null)
             {
@@ -26,7 +26,7 @@ namespace UnityEngine
         public static Object Load(string pPath)
         {
             Object tAsset;
-            if (sAssets.TryGetValue(pPath, out tAsset) && tAsset != null)
+            if (mAssets.TryGetValue(pPath, out tAsset) && tAsset != null)
             {
                 return tAsset;
             }
@@ -41,7 +41,7 @@ namespace UnityEngine
         public static Object Load(string pPath, Type pType)
         {
             Object tAsset;
-            if (sAssets.TryGetValue(pPath, out tAsset) && pType.IsInstanceOfType(tAsset) && tAsset != null)
+            if (mAssets.TryGetValue(pPath, out tAsset) && pType.IsInstanceOfType(tAsset) && tAsset != null)
             {
                 return tAsset;
             }
@@ -57,19 +57,14 @@ namespace UnityEngine
                 return null;
             }
             string tKey = pPath + "|" + pType.FullName;
-            if (!sPlaceholders.TryGetValue(tKey, out tAsset) || tAsset == null)
+            if (!mPlaceholders.TryGetValue(tKey, out tAsset) || tAsset == null)
             {
                 // a texture asset loads as a Texture2D, as in Unity
                 tAsset = (Object)Activator.CreateInstance(pType == typeof(Texture) ? typeof(Texture2D) : pType, true);
                 tAsset.name = Path.GetFileName(pPath);
-                sPlaceholders[tKey] = tAsset;
+                mPlaceholders[tKey] = tAsset;
             }
             return tAsset;
-        }
-
-        public static T Load<T>(string pPath) where T : Object
-        {
-            return Load(pPath, typeof(T)) as T;
         }
 
         public static void UnloadAsset(Object pAsset)
@@ -83,19 +78,19 @@ namespace UnityEngine
 
         internal static void ResetRegistry()
         {
-            sAssets.Clear();
-            sPlaceholders.Clear();
+            mAssets.Clear();
+            mPlaceholders.Clear();
         }
 
         private static Object LoadText(string pPath)
         {
             string tBase = Path.Combine(AppContext.BaseDirectory, "Resources", pPath);
             List<string> tCandidates = new List<string>();
-            if (Array.IndexOf(sTextExtensions, Path.GetExtension(pPath).ToLowerInvariant()) >= 0)
+            if (Array.IndexOf(mTextExtensions, Path.GetExtension(pPath).ToLowerInvariant()) >= 0)
             {
                 tCandidates.Add(tBase);
             }
-            foreach (string tExtension in sTextExtensions)
+            foreach (string tExtension in mTextExtensions)
             {
                 tCandidates.Add(tBase + tExtension);
             }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; set; }
         public static int height { get; set; }
-        public static float dpi { get; set; }
 
         static Screen()
         {
@@ -16,7 +15,6 @@ namespace UnityEngine
         {
             width = 1280;
             height = 720;
-            dpi = 160f;
         }
     }
 }

@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         private readonly string mText;
 
-        public TextAsset()
-        {
-            mText = "";
-        }
-
         public TextAsset(string pText)
         {
             mText = pText;
@@ -18,11 +13,6 @@ namespace UnityEngine
         public string text
         {
             get { return mText; }
-        }
-
-        public byte[] bytes
-        {
-            get { return System.Text.Encoding.UTF8.GetBytes(mText); }
         }
 
         public override string ToString()

@@ -182,38 +182,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform tChild in mChildren.ToArray())
-            {
-                tChild.SetParent(null, true);
-            }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return mParent == null ? 0 : mParent.mChildren.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int pIndex)
-        {
-            if (mParent != null)
-            {
-                mParent.mChildren.Remove(this);
-                mParent.mChildren.Insert(Mathf.Clamp(pIndex, 0, mParent.mChildren.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return mChildren.ToArray().GetEnumerator();
@@ -237,11 +205,6 @@ namespace UnityEngine
             return rotation * pDirection;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 pDirection)
-        {
-            return Quaternion.Inverse(rotation) * pDirection;
-        }
-
         public void Translate(Vector3 pTranslation)
         {
             Translate(pTranslation, Space.Self);
@@ -250,11 +213,6 @@ namespace UnityEngine
         public void Translate(Vector3 pTranslation, Space pRelativeTo)
         {
             position += pRelativeTo == Space.World ? pTranslation : TransformDirection(pTranslation);
-        }
-
-        public void Rotate(Vector3 pEulerAngles)
-        {
-            Rotate(pEulerAngles, Space.Self);
         }
 
         public void Rotate(Vector3 pEulerAngles, Space pRelativeTo)
@@ -296,11 +254,6 @@ namespace UnityEngine
         public void LookAt(Transform pTarget)
         {
             LookAt(pTarget.position, Vector3.up);
-        }
-
-        public void LookAt(Transform pTarget, Vector3 pWorldUp)
-        {
-            LookAt(pTarget.position, pWorldUp);
         }
 
         public void LookAt(Vector3 pWorldPosition)

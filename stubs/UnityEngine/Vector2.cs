@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine): 2D vector maths.
-using System;
-
 namespace UnityEngine
 {
     public struct Vector2
@@ -16,43 +14,11 @@ namespace UnityEngine
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
 
-        public Vector2 normalized
-        {
-            get
-            {
-                float tMag = magnitude;
-                return tMag > 1E-05f ? this / tMag : zero;
-            }
-        }
-
-        public static float Distance(Vector2 pA, Vector2 pB)
-        {
-            return (pA - pB).magnitude;
-        }
-
-        public static float Dot(Vector2 pA, Vector2 pB)
-        {
-            return pA.x * pB.x + pA.y * pB.y;
-        }
-
-        public static Vector2 Lerp(Vector2 pA, Vector2 pB, float pT)
-        {
-            pT = Mathf.Clamp01(pT);
-            return new Vector2(pA.x + (pB.x - pA.x) * pT, pA.y + (pB.y - pA.y) * pT);
-        }
-
-        public static Vector2 operator +(Vector2 pA, Vector2 pB) { return new Vector2(pA.x + pB.x, pA.y + pB.y); }
         public static Vector2 operator -(Vector2 pA, Vector2 pB) { return new Vector2(pA.x - pB.x, pA.y - pB.y); }
-        public static Vector2 operator -(Vector2 pA) { return new Vector2(-pA.x, -pA.y); }
         public static Vector2 operator *(Vector2 pA, float pD) { return new Vector2(pA.x * pD, pA.y * pD); }
-        public static Vector2 operator *(float pD, Vector2 pA) { return new Vector2(pA.x * pD, pA.y * pD); }
-        public static Vector2 operator /(Vector2 pA, float pD) { return new Vector2(pA.x / pD, pA.y / pD); }
         public static bool operator ==(Vector2 pA, Vector2 pB) { return (pA - pB).sqrMagnitude < 9.99999944E-11f; }
         public static bool operator !=(Vector2 pA, Vector2 pB) { return !(pA == pB); }
         public static implicit operator Vector2(Vector3 pV) { return new Vector2(pV.x, pV.y); }

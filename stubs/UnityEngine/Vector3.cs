@@ -5,7 +5,8 @@ namespace UnityEngine
 {
     public struct Vector3
     {
-        public const float kEpsilon = 1E-05f;
+        private const float mEpsilon = 1E-05f;
+
         public float x;
         public float y;
         public float z;
@@ -17,18 +18,10 @@ namespace UnityEngine
             z = pZ;
         }
 
-        public Vector3(float pX, float pY)
-        {
-            x = pX;
-            y = pY;
-            z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
@@ -41,20 +34,13 @@ namespace UnityEngine
             get
             {
                 float tMag = magnitude;
-                return tMag > kEpsilon ? this / tMag : zero;
+                return tMag > mEpsilon ? this / tMag : zero;
             }
         }
 
         public void Normalize()
         {
             this = normalized;
-        }
-
-        public void Set(float pX, float pY, float pZ)
-        {
-            x = pX;
-            y = pY;
-            z = pZ;
         }
 
         public static Vector3 Scale(Vector3 pA, Vector3 pB)
@@ -86,27 +72,6 @@ namespace UnityEngine
         {
             pT = Mathf.Clamp01(pT);
             return new Vector3(pA.x + (pB.x - pA.x) * pT, pA.y + (pB.y - pA.y) * pT, pA.z + (pB.z - pA.z) * pT);
-        }
-
-        public static Vector3 MoveTowards(Vector3 pCurrent, Vector3 pTarget, float pMaxDelta)
-        {
-            Vector3 tDelta = pTarget - pCurrent;
-            float tDist = tDelta.magnitude;
-            if (tDist <= pMaxDelta || tDist < float.Epsilon)
-            {
-                return pTarget;
-            }
-            return pCurrent + tDelta / tDist * pMaxDelta;
-        }
-
-        public static float Angle(Vector3 pFrom, Vector3 pTo)
-        {
-            float tDenom = (float)Math.Sqrt(pFrom.sqrMagnitude * pTo.sqrMagnitude);
-            if (tDenom < 1E-15f)
-            {
-                return 0f;
-            }
-            return (float)Math.Acos(Mathf.Clamp(Dot(pFrom, pTo) / tDenom, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 operator +(Vector3 pA, Vector3 pB) { return new Vector3(pA.x + pB.x, pA.y + pB.y, pA.z + pB.z); }

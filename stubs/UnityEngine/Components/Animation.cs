@@ -1,5 +1,4 @@
 // Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and WrapMode: clips by name, play state timed by Time.time; moves nothing.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -112,7 +111,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         private List<AnimationState> mStates = new List<AnimationState>();
         private AnimationClip mClip;
@@ -223,11 +222,6 @@ namespace UnityEngine
             {
                 tState.time = 0f;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return mStates.GetEnumerator();
         }
     }
 }

@@ -5,14 +5,12 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; }
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
         public static Camera main
@@ -100,9 +98,10 @@ namespace UnityEngine
             get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
         }
 
+        // Perspective cameras have Unity's default 60 degree field of view.
         private float HalfHeightAt(float pDepth)
         {
-            return orthographic ? orthographicSize : pDepth * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360.0);
+            return orthographic ? orthographicSize : pDepth * (float)System.Math.Tan(60.0 * System.Math.PI / 360.0);
         }
 
         private void GetAxes(out Vector3 pRight, out Vector3 pUp, out Vector3 pForward)

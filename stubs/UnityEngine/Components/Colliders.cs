@@ -29,11 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public bool Raycast(Ray pRay, out RaycastHit pHitInfo, float pMaxDistance)
-        {
-            return Cast(pRay, 0f, pMaxDistance, out pHitInfo);
-        }
-
         internal virtual void GetLocalBox(out Vector3 pCenter, out Vector3 pSize)
         {
             pCenter = new Vector3(0f, 0f, 0f);
@@ -133,7 +128,6 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public float stepOffset { get; set; } = 0.3f;
-        public bool isGrounded { get; private set; }
 
         // Moves the transform by the motion; nothing blocks it.
         public CollisionFlags Move(Vector3 pMotion)

@@ -5,18 +5,12 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Impulse = 1
     }
 
     public enum CollisionFlags
     {
-        None = 0,
-        Sides = 1,
-        Above = 2,
-        Below = 4
+        None = 0
     }
 
     public struct Ray
@@ -73,11 +67,6 @@ namespace UnityEngine
             return First(Cast(pRay, 0f, pMaxDistance, pLayerMask), out pHitInfo);
         }
 
-        public static RaycastHit[] RaycastAll(Ray pRay, float pMaxDistance = float.PositiveInfinity, int pLayerMask = DefaultRaycastLayers)
-        {
-            return Cast(pRay, 0f, pMaxDistance, pLayerMask).ToArray();
-        }
-
         public static bool Linecast(Vector3 pStart, Vector3 pEnd, out RaycastHit pHitInfo, int pLayerMask = DefaultRaycastLayers)
         {
             Vector3 tDelta = pEnd - pStart;
@@ -118,12 +107,10 @@ namespace UnityEngine
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
 
-        // A body of mass 1: the force only changes the held velocity.
-        public void AddForce(Vector3 pForce, ForceMode pMode = ForceMode.Force)
+        // No simulation: a force moves nothing.
+        public void AddForce(Vector3 pForce, ForceMode pMode)
         {
-            velocity += pMode == ForceMode.Force || pMode == ForceMode.Acceleration ? pForce * Time.deltaTime : pForce;
         }
     }
 

@@ -59,22 +59,11 @@ namespace UnityEngine
         public Material()
         {
             color = Color.white;
-            mainTextureScale = new Vector2(1f, 1f);
-        }
-
-        public Material(Material pSource)
-        {
-            name = pSource.name;
-            color = pSource.color;
-            mainTexture = pSource.mainTexture;
-            mainTextureOffset = pSource.mainTextureOffset;
-            mainTextureScale = pSource.mainTextureScale;
         }
 
         public Color color { get; set; }
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; }
 
         // Only the main colour "_Color" is held.
         public Color GetColor(string pName)
@@ -88,11 +77,6 @@ namespace UnityEngine
         private Material[] mMaterials = new Material[0];
 
         public bool enabled { get; set; } = true;
-
-        public bool isVisible
-        {
-            get { return enabled && gameObject.activeInHierarchy; }
-        }
 
         // A renderer without a material gets a blank one on first use.
         public Material material
@@ -108,23 +92,11 @@ namespace UnityEngine
             set { mMaterials = new Material[] { value }; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
-            set { mMaterials = new Material[] { value }; }
-        }
-
         // Reads and writes copy the array, as in Unity.
         public Material[] materials
         {
             get { return (Material[])mMaterials.Clone(); }
             set { mMaterials = (Material[])value.Clone(); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return materials; }
-            set { materials = value; }
         }
     }
 
@@ -141,8 +113,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public float intensity { get; set; } = 1f;
-        public Color color { get; set; }
     }
 
     public class RenderSettings : Object

@@ -7,11 +7,11 @@ namespace UnityEngine
 {
     internal static class TriggerContacts
     {
-        private static HashSet<KeyValuePair<Collider, Collider>> sContacts = new HashSet<KeyValuePair<Collider, Collider>>();
+        private static HashSet<KeyValuePair<Collider, Collider>> mContacts = new HashSet<KeyValuePair<Collider, Collider>>();
 
         internal static void Reset()
         {
-            sContacts.Clear();
+            mContacts.Clear();
         }
 
         internal static void Step()
@@ -39,19 +39,19 @@ namespace UnityEngine
             }
             foreach (KeyValuePair<Collider, Collider> tPair in tNow)
             {
-                if (!sContacts.Contains(tPair))
+                if (!mContacts.Contains(tPair))
                 {
                     Send(tPair, "OnTriggerEnter");
                 }
             }
-            foreach (KeyValuePair<Collider, Collider> tPair in sContacts)
+            foreach (KeyValuePair<Collider, Collider> tPair in mContacts)
             {
                 if (!tNow.Contains(tPair) && Live(tPair.Key) && Live(tPair.Value))
                 {
                     Send(tPair, "OnTriggerExit");
                 }
             }
-            sContacts = tNow;
+            mContacts = tNow;
         }
 
         private static bool HasBody(Collider pCollider)
