@@ -19,21 +19,17 @@ public class FeedTests
         EnterHome();
         GameData.SharedData.InvitationAddRemainingTimes(pInvitations);
         ScenePrefabs.FeedOutdoor();
-        Object.Destroy(GameObject.FindWithTag("Feed_Scene_Root"));
-        ScenePrefabs.FeedOutdoorLevel();
         return GameTestSupport.EnterScene<GameFeedOutdoorSceneManager>(GameSceneId.FeedOutdoor);
     }
 
-    // clicks a scene button and, once the next feed scene has loaded its level, puts that level in place of the last one
-    private static T SwitchFeedScene<T>(GameButtonId pButtonId, System.Func<Transform> pBuildLevel) where T : GameFeedSceneManagerBase
+    // clicks a scene button and runs until the next feed scene plays
+    private static T SwitchFeedScene<T>(GameButtonId pButtonId) where T : GameFeedSceneManagerBase
     {
         UICamera.Notify(GameObject.Find(pButtonId.ToString()), "OnClick", null);
         for (int i = 0; i < 500 && Object.FindObjectOfType<T>() == null; i++)
         {
             EngineLoop.RunFrame();
         }
-        Object.Destroy(GameObject.FindWithTag("Feed_Scene_Root"));
-        pBuildLevel();
         return GameTestSupport.RunUntilScene<T>();
     }
 
@@ -311,9 +307,9 @@ public class FeedTests
         GameData.SharedData.InvitationAddRemainingTimes(1);
         ScenePrefabs.FeedOutdoor();
 
-        Assert.NotNull(SwitchFeedScene<GameFeedOutdoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedOutdoorLevel));
+        Assert.NotNull(SwitchFeedScene<GameFeedOutdoorSceneManager>(GameButtonId.Scene_Fly));
         Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
-        Assert.NotNull(SwitchFeedScene<GameFeedIndoorSceneManager>(GameButtonId.Scene_Fly, ScenePrefabs.FeedIndoorLevel));
+        Assert.NotNull(SwitchFeedScene<GameFeedIndoorSceneManager>(GameButtonId.Scene_Fly));
         UICamera.Notify(GameObject.Find("Scene_Race"), "OnClick", null);
         EngineLoop.RunFrames(100);
 

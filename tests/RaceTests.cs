@@ -304,7 +304,6 @@ public class RaceTests
             {
                 EngineLoop.RunFrame();
             }
-            ScenePrefabs.RaceLevel();
             GameRaceSceneManager tNewRace = GameTestSupport.RunUntilScene<GameRaceSceneManager>();
             Assert.True(tRace == null);
             Assert.NotNull(tNewRace);

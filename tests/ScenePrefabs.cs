@@ -211,22 +211,23 @@ public static class ScenePrefabs
         tUI.gameObject.SetActive(false);
         Register("scene_manager_shower", tManager);
 
-        // the level
+        // the level "Shower"
+        Transform tLevel = Prefab("shower_level").transform;
         GameObject tBubble = ShowerAsset("shower_bubble");
         tBubble.layer = 13;
         tBubble.AddComponent<BoxCollider>();
         tBubble.AddComponent<GameObjectLookAtMainCamera>().selfExplosionPrefab = Child(tBubble.transform, "explosion");
         tBubble.GetComponent<GameObjectLookAtMainCamera>().selfExplosionPrefab.AddComponent<ParticleSystem>();
-        GameBubbleEmitController tEmitter = Child(null, "BubbleEmitter").AddComponent<GameBubbleEmitController>();
+        GameBubbleEmitController tEmitter = Child(tLevel, "BubbleEmitter").AddComponent<GameBubbleEmitController>();
         tEmitter.targetBubblePrefab = tBubble;
         tEmitter.targetCreatArea = new Vector4(-1.6f, -1.3f, 0.7f, 0.9f);
-        Child(null, "ShapooParticlePrefab").AddComponent<ParticleSystem>();
-        Child(Child(null, "WaterEffectParent").transform, "water").AddComponent<ParticleSystem>();
-        Child(null, "FinishedParticle").AddComponent<ParticleSystem>();
-        Child(null, "PonyHeadShield");
-        Child(null, "Leaf_Parent_Head");
-        Transform[] tLeafParents = { Child(null, "Leaf_Parent_Ribcage").transform, Child(null, "Leaf_Parent_Pelvis").transform };
-        Transform[] tHairParents = { Child(null, "Hair_Ribcage_Parent").transform, Child(null, "Hair_Pelvis_Parent").transform };
+        Child(tLevel, "ShapooParticlePrefab").AddComponent<ParticleSystem>();
+        Child(Child(tLevel, "WaterEffectParent").transform, "water").AddComponent<ParticleSystem>();
+        Child(tLevel, "FinishedParticle").AddComponent<ParticleSystem>();
+        Child(tLevel, "PonyHeadShield");
+        Child(tLevel, "Leaf_Parent_Head");
+        Transform[] tLeafParents = { Child(tLevel, "Leaf_Parent_Ribcage").transform, Child(tLevel, "Leaf_Parent_Pelvis").transform };
+        Transform[] tHairParents = { Child(tLevel, "Hair_Ribcage_Parent").transform, Child(tLevel, "Hair_Pelvis_Parent").transform };
         for (int i = 0; i < 11; i++)
         {
             ShowerPart(tLeafParents[i % 2], "leaf", ShowerColliderType.LeafType, new Vector3(-0.6f, 0.1f + 0.1f * (i / 4), 0.1f + 0.1f * (i % 4)));
@@ -235,6 +236,8 @@ public static class ScenePrefabs
         {
             ShowerPart(tHairParents[i % 2], "hair", ShowerColliderType.Hair, new Vector3(-0.6f, 0.1f + 0.1f * (i / 3), -0.1f - 0.1f * (i % 3))).AddComponent<MeshRenderer>();
         }
+
+        Register(tManager.FlyingLevelName, tLevel);
 
         // the pony model: its body, bones and clips
         GameObject tPony = GameMainController.SharedController.SceneCharacterTrans.gameObject;
@@ -635,8 +638,8 @@ public static class ScenePrefabs
             SpliceBones(tName);
         }
 
-        // the clinic level: the pony's 3D check spots in front of the clinic camera
-        GameObject tLevel = new GameObject("Hospital Level");
+        // the level "Hospital": the pony's 3D check spots in front of the clinic camera
+        GameObject tLevel = Prefab("Hospital Level");
         HospitalLevelSpot(tLevel.transform, "InjectionSpot", GameHospitalSickType.Injection, 0.8f, 0.46f);
         HospitalLevelSpot(tLevel.transform, "ThermometerSpot", GameHospitalSickType.ThermometerCheck, 0f, 0.46f);
         HospitalLevelSpot(tLevel.transform, "EchometerSpot", GameHospitalSickType.EchometerCheck, -0.8f, 0.46f);
@@ -644,6 +647,7 @@ public static class ScenePrefabs
         {
             HospitalLevelSpot(tLevel.transform, "XRayCollider" + i, GameHospitalSickType.XRayCheck, 0f, -0.3f);
         }
+        Register(tManager.FlyingLevelName, tLevel.transform);
 
         Transform tPony = GameMainController.SharedController.SceneCharacterTrans;
         Child(tPony, "body").AddComponent<SkinnedMeshRenderer>().material = new Material();
@@ -838,8 +842,9 @@ public static class ScenePrefabs
         tOpenGift.SetActive(false);
         tManager.openGiftEffectPrefab = Asset(tOpenGift);
         tManager.uiGiftEffectPrefab = GiftEffect("ui_gift_effect", false);
+        tManager.sceneLevelName = "FeedIndoor";
         Register("scene_manager_feed_indoor", tManager);
-        FeedIndoorLevel();
+        Register(tManager.sceneLevelName, FeedIndoorLevel());
         FeedItems(GameFeedCategory.Carrot, GameFeedCategory.Grape, GameFeedCategory.Grass, GameFeedCategory.Icecream,
                   GameFeedCategory.Water, GameFeedCategory.Lemon, GameFeedCategory.Lolly, GameFeedCategory.Gift);
         return tManager;
@@ -857,7 +862,9 @@ public static class ScenePrefabs
         tManager.flySpeedLinePrefab = EffectAsset("fly_speed_line");
         tManager.flySpeedLinePrefab.AddComponent<GameRaceSpeedLineController>();
         tManager.uiGiftEffectPrefab = GiftEffect("ui_fly_gift_effect", true);
+        tManager.sceneLevelName = "FeedOutdoor";
         Register("scene_manager_feed_outdoor", tManager);
+        Register(tManager.sceneLevelName, FeedOutdoorLevel());
         FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
                   GameFeedCategory.Toyball, GameFeedCategory.Radio);
         GameObject tBalloon = Child(((GameObject)Resources.Load(GameData.SharedData.GetInteractionPrefabName(GameFeedCategory.Balloon))).transform, "balloon", "Feed_Balloon");
@@ -868,9 +875,10 @@ public static class ScenePrefabs
     }
 
     // The objects of the park level: the lawn and the ride's camera path, route, balloon and gift box.
-    public static Transform FeedOutdoorLevel()
+    private static Transform FeedOutdoorLevel()
     {
         Transform tRoot = Child(null, "feed_outdoor", "Feed_Scene_Root").transform;
+        tRoot.gameObject.SetActive(false);
         Child(tRoot, "feed_floor").AddComponent<BoxCollider>().size = new Vector3(20f, 0.1f, 20f);
         Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
         Child(Child(tRoot, "StrokeArea").transform, "Body").AddComponent<BoxCollider>();
@@ -907,9 +915,10 @@ public static class ScenePrefabs
     }
 
     // The objects of the home level: the room, its bed, food target and sleep place.
-    public static Transform FeedIndoorLevel()
+    private static Transform FeedIndoorLevel()
     {
         Transform tRoot = Child(null, "feed_indoor", "Feed_Scene_Root").transform;
+        tRoot.gameObject.SetActive(false);
         Child(tRoot, "HomePrefab");
         Child(tRoot, "Bound", "Feed_Bound").transform.position = new Vector3(0f, 0f, 3f);
         Child(tRoot, "feed_floor").AddComponent<BoxCollider>().size = new Vector3(20f, 0.1f, 20f);
@@ -969,7 +978,7 @@ public static class ScenePrefabs
         {
             Button<GameUISpriteIDButton>(tUI, tId);
         }
-        UIAtlas tAtlas = new GameObject("atlas").AddComponent<UIAtlas>();
+        UIAtlas tAtlas = Child(tManager.transform, "atlas").AddComponent<UIAtlas>();
         tAtlas.spriteMaterial = new Material();
         Child(tUI, "Particle_star_003").AddComponent<ParticleSystem>();
         Child(tUI, "TimeCutUI").AddComponent<UIPlayTween>();
@@ -1028,7 +1037,7 @@ public static class ScenePrefabs
             }
         });
         Register("scene_manager_race", tManager);
-        RaceLevel();
+        Register(tManager.RaceLevelName, RaceLevel());
         GameObject tPony = GameMainController.SharedController.SceneCharacterTrans.gameObject;
         RaceClips(tPony.GetComponent<Animation>());
         Child(tPony.transform, "shadow").AddComponent<TallenorSceneObjectShadow>();
@@ -1036,23 +1045,18 @@ public static class ScenePrefabs
     }
 
     // What the level "Race" holds: the ground on layer 12, a straight track running toward -z, its
-    // parts and effects. Replaces the one an earlier race left, as loading a level would.
-    public static void RaceLevel()
+    // parts and effects.
+    private static Transform RaceLevel()
     {
-        GameObject tOld = GameObject.Find("race_level");
-        if (tOld != null)
-        {
-            Object.DestroyImmediate(tOld);
-        }
-        Transform tLevel = Child(null, "race_level").transform;
+        Transform tLevel = Prefab("race_level").transform;
         GameObject tGround = Child(tLevel, "ground");
         tGround.layer = 12;
         BoxCollider tGroundBox = tGround.AddComponent<BoxCollider>();
         tGroundBox.center = new Vector3(0f, -0.5f, -2400f);
         tGroundBox.size = new Vector3(100f, 1f, 7000f);
-        Child(tLevel, "obstacles", "ObstacleGroup");
+        GameObject tObstacleGroup = Child(tLevel, "obstacles", "ObstacleGroup");
         Child(tLevel, "coins", "CoinGroup");
-        Child(tLevel, "props", "PropGroup");
+        GameObject tPropGroup = Child(tLevel, "props", "PropGroup");
         GameTrackPoints tTrack = Child(tLevel, "Race_Pony_Points").AddComponent<GameTrackPoints>();
         tTrack.mPathPoints = new Vector3[7];
         for (int i = 0; i < 7; i++)
@@ -1072,12 +1076,11 @@ public static class ScenePrefabs
         {
             tTrack.mPropPrefabs[i] = Asset("race_prop_" + tProps[i], d => RaceTrackObject(d.transform, "prop", tProps[i]));
         }
-        GameObject tPropGroup = GameObject.FindWithTag("PropGroup");
         for (int i = 0; i < 3; i++)
         {
             RaceTrackObject(tPropGroup.transform, "level_prop_" + tProps[i], tProps[i]).transform.position = new Vector3(0f, 0f, -300f - 100f * i);
         }
-        RaceTrackObject(GameObject.FindWithTag("ObstacleGroup").transform, "level_high_vine", GameObstacleType.MiddleVine).transform.position = new Vector3(2.2f, 0f, -800f);
+        RaceTrackObject(tObstacleGroup.transform, "level_high_vine", GameObstacleType.MiddleVine).transform.position = new Vector3(2.2f, 0f, -800f);
         GameObject tEndLine = Child(tLevel, "EndLineParent");
         GameObject tEndLineTrigger = RaceTrackObject(tEndLine.transform, "end_line", GameObstacleType.None);
         tEndLineTrigger.GetComponent<GameRaceObstacleData>().interactionType = GameInteractionType.EndLine;
@@ -1103,5 +1106,6 @@ public static class ScenePrefabs
             tEffectObj.AddComponent<ParticleSystem>();
             tEffectObj.AddComponent<GameGetPropEffectController>();
         }
+        return tLevel;
     }
 }

@@ -356,6 +356,33 @@ public class SceneTests
         Assert.Empty(GameTestSupport.Errors());
     }
 
+    // Each visit loads its level anew: the clinic (bought) and the park (by invitation) each play again after a return to the map.
+    [Fact]
+    public void ClinicAndParkPlayAgainOnASecondVisit()
+    {
+        GameTestSupport.BootToMain();
+        ScenePrefabs.Hospital();
+        ScenePrefabs.FeedPonyClips();
+        ScenePrefabs.FeedOutdoor();
+        GameTestSupport.PayStoreProduct(GameStoreProductId.SceneLimitation_Hospital);
+        GameData.SharedData.InvitationAddRemainingTimes(2);
+
+        GameTestSupport.EnterScene<GameHospitalSceneManager>(GameSceneId.Hospital);
+        GameTestSupport.EnterScene<GameMainSceneManager>(GameSceneId.Main);
+        Assert.NotNull(GameTestSupport.EnterScene<GameHospitalSceneManager>(GameSceneId.Hospital));
+        EngineLoop.RunFrames(10);
+        Assert.Single(new[] { 0, 1, 2 }, i => GameObject.Find("XRayCollider" + i) != null);
+
+        for (int i = 0; i < 2; i++)
+        {
+            GameTestSupport.EnterScene<GameMainSceneManager>(GameSceneId.Main);
+            Assert.NotNull(GameTestSupport.EnterScene<GameFeedOutdoorSceneManager>(GameSceneId.FeedOutdoor));
+        }
+        Assert.Single(GameObject.FindGameObjectsWithTag("Feed_Scene_Root"));
+        Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
     // PonyPwerLessTip as its prefab holds it: the panel with the picture, the tip, the home button and its close sibling.
     private static GameObject PowerLessTipPrefab()
     {

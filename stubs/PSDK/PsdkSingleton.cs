@@ -1,4 +1,4 @@
-// Stand-in for the ads/analytics SDK's PsdkSingleton<T> (Unity plug-in): one component of T on its own GameObject, made on first use.
+// Stand-in for the ads/analytics SDK's PsdkSingleton<T> (Unity plug-in): one component of T on its own GameObject, made on first use and kept across levels.
 using UnityEngine;
 
 namespace TabTale.Plugins.PSDK
@@ -14,6 +14,7 @@ namespace TabTale.Plugins.PSDK
                 if (mInstance == null)
                 {
                     mInstance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    DontDestroyOnLoad(mInstance.gameObject);
                 }
                 return mInstance;
             }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (Unity engine): an Android player; level loads are recorded, nothing is loaded; links are logged.
+// Stand-in for UnityEngine.Application (Unity engine): an Android player; a level load, done at the end of the frame, destroys the
+// root objects not marked DontDestroyOnLoad and builds the level asset registered under the level's name; links are logged.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,12 +10,13 @@ namespace UnityEngine
     {
         public static readonly List<string> LoadedLevels = new List<string>();
         private static string sLoadedLevelName = "";
+        private static string sLevelToLoad;
         private static bool sQuitRequested;
         private static SystemLanguage sSystemLanguage = SystemLanguage.English;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return false; } }
+        public static bool isLoadingLevel { get { return sLevelToLoad != null; } }
         public static string loadedLevelName { get { return sLoadedLevelName; } }
         public static bool QuitRequested { get { return sQuitRequested; } }
         public static SystemLanguage systemLanguage { get { return sSystemLanguage; } }
@@ -46,26 +48,33 @@ namespace UnityEngine
 
         public static void LoadLevel(string pName)
         {
-            sLoadedLevelName = pName;
+            sLevelToLoad = pName;
             LoadedLevels.Add(pName);
             Debug.Log("LoadLevel: " + pName);
         }
 
-        public static AsyncOperation LoadLevelAsync(string pName)
+        // Completes the level load at the end of the frame: the root objects not marked DontDestroyOnLoad are destroyed,
+        // then the level asset registered under the level's name (a GameObject) is built as a root object of the new level.
+        internal static void CompleteLevelLoad()
         {
-            LoadLevel(pName);
-            return new AsyncOperation();
-        }
-
-        public static void LoadLevelAdditive(string pName)
-        {
-            LoadLevel(pName);
-        }
-
-        public static AsyncOperation LoadLevelAdditiveAsync(string pName)
-        {
-            LoadLevel(pName);
-            return new AsyncOperation();
+            if (sLevelToLoad == null)
+            {
+                return;
+            }
+            sLoadedLevelName = sLevelToLoad;
+            sLevelToLoad = null;
+            foreach (GameObject tObject in EngineLoop.sObjects.ToArray())
+            {
+                if (tObject.mTransform.mParent == null && !tObject.mIsDestroyed && !tObject.mIsAsset && !tObject.mDontDestroyOnLoad)
+                {
+                    EngineLoop.DestroyNow(tObject);
+                }
+            }
+            GameObject tLevel = Resources.LevelAsset(sLoadedLevelName);
+            if (tLevel != null)
+            {
+                Object.Instantiate(tLevel).name = tLevel.name;
+            }
         }
 
         public static void Quit()
@@ -83,6 +92,7 @@ namespace UnityEngine
         {
             LoadedLevels.Clear();
             sLoadedLevelName = "";
+            sLevelToLoad = null;
             sQuitRequested = false;
             sSystemLanguage = SystemLanguage.English;
         }

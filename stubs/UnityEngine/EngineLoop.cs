@@ -81,6 +81,7 @@ namespace UnityEngine
             StartPending();
             CallAll("LateUpdate");
             ResumeWaiting(Coroutine.WaitKind.EndOfFrame);
+            Application.CompleteLevelLoad();
             ProcessDestroyQueue();
             Input.EndFrame();
         }

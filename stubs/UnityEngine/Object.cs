@@ -96,9 +96,11 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object pObj)
         {
+            // a component marks its object, as in Unity
+            Component tComponent = pObj as Component;
             if (!IsNull(pObj))
             {
-                pObj.mDontDestroyOnLoad = true;
+                (tComponent != null ? tComponent.gameObject : pObj).mDontDestroyOnLoad = true;
             }
         }
 

@@ -23,6 +23,14 @@ namespace UnityEngine
             }
         }
 
+        // The level asset registered under a level's name, or null.
+        internal static GameObject LevelAsset(string pName)
+        {
+            Object tAsset;
+            sAssets.TryGetValue(pName, out tAsset);
+            return tAsset as GameObject;
+        }
+
         public static Object Load(string pPath)
         {
             Object tAsset;
