@@ -15,7 +15,7 @@ public class ShowerTests
         return tShower;
     }
 
-    private static readonly Vector3 sBody = new Vector3(-0.5f, -0.35f, -0.1f);
+    private static readonly Vector3 mBody = new Vector3(-0.5f, -0.35f, -0.1f);
 
     // Drags a tool so that its working point (pTip UI pixels from the tool) passes over each world
     // point in turn on screen, pFrames frames each, then lets it go.
@@ -86,18 +86,18 @@ public class ShowerTests
         Drag(ShowerToolType.Shower_MessionComb, new Vector2(-30f, -19f), 3, Parts(ShowerColliderType.LeafType, 7));
         Assert.Equal(7, tShower.leafMessionCompleteNum);
         Assert.True(Ticked(ShowerToolType.Shower_MessionComb));
-        Drag(ShowerToolType.Shower_MessionShampoo, Vector2.zero, 160, sBody);
+        Drag(ShowerToolType.Shower_MessionShampoo, Vector2.zero, 160, mBody);
         Assert.True(tShower.shampooMessionCompleteStatus);
-        Drag(ShowerToolType.Shower_MessionNozzle, new Vector2(-135f, -140f), 130, sBody);
+        Drag(ShowerToolType.Shower_MessionNozzle, new Vector2(-135f, -140f), 130, mBody);
         Assert.True(tShower.nozzleMessionCompleteStatus);
         Assert.Equal(0f, tShower.shampooProgressValue);
-        Drag(ShowerToolType.Shower_MessionTowel, Vector2.zero, 130, sBody);
-        Drag(ShowerToolType.Shower_MessionBlower, new Vector2(-120f, -18f), 130, sBody);
+        Drag(ShowerToolType.Shower_MessionTowel, Vector2.zero, 130, mBody);
+        Drag(ShowerToolType.Shower_MessionBlower, new Vector2(-120f, -18f), 130, mBody);
         Drag(ShowerToolType.Shower_MessionBrush, new Vector2(-40f, 0f), 3, Parts(ShowerColliderType.Hair, 5));
-        Drag(ShowerToolType.Shower_MessionFlour, new Vector2(-25f, 0f), 130, sBody);
+        Drag(ShowerToolType.Shower_MessionFlour, new Vector2(-25f, 0f), 130, mBody);
         Assert.Equal(7, tShower.showerAllMessionCompleteNum);
         Assert.Equal("87%", Object.FindObjectOfType<GameShowerCureListData>().targetProgressLabel.text);
-        Drag(ShowerToolType.Shower_MessionPerfume, new Vector2(-30f, 51f), 130, sBody);
+        Drag(ShowerToolType.Shower_MessionPerfume, new Vector2(-30f, 51f), 130, mBody);
 
         Assert.Equal(8, tShower.showerAllMessionCompleteNum);
         Assert.All(System.Enum.GetValues(typeof(ShowerToolType)).Cast<ShowerToolType>().Skip(1), t => Assert.True(Ticked(t), t.ToString()));
@@ -142,7 +142,7 @@ public class ShowerTests
     {
         GameShowerSceneManager tShower = EnterShower();
 
-        Assert.True(Drag(pTool, new Vector2(pTipX, pTipY), 130, sBody));
+        Assert.True(Drag(pTool, new Vector2(pTipX, pTipY), 130, mBody));
 
         Assert.Equal(0f, Progress(tShower, pTool));
         Assert.False(Ticked(pTool));

@@ -65,9 +65,9 @@ public class EventDelegate
 
 public class UIEventListener : MonoBehaviour
 {
-    public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-    public delegate void VectorDelegate(GameObject go, Vector2 delta);
+    public delegate void VoidDelegate(GameObject pGo);
+    public delegate void BoolDelegate(GameObject pGo, bool pState);
+    public delegate void VectorDelegate(GameObject pGo, Vector2 pDelta);
 
     public VoidDelegate onClick;
     public BoolDelegate onPress;
@@ -135,18 +135,10 @@ public class UICamera : MonoBehaviour
 
     // The touch being processed; callers set pos before Notify to simulate where the finger is.
     public static MouseOrTouch currentTouch = new MouseOrTouch();
-    // The widget under the touch; no raycast here, so a caller sets it to simulate a touch on the UI.
-    public static GameObject hoveredObject;
 
     public bool useMouse = true;
     public bool useTouch = true;
     public bool allowMultiTouch = true;
-
-    // True when the touch at pPos is over a UI object; answers from hoveredObject.
-    public static bool Raycast(Vector3 pPos)
-    {
-        return hoveredObject != null;
-    }
 
     // Sends the NGUI event pFuncName ("OnClick", "OnPress", "OnDrag"...) with pObj to pGo; sends nothing while the
     // scene's NGUI cameras take no input (all disabled, or touch and mouse both off).

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (Unity engine): an Android player; level loads are recorded, nothing is loaded; links are logged.
+// Stand-in for UnityEngine.Application (Unity engine): an Android player; a level load, done at the end of the frame, destroys the
+// root objects not marked DontDestroyOnLoad and builds the level asset registered under the level's name; links are logged.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,17 +9,12 @@ namespace UnityEngine
     public static class Application
     {
         public static readonly List<string> LoadedLevels = new List<string>();
-        private static string sLoadedLevelName = "";
-        private static bool sQuitRequested;
-        private static SystemLanguage sSystemLanguage = SystemLanguage.English;
+        private static string mLevelToLoad;
+        private static SystemLanguage mSystemLanguage = SystemLanguage.English;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return false; } }
-        public static string loadedLevelName { get { return sLoadedLevelName; } }
-        public static bool QuitRequested { get { return sQuitRequested; } }
-        public static SystemLanguage systemLanguage { get { return sSystemLanguage; } }
-        public static string version { get { return "1.0"; } }
+        public static bool isLoadingLevel { get { return mLevelToLoad != null; } }
+        public static SystemLanguage systemLanguage { get { return mSystemLanguage; } }
 
         public static string persistentDataPath
         {
@@ -46,31 +42,37 @@ namespace UnityEngine
 
         public static void LoadLevel(string pName)
         {
-            sLoadedLevelName = pName;
+            mLevelToLoad = pName;
             LoadedLevels.Add(pName);
             Debug.Log("LoadLevel: " + pName);
         }
 
-        public static AsyncOperation LoadLevelAsync(string pName)
+        // Completes the level load at the end of the frame: the root objects not marked DontDestroyOnLoad are destroyed,
+        // then the level asset registered under the level's name (a GameObject) is built as a root object of the new level.
+        internal static void CompleteLevelLoad()
         {
-            LoadLevel(pName);
-            return new AsyncOperation();
-        }
-
-        public static void LoadLevelAdditive(string pName)
-        {
-            LoadLevel(pName);
-        }
-
-        public static AsyncOperation LoadLevelAdditiveAsync(string pName)
-        {
-            LoadLevel(pName);
-            return new AsyncOperation();
+            if (mLevelToLoad == null)
+            {
+                return;
+            }
+            string tLevelName = mLevelToLoad;
+            mLevelToLoad = null;
+            foreach (GameObject tObject in EngineLoop.mObjects.ToArray())
+            {
+                if (tObject.mTransform.mParent == null && !tObject.mIsDestroyed && !tObject.mIsAsset && !tObject.mDontDestroyOnLoad)
+                {
+                    EngineLoop.DestroyNow(tObject);
+                }
+            }
+            GameObject tLevel = Resources.LevelAsset(tLevelName);
+            if (tLevel != null)
+            {
+                Object.Instantiate(tLevel).name = tLevel.name;
+            }
         }
 
         public static void Quit()
         {
-            sQuitRequested = true;
             Debug.Log("Application.Quit");
         }
 
@@ -82,15 +84,14 @@ namespace UnityEngine
         internal static void ResetApplication()
         {
             LoadedLevels.Clear();
-            sLoadedLevelName = "";
-            sQuitRequested = false;
-            sSystemLanguage = SystemLanguage.English;
+            mLevelToLoad = null;
+            mSystemLanguage = SystemLanguage.English;
         }
 
         // The device language, set by the caller as the device's settings would.
         public static void SetSystemLanguage(SystemLanguage pLanguage)
         {
-            sSystemLanguage = pLanguage;
+            mSystemLanguage = pLanguage;
         }
     }
 }

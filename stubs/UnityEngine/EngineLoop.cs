@@ -8,23 +8,22 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        private const BindingFlags kFieldFlags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        private const double kTimeEpsilon = 1E-06;
+        private const BindingFlags mFieldFlags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const double mTimeEpsilon = 1E-06;
 
-        internal static readonly List<GameObject> sObjects = new List<GameObject>();
-        internal static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
-        private static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-        private static readonly List<InvokeEntry> sInvokes = new List<InvokeEntry>();
-        private static readonly List<KeyValuePair<Object, double>> sDestroyQueue = new List<KeyValuePair<Object, double>>();
-        private static readonly Dictionary<Type, Dictionary<string, List<MethodInfo>>> sMethods = new Dictionary<Type, Dictionary<string, List<MethodInfo>>>();
-        private static readonly Type[] sEngineTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
+        internal static readonly List<GameObject> mObjects = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> mBehaviours = new List<MonoBehaviour>();
+        private static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
+        private static readonly List<InvokeEntry> mInvokes = new List<InvokeEntry>();
+        private static readonly List<KeyValuePair<Object, double>> mDestroyQueue = new List<KeyValuePair<Object, double>>();
+        private static readonly Dictionary<Type, Dictionary<string, List<MethodInfo>>> mMethods = new Dictionary<Type, Dictionary<string, List<MethodInfo>>>();
+        private static readonly Type[] mEngineTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
 
         private sealed class InvokeEntry
         {
             public MonoBehaviour mOwner;
             public string mMethodName;
             public double mTime;
-            public float mRepeatRate;
             public int mFrame;
         }
 
@@ -32,19 +31,19 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            sDestroyQueue.Clear();
-            foreach (GameObject tObject in sObjects.ToArray())
+            mDestroyQueue.Clear();
+            foreach (GameObject tObject in mObjects.ToArray())
             {
                 if (!tObject.mIsDestroyed && tObject.mTransform.mParent == null)
                 {
                     DestroyNow(tObject);
                 }
             }
-            sObjects.Clear();
-            sBehaviours.Clear();
-            sCoroutines.Clear();
-            sInvokes.Clear();
-            sDestroyQueue.Clear();
+            mObjects.Clear();
+            mBehaviours.Clear();
+            mCoroutines.Clear();
+            mInvokes.Clear();
+            mDestroyQueue.Clear();
             TriggerContacts.Reset();
             Resources.ResetRegistry();
             Time.ResetTime();
@@ -81,13 +80,14 @@ namespace UnityEngine
             StartPending();
             CallAll("LateUpdate");
             ResumeWaiting(Coroutine.WaitKind.EndOfFrame);
+            Application.CompleteLevelLoad();
             ProcessDestroyQueue();
             Input.EndFrame();
         }
 
         public static void SendApplicationPause(bool pPaused)
         {
-            foreach (MonoBehaviour tBehaviour in sBehaviours.ToArray())
+            foreach (MonoBehaviour tBehaviour in mBehaviours.ToArray())
             {
                 if (IsLive(tBehaviour))
                 {
@@ -98,7 +98,7 @@ namespace UnityEngine
 
         private static void StartPending()
         {
-            foreach (MonoBehaviour tBehaviour in sBehaviours.ToArray())
+            foreach (MonoBehaviour tBehaviour in mBehaviours.ToArray())
             {
                 if (!tBehaviour.mStarted && IsLive(tBehaviour))
                 {
@@ -110,7 +110,7 @@ namespace UnityEngine
 
         private static void CallAll(string pMessage)
         {
-            foreach (MonoBehaviour tBehaviour in sBehaviours.ToArray())
+            foreach (MonoBehaviour tBehaviour in mBehaviours.ToArray())
             {
                 if (tBehaviour.mStarted && IsLive(tBehaviour))
                 {
@@ -195,18 +195,18 @@ namespace UnityEngine
         private static List<MethodInfo> FindMethods(Type pType, string pName)
         {
             Dictionary<string, List<MethodInfo>> tByName;
-            if (!sMethods.TryGetValue(pType, out tByName))
+            if (!mMethods.TryGetValue(pType, out tByName))
             {
                 tByName = new Dictionary<string, List<MethodInfo>>();
-                sMethods[pType] = tByName;
+                mMethods[pType] = tByName;
             }
             List<MethodInfo> tMethods;
             if (!tByName.TryGetValue(pName, out tMethods))
             {
                 tMethods = new List<MethodInfo>();
-                for (Type tType = pType; tType != null && Array.IndexOf(sEngineTypes, tType) < 0; tType = tType.BaseType)
+                for (Type tType = pType; tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
                 {
-                    foreach (MethodInfo tMethod in tType.GetMethods(kFieldFlags))
+                    foreach (MethodInfo tMethod in tType.GetMethods(mFieldFlags))
                     {
                         if (tMethod.Name == pName && !tMethod.IsGenericMethodDefinition && tMethod.GetParameters().Length <= 1)
                         {
@@ -380,7 +380,7 @@ namespace UnityEngine
             tCoroutine.mOwner = pOwner;
             tCoroutine.mRoutine = pRoutine;
             tCoroutine.mMethodName = pMethodName;
-            sCoroutines.Add(tCoroutine);
+            mCoroutines.Add(tCoroutine);
             Step(tCoroutine);
             return tCoroutine;
         }
@@ -413,7 +413,7 @@ namespace UnityEngine
             if (!tMoved)
             {
                 pCoroutine.mFinished = true;
-                sCoroutines.Remove(pCoroutine);
+                mCoroutines.Remove(pCoroutine);
                 Coroutine[] tWaiters = pCoroutine.mWaiters.ToArray();
                 pCoroutine.mWaiters.Clear();
                 foreach (Coroutine tWaiter in tWaiters)
@@ -428,7 +428,7 @@ namespace UnityEngine
             if (tYield is WaitForSeconds)
             {
                 pCoroutine.mWaitKind = Coroutine.WaitKind.Seconds;
-                pCoroutine.mWaitUntil = Time.sTime + ((WaitForSeconds)tYield).mSeconds;
+                pCoroutine.mWaitUntil = Time.mTime + ((WaitForSeconds)tYield).mSeconds;
             }
             else if (tYield is WaitForFixedUpdate)
             {
@@ -452,12 +452,12 @@ namespace UnityEngine
         private static void Stop(Coroutine pCoroutine)
         {
             pCoroutine.mFinished = true;
-            sCoroutines.Remove(pCoroutine);
+            mCoroutines.Remove(pCoroutine);
         }
 
         internal static void StopCoroutines(MonoBehaviour pOwner, string pMethodName, IEnumerator pRoutine, Coroutine pCoroutine)
         {
-            foreach (Coroutine tCoroutine in sCoroutines.ToArray())
+            foreach (Coroutine tCoroutine in mCoroutines.ToArray())
             {
                 if (ReferenceEquals(tCoroutine.mOwner, pOwner)
                     && (pMethodName == null || tCoroutine.mMethodName == pMethodName)
@@ -471,14 +471,14 @@ namespace UnityEngine
 
         private static void ResumeAfterUpdate()
         {
-            foreach (Coroutine tCoroutine in sCoroutines.ToArray())
+            foreach (Coroutine tCoroutine in mCoroutines.ToArray())
             {
                 if (tCoroutine.mFinished || tCoroutine.mYieldFrame >= Time.frameCount)
                 {
                     continue;
                 }
                 if (tCoroutine.mWaitKind == Coroutine.WaitKind.NextFrame
-                    || (tCoroutine.mWaitKind == Coroutine.WaitKind.Seconds && Time.sTime + kTimeEpsilon >= tCoroutine.mWaitUntil))
+                    || (tCoroutine.mWaitKind == Coroutine.WaitKind.Seconds && Time.mTime + mTimeEpsilon >= tCoroutine.mWaitUntil))
                 {
                     Step(tCoroutine);
                 }
@@ -487,7 +487,7 @@ namespace UnityEngine
 
         private static void ResumeWaiting(Coroutine.WaitKind pKind)
         {
-            List<Coroutine> tWaiting = sCoroutines.FindAll(pEntry => pEntry.mWaitKind == pKind);
+            List<Coroutine> tWaiting = mCoroutines.FindAll(pEntry => pEntry.mWaitKind == pKind);
             foreach (Coroutine tCoroutine in tWaiting)
             {
                 if (tCoroutine.mWaitKind == pKind)
@@ -499,44 +499,30 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour pOwner, string pMethodName, float pTime, float pRepeatRate)
+        internal static void AddInvoke(MonoBehaviour pOwner, string pMethodName, float pTime)
         {
             InvokeEntry tEntry = new InvokeEntry();
             tEntry.mOwner = pOwner;
             tEntry.mMethodName = pMethodName;
-            tEntry.mTime = Time.sTime + pTime;
-            tEntry.mRepeatRate = pRepeatRate;
+            tEntry.mTime = Time.mTime + pTime;
             tEntry.mFrame = Time.frameCount;
-            sInvokes.Add(tEntry);
+            mInvokes.Add(tEntry);
         }
 
-        internal static void CancelInvokes(MonoBehaviour pOwner, string pMethodName)
+        internal static void CancelInvokes(MonoBehaviour pOwner)
         {
-            sInvokes.RemoveAll(pEntry => ReferenceEquals(pEntry.mOwner, pOwner) && (pMethodName == null || pEntry.mMethodName == pMethodName));
-        }
-
-        internal static bool HasInvoke(MonoBehaviour pOwner, string pMethodName)
-        {
-            return sInvokes.Exists(pEntry => ReferenceEquals(pEntry.mOwner, pOwner) && (pMethodName == null || pEntry.mMethodName == pMethodName));
+            mInvokes.RemoveAll(pEntry => ReferenceEquals(pEntry.mOwner, pOwner));
         }
 
         private static void RunInvokes()
         {
-            foreach (InvokeEntry tEntry in sInvokes.ToArray())
+            foreach (InvokeEntry tEntry in mInvokes.ToArray())
             {
-                if (!sInvokes.Contains(tEntry) || tEntry.mFrame >= Time.frameCount || Time.sTime + kTimeEpsilon < tEntry.mTime)
+                if (!mInvokes.Contains(tEntry) || tEntry.mFrame >= Time.frameCount || Time.mTime + mTimeEpsilon < tEntry.mTime)
                 {
                     continue;
                 }
-                if (tEntry.mRepeatRate > 0f)
-                {
-                    tEntry.mTime += tEntry.mRepeatRate;
-                    tEntry.mFrame = Time.frameCount;
-                }
-                else
-                {
-                    sInvokes.Remove(tEntry);
-                }
+                mInvokes.Remove(tEntry);
                 if (!tEntry.mOwner.mIsDestroyed)
                 {
                     CallMethod(tEntry.mOwner, tEntry.mMethodName, null, false);
@@ -550,7 +536,7 @@ namespace UnityEngine
         {
             if (pObject != null)
             {
-                sDestroyQueue.Add(new KeyValuePair<Object, double>(pObject, Time.sTime + pDelay));
+                mDestroyQueue.Add(new KeyValuePair<Object, double>(pObject, Time.mTime + pDelay));
             }
         }
 
@@ -558,19 +544,19 @@ namespace UnityEngine
         {
             while (true)
             {
-                List<KeyValuePair<Object, double>> tDue = sDestroyQueue.FindAll(pEntry => pEntry.Value <= Time.sTime + kTimeEpsilon);
+                List<KeyValuePair<Object, double>> tDue = mDestroyQueue.FindAll(pEntry => pEntry.Value <= Time.mTime + mTimeEpsilon);
                 if (tDue.Count == 0)
                 {
                     break;
                 }
-                sDestroyQueue.RemoveAll(pEntry => pEntry.Value <= Time.sTime + kTimeEpsilon);
+                mDestroyQueue.RemoveAll(pEntry => pEntry.Value <= Time.mTime + mTimeEpsilon);
                 foreach (KeyValuePair<Object, double> tEntry in tDue)
                 {
                     DestroyNow(tEntry.Key);
                 }
             }
-            sObjects.RemoveAll(pObject => pObject.mIsDestroyed);
-            sBehaviours.RemoveAll(pBehaviour => pBehaviour.mIsDestroyed);
+            mObjects.RemoveAll(pObject => pObject.mIsDestroyed);
+            mBehaviours.RemoveAll(pBehaviour => pBehaviour.mIsDestroyed);
         }
 
         internal static void DestroyNow(Object pObject)
@@ -643,7 +629,7 @@ namespace UnityEngine
             if (tBehaviour != null)
             {
                 StopCoroutines(tBehaviour, null, null, null);
-                CancelInvokes(tBehaviour, null);
+                CancelInvokes(tBehaviour);
                 if (tBehaviour.mAwoken)
                 {
                     CallMessage(tBehaviour, "OnDestroy", null, 0);
@@ -666,7 +652,7 @@ namespace UnityEngine
         internal static List<Object> FindObjects(Type pType)
         {
             List<Object> tResult = new List<Object>();
-            foreach (GameObject tObject in sObjects)
+            foreach (GameObject tObject in mObjects)
             {
                 if (!IsLiveObject(tObject))
                 {
@@ -692,7 +678,7 @@ namespace UnityEngine
         {
             bool tRooted = pPath.StartsWith("/");
             string[] tParts = pPath.TrimStart('/').Split('/');
-            foreach (GameObject tObject in sObjects)
+            foreach (GameObject tObject in mObjects)
             {
                 if (tObject.name != tParts[tParts.Length - 1] || !IsLiveObject(tObject))
                 {
@@ -729,9 +715,9 @@ namespace UnityEngine
         // "" for strings, empty arrays and lists, new instances of [Serializable] classes.
         internal static void FillSerializedDefaults(object pTarget, int pDepth)
         {
-            for (Type tType = pTarget.GetType(); tType != null && Array.IndexOf(sEngineTypes, tType) < 0; tType = tType.BaseType)
+            for (Type tType = pTarget.GetType(); tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
             {
-                foreach (FieldInfo tField in tType.GetFields(kFieldFlags))
+                foreach (FieldInfo tField in tType.GetFields(mFieldFlags))
                 {
                     if (tField.IsInitOnly || tField.IsLiteral || tField.IsNotSerialized || tField.GetValue(pTarget) != null
                         || !(tField.IsPublic || tField.IsDefined(typeof(SerializeField), false)))
@@ -840,7 +826,7 @@ namespace UnityEngine
                 }
                 if (tCopy is MonoBehaviour)
                 {
-                    sBehaviours.Add((MonoBehaviour)tCopy);
+                    mBehaviours.Add((MonoBehaviour)tCopy);
                 }
                 pMap[tComponent] = tCopy;
             }
@@ -855,9 +841,9 @@ namespace UnityEngine
 
         private static void CopyFields(object pSource, object pTarget, Dictionary<object, object> pMap, int pDepth)
         {
-            for (Type tType = pSource.GetType(); tType != null && Array.IndexOf(sEngineTypes, tType) < 0; tType = tType.BaseType)
+            for (Type tType = pSource.GetType(); tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
             {
-                foreach (FieldInfo tField in tType.GetFields(kFieldFlags))
+                foreach (FieldInfo tField in tType.GetFields(mFieldFlags))
                 {
                     if (tField.IsLiteral || tField.IsNotSerialized || typeof(Delegate).IsAssignableFrom(tField.FieldType))
                     {

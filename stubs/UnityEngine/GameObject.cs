@@ -19,7 +19,7 @@ namespace UnityEngine
             mTransform = new Transform();
             mTransform.mGameObject = this;
             mComponents.Add(mTransform);
-            EngineLoop.sObjects.Add(this);
+            EngineLoop.mObjects.Add(this);
         }
 
         internal override string GetObjectName()
@@ -94,7 +94,7 @@ namespace UnityEngine
             if (tBehaviour != null)
             {
                 EngineLoop.FillSerializedDefaults(tBehaviour, 0);
-                EngineLoop.sBehaviours.Add(tBehaviour);
+                EngineLoop.mBehaviours.Add(tBehaviour);
                 EngineLoop.Refresh(tBehaviour);
             }
             return tComponent;
@@ -212,7 +212,7 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string pTag)
         {
             List<GameObject> tResult = new List<GameObject>();
-            foreach (GameObject tObject in EngineLoop.sObjects)
+            foreach (GameObject tObject in EngineLoop.mObjects)
             {
                 if (tObject.mTag == pTag && EngineLoop.IsLiveObject(tObject))
                 {

@@ -45,7 +45,7 @@ namespace UnityEngine
 
         public void Invoke(string pMethodName, float pTime)
         {
-            EngineLoop.AddInvoke(this, pMethodName, pTime, -1f);
+            EngineLoop.AddInvoke(this, pMethodName, pTime);
         }
     }
 }

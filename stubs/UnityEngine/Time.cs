@@ -4,13 +4,13 @@ namespace UnityEngine
     public static class Time
     {
         private const float mStep = 0.02f;
-        internal static double sTime;
+        internal static double mTime;
         private static double mUnscaledTime;
         private static double mFixedAccumulator;
         private static int mFrameCount;
         private static float mTimeScale = 1f;
 
-        public static float time { get { return (float)sTime; } }
+        public static float time { get { return (float)mTime; } }
         public static float deltaTime { get { return mStep * mTimeScale; } }
         public static float unscaledDeltaTime { get { return mStep; } }
         public static float unscaledTime { get { return (float)mUnscaledTime; } }
@@ -26,7 +26,7 @@ namespace UnityEngine
         internal static int AdvanceFrame()
         {
             mFrameCount++;
-            sTime += mStep * (double)mTimeScale;
+            mTime += mStep * (double)mTimeScale;
             mUnscaledTime += mStep;
             mFixedAccumulator += mStep * (double)mTimeScale;
             int tSteps = 0;
@@ -40,7 +40,7 @@ namespace UnityEngine
 
         internal static void ResetTime()
         {
-            sTime = 0;
+            mTime = 0;
             mUnscaledTime = 0;
             mFixedAccumulator = 0;
             mFrameCount = 0;
