@@ -5,7 +5,7 @@
  * random or in order, waiting each clip's length between them. InitAnimationCompoment with a
  * target transform must come first. Each single-clip call stops the AutoPlayAnims coroutine by
  * name, so a new clip always replaces a running queue. mIsNeedLoop gates the list coroutines, and
- * StopCharacterAnim clears it.
+ * StopCharacterAnim clears it and stops AutoPlayAnims.
  */
 using UnityEngine;
 using System.Collections;
@@ -39,6 +39,10 @@ public class GameAnimPlayerController: MonoBehaviour
 	/// stays true.
 	/// </summary>
 	private bool mIsNeedLoop = false;
+	/// <summary>
+	/// Counts the PlayListAnims runs; a run ends once a newer one has started.
+	/// </summary>
+	private int mListAnimsRun;
 	private bool mIsLoopList = true;
 	private AnimListPlayMode mPlayMode;
 	
@@ -55,11 +59,11 @@ public class GameAnimPlayerController: MonoBehaviour
 	/// </summary>
 	public void InitAnimationCompoment( Transform pTargetTrans = null)
 	{
-		// This branch only takes the Animation from this object and returns before GameData is
-		// fetched.
+		// This branch takes the Animation from this object instead, and also fetches GameData.
 		if(pTargetTrans == null)
 		{
 			mCharacterAnimation = GetComponent<Animation>();
+			mData = GameData.SharedData;
 			Debug.LogWarning("XXX");
 			return;
 		}
@@ -152,6 +156,7 @@ public class GameAnimPlayerController: MonoBehaviour
 	public void StopCharacterAnim()
 	{
 		mIsNeedLoop = false;
+		StopCoroutine("AutoPlayAnims");
 		mCharacterAnimation.Stop();
 		
 		StopTargetAudio();
@@ -173,9 +178,9 @@ public class GameAnimPlayerController: MonoBehaviour
 		}
 		
 		
-		// If a single clip is defined for the type, it loops. If a list is also defined, the list
-		// playback below takes over.
-		if(mData.GameSceneAnimDatas(pEndType) != null)
+		// If only a single clip is defined for the type, it loops. If a list is defined, the list
+		// playback below plays instead, as PlayCharacterAnim would stop this coroutine.
+		if(mData.GameSceneAnimDatas(pEndType) != null && mData.GameScenePlayerAnimDatas(pEndType) == null)
 		{
 			PlayCharacterAnim(pEndType, WrapMode.Loop);
 		}
@@ -261,22 +266,23 @@ public class GameAnimPlayerController: MonoBehaviour
 	public void PlayCharacterAnimListToList(GameCharacterAnimType pFirstList,GameCharacterAnimType pEndList)
 	{
 		// This starts the coroutine by reference, so StopCoroutine by name cannot end it; only
-		// clearing mIsNeedLoop does.
+		// clearing mIsNeedLoop or a newer call does.
 		mIsNeedLoop = true;
 		StartCoroutine(PlayListAnims(pFirstList,pEndList));
 	}
 	
 	/// <summary>
 	/// Plays the first list once in order, then picks random clips from the second list until
-	/// mIsNeedLoop is cleared.
+	/// mIsNeedLoop is cleared or a newer run starts.
 	/// </summary>
 	private IEnumerator PlayListAnims(GameCharacterAnimType pFirstListAnim, GameCharacterAnimType pEndListAnim)
 	{
+		int pRun = ++mListAnimsRun;
 		List<GameSceneSimpleAnimData> pTempList;
 		pTempList = mData.GameScenePlayerAnimDatas(pFirstListAnim);
 		mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
 		int pNum = 0;
-		while(pNum < mCurAnimNameList.Count && mIsNeedLoop)
+		while(pNum < mCurAnimNameList.Count && mIsNeedLoop && pRun == mListAnimsRun)
 		{
 			PlayAnimTargetAudio(mCurAnimNameList[pNum].TargetAudionName);
 			float pAnimTime = mCharacterAnimation.GetClip(mCurAnimNameList[pNum].TargetAnimName).length;
@@ -285,14 +291,14 @@ public class GameAnimPlayerController: MonoBehaviour
 			pNum ++;
 		}
 		
-		if(!mIsNeedLoop)
+		if(!mIsNeedLoop || pRun != mListAnimsRun)
 		{
 			yield break;
 		}
 		pTempList = mData.GameScenePlayerAnimDatas(pEndListAnim);
 		mCurAnimNameList = new List<GameSceneSimpleAnimData>(pTempList);
 		
-		while(mIsNeedLoop)
+		while(mIsNeedLoop && pRun == mListAnimsRun)
 		{
 			int pTempIndex = Random.Range(0, mCurAnimNameList.Count);
 			

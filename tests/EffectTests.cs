@@ -276,4 +276,40 @@ public class EffectTests
         Assert.Equal(new Vector3(2f, 1f, 0f), tCloud.transform.position);
         Assert.Empty(GameTestSupport.Errors());
     }
+
+    // The pony's animation player on its own Animation: the race win pose and the dress poses of GameData's lists.
+    [Fact]
+    public void AnimPlayerStopEndsItsQueueAndOnlyTheLatestListCallPlays()
+    {
+        GameTestSupport.NewRun();
+        GameObject tPony = new GameObject("Pony");
+        Animation tAnimation = tPony.AddComponent<Animation>();
+        tAnimation.AddClip(new AnimationClip { length = 1f }, "race_win");
+        tAnimation.AddClip(new AnimationClip { length = 1f }, "dress_01");
+        foreach (string tName in new[] { "dress_02", "dress_03", "dress_04" })
+        {
+            tAnimation.AddClip(new AnimationClip { length = 10f }, tName);
+        }
+        GameAnimPlayerController tPlayer = tPony.AddComponent<GameAnimPlayerController>();
+        EngineLoop.RunFrame();
+        tPlayer.InitAnimationCompoment();
+
+        // the win pose (1 s), then the poses in turn; a stop ends them for good
+        tPlayer.PlayCharacterAnimsQueue(GameCharacterAnimType.Race_Win, GameCharacterAnimType.Race_WinLoop, true, AnimListPlayMode.OneByOneCycle);
+        EngineLoop.RunFrames(75);
+        Assert.True(tAnimation.IsPlaying("dress_01"));
+        tPlayer.StopCharacterAnim();
+        EngineLoop.RunFrames(100);
+        Assert.False(tAnimation.isPlaying);
+
+        // dress_01 (1 s), then long random poses: called again after 0.5 s, only the second call goes on, at 1.5 s
+        tPlayer.PlayCharacterAnimListToList(GameCharacterAnimType.Hospital_MessionAllComplete, GameCharacterAnimType.Shower_AllComplete);
+        EngineLoop.RunFrames(25);
+        tPlayer.PlayCharacterAnimListToList(GameCharacterAnimType.Hospital_MessionAllComplete, GameCharacterAnimType.Shower_AllComplete);
+        EngineLoop.RunFrames(35);
+        Assert.False(tAnimation.isPlaying);
+        EngineLoop.RunFrames(20);
+        Assert.True(tAnimation.isPlaying);
+        Assert.Empty(GameTestSupport.Errors());
+    }
 }
