@@ -218,7 +218,7 @@ public class GameFeedStrokeController : MonoBehaviour
 					// outer loop, removes them.
 					PlayParticleSystem(false);
 					
-					onFeedStrokeEvent(FeedEventType.EndStroking);
+					if (onFeedStrokeEvent != null) onFeedStrokeEvent(FeedEventType.EndStroking);
 				}
 				break;
 
@@ -253,7 +253,7 @@ public class GameFeedStrokeController : MonoBehaviour
 					
 					PlayParticleSystem(false);
 					
-					onFeedStrokeEvent(FeedEventType.EndStroking);
+					if (onFeedStrokeEvent != null) onFeedStrokeEvent(FeedEventType.EndStroking);
 				}
 				break;
 			}
