@@ -75,6 +75,10 @@ public class GameHospitalSpliceBones : MonoBehaviour {
 			ActiveCloseButtons(false);
 			transform.position = transform.TransformPoint(Vector3.up * 40);
 		}
+		else if (!GetComponent<Collider>().enabled)
+		{
+			OnDragItemEnd(pObj);
+		}
 	}
 	
 	/// <summary>

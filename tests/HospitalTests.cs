@@ -92,6 +92,15 @@ public class HospitalTests
         string tBroken = ScanTheBrokenBone();
         Assert.NotNull(GameObject.Find("Center").GetComponentInChildren<GameHospitalSpliceBones>());
 
+        // a bone tapped and let go without a drag goes back: it takes a press again, the shield is off, the close buttons on
+        GameHospitalSpliceBones tTapped = GameObject.Find("Bone_0").GetComponent<GameHospitalSpliceBones>();
+        UICamera.Notify(tTapped.gameObject, "OnPress", true);
+        UICamera.Notify(tTapped.gameObject, "OnPress", false);
+        EngineLoop.RunFrames(20);
+        Assert.True(tTapped.GetComponent<Collider>().enabled);
+        Assert.False(tTapped.targetBoneShieldCollider.enabled);
+        Assert.True(tTapped.mCloseSpriteObj.GetComponent<Collider>().enabled);
+
         for (int i = 0; i < 3; i++)
         {
             GameObject tBone = GameObject.Find("Bone_" + i);
