@@ -95,7 +95,7 @@ public class GameWalkController : MonoBehaviour
 		case MoveStatus.Moving:
 			mCharacterController.Move (mMoveDirection * Time.deltaTime * mMoveSpeed);
 			
-			if (Vector3.SqrMagnitude(mTargetPosition - mCharacterRootTrans.position) < 0.001f) {
+			if (Vector3.SqrMagnitude(mTargetPosition - mCharacterRootTrans.position) < 0.001f || Vector3.Dot(mTargetPosition - mCharacterRootTrans.position, mMoveDirection) < 0f) {
 				mMoveStatus = MoveStatus.MoveEnd;
 			}
 			

@@ -349,6 +349,24 @@ public class FeedTests
         Assert.Empty(GameTestSupport.Errors());
     }
 
+    // at 25 frames a second (time scale 2) the pony runs 8 cm a frame: it stops on a target 6.04 m away, between two steps
+    [Fact]
+    public void PonyRunningToAFarTargetAtALowFrameRateStopsThere()
+    {
+        EnterHome();
+        Transform tPony = GameMainController.SharedController.SceneCharacterRootTrans;
+        Vector3 tTarget = tPony.position + new Vector3(-6.04f, 0f, 0f);
+        Time.timeScale = 2f;
+
+        tPony.GetComponent<GameWalkController>().MoveToTarget(tTarget);
+        EngineLoop.RunFrames(150);
+        Time.timeScale = 1f;
+        Assert.Equal(tTarget.x, tPony.position.x, 3);
+        Assert.Equal(tTarget.z, tPony.position.z, 3);
+        Assert.False(tPony.GetComponent<GameWalkController>().IsWalkingStatus);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
     [Fact]
     public void J39_FlyBetweenHomeAndParkThenGoToTheRace()
     {
