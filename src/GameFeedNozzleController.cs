@@ -179,11 +179,12 @@ public class GameFeedNozzleController : MonoBehaviour
 						passedTime += Time.deltaTime;
 						
 						if (passedTime >= animTotalTime) {
-							mCharacterAnimationPlayer.enabled = true;
-							mCharacterAnimationPlayer.SwitchAnimation(true);
 							break;
 						}
 					}
+					
+					mCharacterAnimationPlayer.enabled = true;
+					mCharacterAnimationPlayer.SwitchAnimation(true);
 				}
 				
 				mShouldStopNozzleMode = true;

@@ -1,4 +1,5 @@
 using System.Linq;
+using TallenorCommon.GlobalCommon;
 using UnityEngine;
 using Xunit;
 
@@ -364,6 +365,31 @@ public class FeedTests
         Assert.Equal(tTarget.x, tPony.position.x, 3);
         Assert.Equal(tTarget.z, tPony.position.z, 3);
         Assert.False(tPony.GetComponent<GameWalkController>().IsWalkingStatus);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    // the spray dragged from its button and let go: a grab of the can while the pony turns back ends the spray, idle player on
+    [Fact]
+    public void ParkSprayGrabbedAgainWhileThePonyTurnsBackEndsWithThePonyIdle()
+    {
+        EnterPark(1);
+        GameObject tButton = CategoryButton(GameFeedCategory.Nozzle);
+        UICamera.Notify(tButton, "OnPress", true);
+        UICamera.Notify(tButton, "OnDragStart", null);
+        EngineLoop.RunFrames(30);
+        UICamera.Notify(tButton, "OnDragEnd", null);
+        UICamera.Notify(tButton, "OnPress", false);
+        EngineLoop.RunFrames(20);
+        GameFeedNozzleController tNozzle = Object.FindObjectOfType<GameFeedNozzleController>();
+        Assert.False(GameMainController.SharedController.SceneCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>().enabled);
+
+        Vector3 tCan = Camera.main.WorldToScreenPoint(tNozzle.nozzleObject.transform.position);
+        Controller.GestureDragRecognizer.RaiseDrag(ContinuousGesturePhase.Started, tCan, Vector2.zero, null);
+        EngineLoop.RunFrames(5);
+        Controller.GestureDragRecognizer.RaiseDrag(ContinuousGesturePhase.Ended, tCan, Vector2.zero, null);
+        EngineLoop.RunFrames(100);
+        Assert.Null(Object.FindObjectOfType<GameFeedNozzleController>());
+        Assert.True(GameMainController.SharedController.SceneCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer>().enabled);
         Assert.Empty(GameTestSupport.Errors());
     }
 

@@ -861,12 +861,14 @@ public static class ScenePrefabs
         tManager.flyCharacterParticleSystemPrefab = EffectAsset("fly_particles");
         tManager.flySpeedLinePrefab = EffectAsset("fly_speed_line");
         tManager.flySpeedLinePrefab.AddComponent<GameRaceSpeedLineController>();
+        tManager.nozzleCharacterParticleSystemPrefab = EffectAsset("nozzle_particles");
         tManager.uiGiftEffectPrefab = GiftEffect("ui_fly_gift_effect", true);
         tManager.sceneLevelName = "FeedOutdoor";
         Register("scene_manager_feed_outdoor", tManager);
         Register(tManager.sceneLevelName, FeedOutdoorLevel());
         FeedItems(GameFeedCategory.Kiss, GameFeedCategory.Heart, GameFeedCategory.Balloon, GameFeedCategory.Nozzle,
                   GameFeedCategory.Toyball, GameFeedCategory.Radio);
+        Child(((GameObject)Resources.Load(GameData.SharedData.GetInteractionPrefabName(GameFeedCategory.Nozzle))).transform, "spray").AddComponent<ParticleSystem>();
         GameObject tBalloon = Child(((GameObject)Resources.Load(GameData.SharedData.GetInteractionPrefabName(GameFeedCategory.Balloon))).transform, "balloon", "Feed_Balloon");
         tBalloon.AddComponent<BoxCollider>();
         tBalloon.AddComponent<AudioSource>();
