@@ -106,7 +106,7 @@ public class GameFeedPrompt : MonoBehaviour
 		if (mFollowObjectTrans.position.x < -0.9f) {
 			offset.x = -offset.x * 3;
 			bubbleScale = new Vector3(0.0f, 180.0f, 0.0f);
-			categorySpritePosition.x = bubbleTrans.position.x - (mCategorySpritePosition.x - bubbleTrans.position.x);
+			categorySpritePosition.x = bubbleTrans.localPosition.x - (mCategorySpritePosition.x - bubbleTrans.localPosition.x);
 		}
 		
 		Vector3 screenPos = mWorldCamera.WorldToScreenPoint(mFollowObjectTrans.position + offset);

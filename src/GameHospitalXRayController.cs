@@ -415,6 +415,7 @@ public class GameHospitalXRayController : MonoBehaviour
 		mHospitalController.StartSpliceBoneProgress(false);
 		
 		//++隐藏X光机
+		mIsXRayMachineWork = false;
 		targetXRayMachineObj.SetActive(false);
 		targetXRayBonePanel.clipOffset = new Vector2(0,500);
 
