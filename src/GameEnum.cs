@@ -235,10 +235,10 @@ public enum GameButtonId
     #region Shopping
     Store_Restore = 71,
     Store_Preview_Buy,
-    Store_RemoveAds = 72,
+    Store_RemoveAds,
     /// <summary>
-    /// Store_Close follows the pinned 72 and so is 73. Store_Shop, Store_GodMode and
-    /// Store_Mini_BuySucceed are 74 to 76.
+    /// Store_RemoveAds follows Store_Preview_Buy at 72 and so is 73, Store_Close is 74. Store_Shop,
+    /// Store_GodMode and Store_Mini_BuySucceed are 75 to 77.
     /// </summary>
     Store_Close,
     Store_Shop,

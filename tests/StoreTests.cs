@@ -31,7 +31,7 @@ public class StoreTests : IDisposable
         PurchaseCounts().Clear();
     }
 
-    // Store_Preview_Buy shares its value with Store_RemoveAds, so buttons are found by id, not name.
+    // Buttons are found by id, not name.
     private static void Click(GameButtonId pButtonId)
     {
         UICamera.Notify(UnityEngine.Object.FindObjectsOfType<GameUISpriteIDButton>().First(b => b.buttonId == pButtonId).gameObject, "OnClick", null);
