@@ -1030,7 +1030,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
             {
                 GetComponent<AudioSource>().loop = false;
             }
-            else
+            else if (pIsLooped)
             {
                 GetComponent<AudioSource>().loop = true;
                     
@@ -1082,7 +1082,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
     {
         if (GetComponent<AudioSource>() == null) return false;
         
-        if (GetComponent<AudioSource>().clip.name != pBgMusicName.BgMusicName) return false;
+        if (GetComponent<AudioSource>().clip == null || GetComponent<AudioSource>().clip.name != pBgMusicName.BgMusicName) return false;
         
         return GetComponent<AudioSource>().isPlaying;
     }

@@ -237,6 +237,21 @@ public class SceneTests
     }
 
     [Fact]
+    public void J7_AOneShotTrackAskedForAgainIsNotLooped()
+    {
+        GameTestSupport.Boot(10);
+        AudioSource tMusic = Controller.GetComponent<AudioSource>();
+        GameBgMusicContentInfo tBirds = new GameBgMusicContentInfo { BgMusicName = "bgmusic_birds", BgMusicVolum = 0.5f };
+
+        Controller.PlayBgMusic(tBirds, false);
+        Controller.PlayBgMusic(tBirds, false);
+
+        Assert.Equal("bgmusic_birds", tMusic.clip.name);
+        Assert.True(tMusic.isPlaying);
+        Assert.False(tMusic.loop);
+    }
+
+    [Fact]
     public void J9_UsedGestureHintsStayHiddenForThatScene()
     {
         GameTestSupport.NewRun();
