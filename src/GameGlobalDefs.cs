@@ -102,7 +102,7 @@ public class GameGlobalDefs : TallenorGlobalDefs
 			{
 				pAudioSource.loop = false;
 			}
-			else
+			else if (pLoop)
 			{
 				pAudioSource.loop = true;
 				if (!pAudioSource.isPlaying)
@@ -161,7 +161,7 @@ public class GameGlobalDefs : TallenorGlobalDefs
 		if (!pAudioSource.isPlaying) return;
 		if(string.IsNullOrEmpty(pAudioName)) return;
 		
-		if (pAudioSource.clip.name == pAudioName)
+		if (pAudioSource.clip != null && pAudioSource.clip.name == pAudioName)
 		{
 			pAudioSource.Stop();
 			Resources.UnloadAsset(pAudioSource.clip);

@@ -252,6 +252,23 @@ public class SceneTests
     }
 
     [Fact]
+    public void ANamedSoundPlayedOnceNeitherLoopsItsSourceNorFailsItsStop()
+    {
+        GameTestSupport.Boot();
+        GameObject tObject = new GameObject("GiftEffect");
+        GameGlobalDefs.PlayAudioSource(tObject, "4.01", false);
+        AudioSource tSource = tObject.GetComponent<AudioSource>();
+
+        GameGlobalDefs.StopAudioSource(tObject, "4.01");
+        Assert.Null(tSource.clip);
+
+        tSource.clip = new AudioClip { name = "4.01" };
+        GameGlobalDefs.PlayAudioSource(tSource, "4.01", false);
+        Assert.False(tSource.loop);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J9_UsedGestureHintsStayHiddenForThatScene()
     {
         GameTestSupport.NewRun();

@@ -19,7 +19,7 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
-        // True from Play until Stop or Pause (a clip-less source does not play).
+        // True from Play or PlayOneShot until Stop or Pause (a clip-less source does not Play).
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -34,6 +34,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip pClip, float pVolumeScale = 1f)
         {
+            isPlaying = isPlaying || pClip != null;
         }
 
         public void Pause()
