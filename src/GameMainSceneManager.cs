@@ -225,7 +225,7 @@ public class GameMainSceneManager : GameSceneManagerBase
                     Vector3 lTempPos;
                     lTempPos = lButtons[i].transform.localPosition;
 
-                    float lXPos = Mathf.Abs(lTempPos.x) * 19f * 0.2f;
+                    float lXPos = Mathf.Abs(lTempPos.x) * 19f / 20f;
                     if (lTempPos.x > 0)
                     {
                         lTempPos.x = lXPos;

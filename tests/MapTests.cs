@@ -111,6 +111,19 @@ public class MapTests
     }
 
     [Fact]
+    public void J16_TheCoverSetsItsContestButtonAtNineteenTwentiethsOfItsX()
+    {
+        GameTestSupport.NewRun();
+        GameMainSceneManager tMain = ScenePrefabs.Main();
+        ScenePrefabs.Button<GameUISpriteIDButton>(tMain.sceneUIRootObject.transform, GameButtonId.Main_Contest).transform.localPosition = new Vector3(-400f, 300f, 0f);
+        StartupScene.Build();
+        EngineLoop.RunFrames(60);
+
+        Assert.Equal(new Vector3(-380f, 300f, 0f), GameObject.Find("Main_Contest").transform.localPosition);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J17_DragAndPinchMoveTheCameraWithinTheirLimits()
     {
         OpenMap();
