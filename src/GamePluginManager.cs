@@ -154,11 +154,11 @@ public class GamePluginManager : MonoBehaviour {
 
         Debug.LogWarning("SystemInfo.operatingSystem is:" + SystemInfo.operatingSystem);
         int os_version = 0;
-        // Strips the prefix and takes the first character as the major version, so "Android OS
-        // 4.4.2 / API-19" gives 4; if parsing fails, os_version stays 0 and the text-to-speech and
-        // dialog theme setup is skipped.
+        // Strips the prefix and takes the number before the first dot or space as the major
+        // version, so "Android OS 4.4.2 / API-19" gives 4 and "Android OS 10 / API-29" gives 10; if
+        // parsing fails, os_version stays 0 and the text-to-speech and dialog theme setup is skipped.
         string os_info = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-        int.TryParse(os_info.Substring(0, 1), out os_version);
+        int.TryParse(os_info.Split('.', ' ')[0], out os_version);
         if (os_version >= 4) {
             EtceteraAndroid.initTTS();
             EtceteraAndroid.setAlertDialogTheme(2);

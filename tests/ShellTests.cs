@@ -20,6 +20,17 @@ public class ShellTests
     }
 
     [Fact]
+    public void J1_BootStartsTextToSpeechOnAndroid10()
+    {
+        GameTestSupport.NewRun();
+        SystemInfo.operatingSystem = "Android OS 10 / API-29 (QKQ1.190910.002)";
+        StartupScene.Build();
+        EngineLoop.RunFrames(5);
+
+        Assert.Contains("[Log] Etcetera: initTTS", UnityEngine.Debug.Logs);
+    }
+
+    [Fact]
     public void J8_RecordSavedOnPauseIsWhatTheNextInitLoads()
     {
         GameTestSupport.Boot();

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's EtceteraAndroid (Unity plug-in): records alerts, logs toasts; no album, no gallery, opens nothing.
+// Stand-in for Prime31's EtceteraAndroid (Unity plug-in): records alerts, logs toasts and the text-to-speech start; no album, no gallery, opens nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +11,7 @@ namespace Prime31
 
         public static void initTTS()
         {
+            Debug.Log("Etcetera: initTTS");
         }
 
         public static void setAlertDialogTheme(int pTheme)

@@ -50,6 +50,7 @@ namespace UnityEngine
             Input.ResetInput();
             Application.ResetApplication();
             Screen.ResetScreen();
+            SystemInfo.ResetSystemInfo();
             Random.seed = 0;
             Debug.Logs.Clear();
         }
