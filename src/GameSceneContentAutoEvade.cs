@@ -44,10 +44,7 @@ public class GameSceneContentAutoEvade : MonoBehaviour
 	void Start ()
     {
         //If there is no transform specified, just use current transform.
-        if (evadedRootTrans == null)
-        {
-            EvadedRootTrans = this.transform;
-        }
+        EvadedRootTrans = evadedRootTrans == null ? this.transform : evadedRootTrans;
     }
     
     // Update is called once per frame

@@ -249,14 +249,16 @@ public class EffectTests
     }
 
     [Theory]
-    [InlineData(true, false)]
-    [InlineData(false, true)]
-    public void AutoEvadeShiftsByTheViewportOffsetOnItsAxesAndReturnsAtZero(bool pHorizontally, bool pVertically)
+    [InlineData(true, false, false)]
+    [InlineData(false, true, false)]
+    [InlineData(true, true, true)]
+    public void AutoEvadeShiftsByTheViewportOffsetOnItsAxesAndReturnsAtZero(bool pHorizontally, bool pVertically, bool pRootSet)
     {
         GameTestSupport.NewRun();
         MainCamera(new Vector3(0f, 0f, -10f));
         GameObject tCloud = Inactive("Cloud", new Vector3(2f, 1f, 0f));
         GameSceneContentAutoEvade tEvade = tCloud.AddComponent<GameSceneContentAutoEvade>();
+        tEvade.evadedRootTrans = pRootSet ? tCloud.transform : null;
         tEvade.evadedHorizontally = pHorizontally;
         tEvade.evadedVertically = pVertically;
         tCloud.SetActive(true);
