@@ -116,10 +116,10 @@ public class GameUIDragButton : MonoBehaviour {
 			mButtonData = value;
 			
 			GameUIDragButtonStyleData styleData = mButtonData.UIStyleData;
-			iconSprite.spriteName =  styleData.itemSpriteName;
+			IconSprite.spriteName =  styleData.itemSpriteName;
 			
 			if (pixelSnap) {
-				iconSprite.MakePixelPerfect();
+				IconSprite.MakePixelPerfect();
 			}
 		}
 	}

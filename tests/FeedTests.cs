@@ -119,6 +119,21 @@ public class FeedTests
     }
 
     [Fact]
+    public void ADragButtonGivenItsItemBeforeStartFindsItsIconByName()
+    {
+        GameTestSupport.NewRun();
+        GameObject tButton = new GameObject("feed_category_button");
+        UISprite tIcon = new GameObject("Icon").AddComponent<UISprite>();
+        tIcon.transform.SetParent(tButton.transform, false);
+        GameUIDragButton tDragButton = tButton.AddComponent<GameUIDragButton>();
+
+        tDragButton.ItemData = new GameUIDragButtonData("carrot", new GameUIDragButtonStyleData("feed_carrot"));
+
+        Assert.Equal("feed_carrot", tIcon.spriteName);
+        Assert.Same(tIcon, tDragButton.IconSprite);
+    }
+
+    [Fact]
     public void J33_GiftBoxOpensOneGiftLessAndOneOrTwoOfARandomFoodMore()
     {
         EnterHome(2);
