@@ -41,6 +41,7 @@ class SceneImageBackground
     {
         if (mUiBackground.mainTexture == null)
         {
+            mIsCleaned = true;
             return;
         }
         
