@@ -16,6 +16,8 @@ class SceneImageBackground
     private LinkedListNode<TallenorAssetRefData> mLinkedAssetDataNode;
 
     private bool mIsCleaned;
+
+    private int mLoadCount;
     #endregion
 
     #region Constructors
@@ -121,6 +123,7 @@ class SceneImageBackground
     
     private IEnumerator LoadBackgroundTexture()
     {
+        int loadCount = ++mLoadCount;
         if (mLinkedAssetDataNode == null)
         {
             yield break;
@@ -137,7 +140,7 @@ class SceneImageBackground
             yield return new WaitForEndOfFrame();
         }
         
-        if (!mIsCleaned)
+        if (!mIsCleaned && loadCount == mLoadCount)
         {
             UpdateBackgroundTexture();
         }
