@@ -258,7 +258,7 @@ public class TallenorAdRewardController : MonoBehaviour {
 
 	/// <summary>
 	/// Fetches the service again in case it was unavailable during InitAdReward, then shows the ad
-	/// only if the SDK reports one ready.
+	/// only if the SDK reports one ready; an ad not ready or refused closes at once with no reward.
 	/// </summary>
 	private void Show()
 	{
@@ -284,6 +284,7 @@ public class TallenorAdRewardController : MonoBehaviour {
 
 			if(! _rewardedAdsService.ShowAd())
 			{
+				OnRewardedVideoClosedWithResult(false);
 				return;
 			}
 
@@ -292,6 +293,7 @@ public class TallenorAdRewardController : MonoBehaviour {
 		else
 		{
 			Debug.Log("RewardedAd  not ready !!");
+			OnRewardedVideoClosedWithResult(false);
 			return;
 		}
 

@@ -119,6 +119,29 @@ public class FeedTests
     }
 
     [Fact]
+    public void J31_ARefusedRewardedVideoGivesNothingAndTheNextOneStillPlays()
+    {
+        GameTestSupport.BootToMain();
+        GameData tData = GameData.SharedData;
+        tData.AddFeedGiftCount(-tData.FeedRemainingCount(GameFeedCategory.Gift));
+        tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        ScenePrefabs.FeedPonyClips();
+        ScenePrefabs.FeedIndoor();
+        GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
+        TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = true;
+
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(0, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        Assert.True(GameMainController.SharedController.MusicIsOn);
+
+        TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = false;
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(2, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+    }
+
+    [Fact]
     public void ADragButtonGivenItsItemBeforeStartFindsItsIconByName()
     {
         GameTestSupport.NewRun();

@@ -26,6 +26,7 @@ public static class GameTestSupport
         }
         // a new run of the game has ads; the tests of the no-ad branches turn them off
         TabTale.Plugins.PSDK.PSDKMgr.HasAds = true;
+        TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = false;
     }
 
     // Boots the game from the startup scene and runs the given frames.

@@ -1,4 +1,4 @@
-// Stand-in for the ads/analytics SDK's PSDKMgr (Unity plug-in): sets up at once, has a plain ad for each location and a rewarded video (none when a test sets HasAds off), logs analytics, handles no back key.
+// Stand-in for the ads/analytics SDK's PSDKMgr (Unity plug-in): sets up at once, has a plain ad for each location and a rewarded video (none when a test sets HasAds off, refused when it sets RefusesRewardedAd), logs analytics, handles no back key.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,6 +19,15 @@ namespace TabTale.Plugins.PSDK
         }
 
         static bool mHasAds = true;
+
+        /// <summary>Whether ShowAd refuses a ready rewarded video, answering false with no event; only tests set it on.</summary>
+        public static bool RefusesRewardedAd
+        {
+            get { return mRefusesRewardedAd; }
+            set { mRefusesRewardedAd = value; }
+        }
+
+        static bool mRefusesRewardedAd = false;
 
         public static PSDKMgr Instance
         {
@@ -86,9 +95,14 @@ namespace TabTale.Plugins.PSDK
             return PsdkSingleton<PsdkEventSystem>.Instance.mIsRewardedAdPlaying;
         }
 
-        /// <summary>Raises onRewardedAdWillShowEvent, then closes the video as watched on the next frame; with no ad closes it unwatched and answers false.</summary>
+        /// <summary>Raises onRewardedAdWillShowEvent, then closes the video as watched on the next frame; with no ad closes it unwatched and answers false; refused answers false.</summary>
         public bool ShowAd()
         {
+            if (mRefusesRewardedAd)
+            {
+                Debug.Log("PSDK: ShowAd refused");
+                return false;
+            }
             if (mHasAds)
             {
                 Debug.Log("PSDK: ShowAd");
