@@ -2,9 +2,10 @@
  * Plays a wobble on a UI element. It fires every UIPlayTween in the list, then moves targetObj
  * along each axis through three chained iTween value tweens: from, to the first limit, to the
  * second limit, then to the end value. Each leg's time is its share of the total distance times
- * durationTime, and each later leg waits for the earlier ones through a delay. If none are set in
- * the Inspector, Start collects the UIPlayTween components on this object. Setting
- * testEffectInUpdate lets the Q key trigger the effect.
+ * durationTime, and each later leg waits for the earlier ones through a delay; an axis with no
+ * distance to travel is left alone. If none are set in the Inspector, Start collects the
+ * UIPlayTween components on this object. Setting testEffectInUpdate lets the Q key trigger the
+ * effect.
  */
 using UnityEngine;
 
@@ -73,38 +74,42 @@ public class GameUIEffectController : MonoBehaviour {
 		}
 		//--------------------------------Play Animation Array.
 		float pTotalVectorX = Mathf.Abs(fromX-leftLimitX)+Mathf.Abs(leftLimitX-rightLimitX)+Mathf.Abs(rightLimitX-toX);
-		float pCurrentDistanceX = Mathf.Abs(fromX-leftLimitX);
-		float pTempPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", fromX, "to", leftLimitX, "time", pTempPosTimeX,
+		if(pTotalVectorX > 0f) {
+			float pCurrentDistanceX = Mathf.Abs(fromX-leftLimitX);
+			float pTempPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", fromX, "to", leftLimitX, "time", pTempPosTimeX,
                                    "easetype", iTween.EaseType.easeOutQuad, "onupdate", "SetPosX", "onupdatetarget", this.gameObject));
 		
-		pCurrentDistanceX = Mathf.Abs(leftLimitX-rightLimitX);
-		float pBackPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
-		// The delay equals the first leg's time, so this leg starts exactly when that leg ends.
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", leftLimitX, "to", rightLimitX, "time", pBackPosTimeX, "delay", pTempPosTimeX,
+			pCurrentDistanceX = Mathf.Abs(leftLimitX-rightLimitX);
+			float pBackPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
+			// The delay equals the first leg's time, so this leg starts exactly when that leg ends.
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", leftLimitX, "to", rightLimitX, "time", pBackPosTimeX, "delay", pTempPosTimeX,
                                    "easetype", iTween.EaseType.easeInOutQuad, "onupdate", "SetPosX", "onupdatetarget", this.gameObject));	
 		
-		pCurrentDistanceX= Mathf.Abs(rightLimitX-toX);
-		float pCurrentToPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", rightLimitX, "to", toX, "time", pCurrentToPosTimeX,"delay", pTempPosTimeX+pBackPosTimeX,
+			pCurrentDistanceX= Mathf.Abs(rightLimitX-toX);
+			float pCurrentToPosTimeX = pCurrentDistanceX/pTotalVectorX * durationTime;
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", rightLimitX, "to", toX, "time", pCurrentToPosTimeX,"delay", pTempPosTimeX+pBackPosTimeX,
                                    "easetype", iTween.EaseType.easeInQuad, "onupdate", "SetPosX", "onupdatetarget", this.gameObject));	
+		}
 		//-----------------------------------
 		
 		float pTotalVectorY = Mathf.Abs(fromY-upLimtY)+Mathf.Abs(upLimtY-downLimitY)+Mathf.Abs(toY-downLimitY);
-		float pCurrentDistanceY = Mathf.Abs(fromY-upLimtY);
-		float pTempPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", fromY, "to", upLimtY, "time", pTempPosTimeY,
+		if(pTotalVectorY > 0f) {
+			float pCurrentDistanceY = Mathf.Abs(fromY-upLimtY);
+			float pTempPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", fromY, "to", upLimtY, "time", pTempPosTimeY,
                                    "easetype", iTween.EaseType.easeOutQuad, "onupdate", "SetPosY", "onupdatetarget", this.gameObject));
 		
-		pCurrentDistanceY = Mathf.Abs(upLimtY-downLimitY);
-		float pBackPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", upLimtY, "to", downLimitY, "time", pBackPosTimeY, "delay", pTempPosTimeY,
+			pCurrentDistanceY = Mathf.Abs(upLimtY-downLimitY);
+			float pBackPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", upLimtY, "to", downLimitY, "time", pBackPosTimeY, "delay", pTempPosTimeY,
                                    "easetype", iTween.EaseType.easeInOutQuad, "onupdate", "SetPosY", "onupdatetarget", this.gameObject));	
 		
-		pCurrentDistanceY= Mathf.Abs(toY-downLimitY);
-		float pCurrentToPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
-		iTween.ValueTo(this.gameObject, iTween.Hash("from", downLimitY, "to", toY, "time", pCurrentToPosTimeY,"delay", pTempPosTimeY+pBackPosTimeY,
+			pCurrentDistanceY= Mathf.Abs(toY-downLimitY);
+			float pCurrentToPosTimeY = pCurrentDistanceY/pTotalVectorY * durationTime;
+			iTween.ValueTo(this.gameObject, iTween.Hash("from", downLimitY, "to", toY, "time", pCurrentToPosTimeY,"delay", pTempPosTimeY+pBackPosTimeY,
                                    "easetype", iTween.EaseType.easeInQuad, "onupdate", "SetPosY", "onupdatetarget", this.gameObject));	
+		}
 	}
 	
 	

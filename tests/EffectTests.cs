@@ -172,6 +172,26 @@ public class EffectTests
     }
 
     [Fact]
+    public void UIEffectSetForOneAxisWobblesOnItAndLeavesTheOtherAlone()
+    {
+        GameTestSupport.NewRun();
+        GameObject tGift = Inactive("GiftEffect", new Vector3(0f, 40f, 0f));
+        GameUIEffectController tEffect = tGift.AddComponent<GameUIEffectController>();
+        tEffect.targetObj = tGift;
+        tEffect.rightLimitX = 10f;
+        tGift.SetActive(true);
+        EngineLoop.RunFrame();
+
+        tEffect.PlayTargetEffect();
+        EngineLoop.RunFrames(25);
+        Assert.True(tGift.transform.localPosition.x > 0f);
+        Assert.Equal(40f, tGift.transform.localPosition.y);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(new Vector3(0f, 40f, 0f), tGift.transform.localPosition);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void ScaleEffectSpinsShrinksAndRemovesItselfAfterItsShowTime()
     {
         GameTestSupport.NewRun();
