@@ -52,9 +52,9 @@ public class GameGlobelUserData
     /// <param name='pValue'>
     /// P value.
     /// </param>
-    public void SetStatusValue(float pValue=0)
+    public void SetStatusValue(float pValue=float.NaN)
     {
-        if(pValue==0)
+        if(float.IsNaN(pValue))
         {
             PlayerPrefs.SetFloat("mStatusValue",this.mStatusValue);
         }
