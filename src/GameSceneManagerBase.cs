@@ -156,6 +156,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
 
             if (mEnterStoreWhenMiniStoreFinished)
             {
+                mEnterStoreWhenMiniStoreFinished = false;
                 StartCoroutine(UpdateProductInfosAndEnterStore());
             }
         }
@@ -486,7 +487,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
                 break;
             case GameButtonId.Store_Mini_BuySucceed:
                 mSceneIsLocking = false;
-                String activitiesIdentifier = GameData.SharedData.mSceneName[SceneId];
+                String activitiesIdentifier = GameData.SharedData.mSceneName.ContainsKey(SceneId) ? GameData.SharedData.mSceneName[SceneId] : String.Empty;
                 if (activitiesIdentifier != String.Empty)
                 {
 
