@@ -599,6 +599,12 @@ public class TallenorAdRewardController : MonoBehaviour {
 			
 		}
 		
+		if(_locationManager == null)
+		{
+			Debug.LogError("location manager ----- null");
+			return;
+		}
+		
 		if(_locationManager.Show(location)== 0)	
 		{
 			Debug.LogError("Interstitial location " + location + "failed to show  !!!");
