@@ -43,7 +43,7 @@ public class GameUVAnimationEffect : MonoBehaviour {
 		if (newTextureOffsetX < 0) {
 			newTextureOffsetX = 1;
 		}
-		textureOffset = new Vector2 (newTextureOffsetX, 0);
+		textureOffset.x = newTextureOffsetX;
 		GetComponent<Renderer> ().material.mainTextureOffset = textureOffset;
 	}
 
