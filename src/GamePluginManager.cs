@@ -321,7 +321,7 @@ public class GamePluginManager : MonoBehaviour {
 
     public string AppHyperlink {
         get {
-            return "<a href=\"" + mAppLinkUrl + "\">(" + Localization.Get("txt_app_display_name") + ")<a>";
+            return "<a href=\"" + mAppLinkUrl + "\">(" + Localization.Get("txt_app_display_name") + ")</a>";
         }
     }
 
