@@ -235,12 +235,12 @@ public enum GameButtonId
     #region Shopping
     Store_Restore = 71,
     Store_Preview_Buy,
-    Store_RemoveAds,
+    Store_RemoveAds = 77,
     /// <summary>
-    /// Store_RemoveAds follows Store_Preview_Buy at 72 and so is 73, Store_Close is 74. Store_Shop,
-    /// Store_GodMode and Store_Mini_BuySucceed are 75 to 77.
+    /// Store_Close is pinned to 73, after Store_Preview_Buy's 72. Store_Shop, Store_GodMode and
+    /// Store_Mini_BuySucceed are 74 to 76, and Store_RemoveAds takes the free 77.
     /// </summary>
-    Store_Close,
+    Store_Close = 73,
     Store_Shop,
 	Store_GodMode,
 	Store_Mini_BuySucceed,
