@@ -16,6 +16,8 @@ class SceneImageBackground
     private LinkedListNode<TallenorAssetRefData> mLinkedAssetDataNode;
 
     private bool mIsCleaned;
+
+    private int mLoadCount;
     #endregion
 
     #region Constructors
@@ -41,6 +43,7 @@ class SceneImageBackground
     {
         if (mUiBackground.mainTexture == null)
         {
+            mIsCleaned = true;
             return;
         }
         
@@ -120,6 +123,7 @@ class SceneImageBackground
     
     private IEnumerator LoadBackgroundTexture()
     {
+        int loadCount = ++mLoadCount;
         if (mLinkedAssetDataNode == null)
         {
             yield break;
@@ -136,7 +140,7 @@ class SceneImageBackground
             yield return new WaitForEndOfFrame();
         }
         
-        if (!mIsCleaned)
+        if (!mIsCleaned && loadCount == mLoadCount)
         {
             UpdateBackgroundTexture();
         }

@@ -172,6 +172,26 @@ public class EffectTests
     }
 
     [Fact]
+    public void UIEffectSetForOneAxisWobblesOnItAndLeavesTheOtherAlone()
+    {
+        GameTestSupport.NewRun();
+        GameObject tGift = Inactive("GiftEffect", new Vector3(0f, 40f, 0f));
+        GameUIEffectController tEffect = tGift.AddComponent<GameUIEffectController>();
+        tEffect.targetObj = tGift;
+        tEffect.rightLimitX = 10f;
+        tGift.SetActive(true);
+        EngineLoop.RunFrame();
+
+        tEffect.PlayTargetEffect();
+        EngineLoop.RunFrames(25);
+        Assert.True(tGift.transform.localPosition.x > 0f);
+        Assert.Equal(40f, tGift.transform.localPosition.y);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(new Vector3(0f, 40f, 0f), tGift.transform.localPosition);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void ScaleEffectSpinsShrinksAndRemovesItselfAfterItsShowTime()
     {
         GameTestSupport.NewRun();
@@ -249,14 +269,16 @@ public class EffectTests
     }
 
     [Theory]
-    [InlineData(true, false)]
-    [InlineData(false, true)]
-    public void AutoEvadeShiftsByTheViewportOffsetOnItsAxesAndReturnsAtZero(bool pHorizontally, bool pVertically)
+    [InlineData(true, false, false)]
+    [InlineData(false, true, false)]
+    [InlineData(true, true, true)]
+    public void AutoEvadeShiftsByTheViewportOffsetOnItsAxesAndReturnsAtZero(bool pHorizontally, bool pVertically, bool pRootSet)
     {
         GameTestSupport.NewRun();
         MainCamera(new Vector3(0f, 0f, -10f));
         GameObject tCloud = Inactive("Cloud", new Vector3(2f, 1f, 0f));
         GameSceneContentAutoEvade tEvade = tCloud.AddComponent<GameSceneContentAutoEvade>();
+        tEvade.evadedRootTrans = pRootSet ? tCloud.transform : null;
         tEvade.evadedHorizontally = pHorizontally;
         tEvade.evadedVertically = pVertically;
         tCloud.SetActive(true);

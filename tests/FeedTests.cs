@@ -120,6 +120,44 @@ public class FeedTests
     }
 
     [Fact]
+    public void J31_ARefusedRewardedVideoGivesNothingAndTheNextOneStillPlays()
+    {
+        GameTestSupport.BootToMain();
+        GameData tData = GameData.SharedData;
+        tData.AddFeedGiftCount(-tData.FeedRemainingCount(GameFeedCategory.Gift));
+        tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        ScenePrefabs.FeedPonyClips();
+        ScenePrefabs.FeedIndoor();
+        GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
+        TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = true;
+
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(0, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+        Assert.True(GameMainController.SharedController.MusicIsOn);
+
+        TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = false;
+        DragOntoPony(GameFeedCategory.Carrot);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(2, tData.FeedRemainingCount(GameFeedCategory.Carrot));
+    }
+
+    [Fact]
+    public void ADragButtonGivenItsItemBeforeStartFindsItsIconByName()
+    {
+        GameTestSupport.NewRun();
+        GameObject tButton = new GameObject("feed_category_button");
+        UISprite tIcon = new GameObject("Icon").AddComponent<UISprite>();
+        tIcon.transform.SetParent(tButton.transform, false);
+        GameUIDragButton tDragButton = tButton.AddComponent<GameUIDragButton>();
+
+        tDragButton.ItemData = new GameUIDragButtonData("carrot", new GameUIDragButtonStyleData("feed_carrot"));
+
+        Assert.Equal("feed_carrot", tIcon.spriteName);
+        Assert.Same(tIcon, tDragButton.IconSprite);
+    }
+
+    [Fact]
     public void J33_GiftBoxOpensOneGiftLessAndOneOrTwoOfARandomFoodMore()
     {
         EnterHome(2);

@@ -237,6 +237,38 @@ public class SceneTests
     }
 
     [Fact]
+    public void J7_AOneShotTrackAskedForAgainIsNotLooped()
+    {
+        GameTestSupport.Boot(10);
+        AudioSource tMusic = Controller.GetComponent<AudioSource>();
+        GameBgMusicContentInfo tBirds = new GameBgMusicContentInfo { BgMusicName = "bgmusic_birds", BgMusicVolum = 0.5f };
+
+        Controller.PlayBgMusic(tBirds, false);
+        Controller.PlayBgMusic(tBirds, false);
+
+        Assert.Equal("bgmusic_birds", tMusic.clip.name);
+        Assert.True(tMusic.isPlaying);
+        Assert.False(tMusic.loop);
+    }
+
+    [Fact]
+    public void ANamedSoundPlayedOnceNeitherLoopsItsSourceNorFailsItsStop()
+    {
+        GameTestSupport.Boot();
+        GameObject tObject = new GameObject("GiftEffect");
+        GameGlobalDefs.PlayAudioSource(tObject, "4.01", false);
+        AudioSource tSource = tObject.GetComponent<AudioSource>();
+
+        GameGlobalDefs.StopAudioSource(tObject, "4.01");
+        Assert.Null(tSource.clip);
+
+        tSource.clip = new AudioClip { name = "4.01" };
+        GameGlobalDefs.PlayAudioSource(tSource, "4.01", false);
+        Assert.False(tSource.loop);
+        Assert.Empty(GameTestSupport.Errors());
+    }
+
+    [Fact]
     public void J9_UsedGestureHintsStayHiddenForThatScene()
     {
         GameTestSupport.NewRun();
