@@ -976,7 +976,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 			}
 
 			// 马克需求生成2-5颗彩虹值
-			int popValue = Mathf.Min(UnityEngine.Random.Range(2, 5), pTotalValue - hasPopedValue);
+			int popValue = Mathf.Min(UnityEngine.Random.Range(2, 6), pTotalValue - hasPopedValue);
 
 			// 小马鼓励温度值弹出物的父级对象
 			GameObject uiPopParentPanel = GameObject.FindGameObjectWithTag("UIPanel_FeedStrengthPop");
