@@ -93,8 +93,8 @@ public class FeedTests
         Assert.Empty(GameTestSupport.Errors());
     }
 
-    [Fact]
-    public void J31_ItemWithNoUsesLeftGetsTwoMoreAtHomeThroughTheRewardedVideo()
+    // home entered with no carrot and no gift left, so a carrot dragged onto the pony asks for the rewarded video
+    private static GameData EnterHomeWithNoCarrotsNorGifts()
     {
         GameTestSupport.BootToMain();
         GameData tData = GameData.SharedData;
@@ -103,6 +103,13 @@ public class FeedTests
         ScenePrefabs.FeedPonyClips();
         ScenePrefabs.FeedIndoor();
         GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
+        return tData;
+    }
+
+    [Fact]
+    public void J31_ItemWithNoUsesLeftGetsTwoMoreAtHomeThroughTheRewardedVideo()
+    {
+        GameData tData = EnterHomeWithNoCarrotsNorGifts();
         GameFeedDragFrameButton tButton = CategoryButton(GameFeedCategory.Carrot).GetComponent<GameFeedDragFrameButton>();
         Assert.True(tButton.getFreeObject.activeSelf);
 
@@ -122,13 +129,7 @@ public class FeedTests
     [Fact]
     public void J31_ARefusedRewardedVideoGivesNothingAndTheNextOneStillPlays()
     {
-        GameTestSupport.BootToMain();
-        GameData tData = GameData.SharedData;
-        tData.AddFeedGiftCount(-tData.FeedRemainingCount(GameFeedCategory.Gift));
-        tData.AddFeedRemainingCount(GameFeedCategory.Carrot, -tData.FeedRemainingCount(GameFeedCategory.Carrot));
-        ScenePrefabs.FeedPonyClips();
-        ScenePrefabs.FeedIndoor();
-        GameTestSupport.EnterScene<GameFeedIndoorSceneManager>(GameSceneId.FeedIndoor);
+        GameData tData = EnterHomeWithNoCarrotsNorGifts();
         TabTale.Plugins.PSDK.PSDKMgr.RefusesRewardedAd = true;
 
         DragOntoPony(GameFeedCategory.Carrot);
