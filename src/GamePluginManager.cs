@@ -468,10 +468,10 @@ public class GamePluginManager : MonoBehaviour {
                 if (TallenorAdRewardController.SharedController.AppFlyerService != null)
                 {
                     // Pulls the numeric part out of the localized price for analytics: "$2.99"
-                    // yields "2.99" and "¥120" yields "120"; the currency comes from the item's
-                    // ISO code, not from this string.
-                    Match mPriceMatch = Regex.Match(e.PurchasedItem.localizedPriceString, @"[0-9]+\.?[0-9]+");  
-                    string item_value = mPriceMatch.Value;
+                    // yields "2.99", "2,99 €" yields "2.99" and "¥5" yields "5"; the currency comes
+                    // from the item's ISO code, not from this string.
+                    Match mPriceMatch = Regex.Match(e.PurchasedItem.localizedPriceString, @"[0-9]+([.,][0-9]+)?");  
+                    string item_value = mPriceMatch.Value.Replace(',', '.');
                     Debug.Log("unibill - appFlyer - " + item_value + " " + mCurrentPurchaseItem.isoCurrencySymbol);
                     TallenorAdRewardController.SharedController.AnalyticsService.ReportPurchase(item_value, mCurrentPurchaseItem.isoCurrencySymbol, mCurrentPurchaseItem.Id);
                 }
