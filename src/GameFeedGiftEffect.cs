@@ -56,7 +56,7 @@ public class GameFeedGiftEffect : MonoBehaviour {
 		
 		//设置Icon图片
 		string iconSpriteName = GameData.SharedData.GetCategoryGiftSpriteName(mCategory);
-		Texture texture = (Texture)Resources.Load(iconSpriteName, typeof(Texture)) as Texture;
+		Texture texture = Resources.Load(iconSpriteName, typeof(Texture)) as Texture;
 		UITexture iconTexture = giftIconTrans.GetComponent<UITexture>();
 		iconTexture.mainTexture = texture;
 		

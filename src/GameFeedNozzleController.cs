@@ -220,7 +220,7 @@ public class GameFeedNozzleController : MonoBehaviour
 		{
 		case ContinuousGesturePhase.Started: 
 		{
-			GameObject pickedObject = TallenorGlobalDefs.PickObject(mMainCamera, pDragGesture.Position, (int)mMainCamera.cullingMask);
+			GameObject pickedObject = TallenorGlobalDefs.PickObject(mMainCamera, pDragGesture.Position, mMainCamera.cullingMask);
 			
 			if (pickedObject == nozzleObject) {
 				mIsDragingNozzle = true;

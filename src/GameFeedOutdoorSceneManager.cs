@@ -1189,7 +1189,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 	
 	private IEnumerator ShowFlyGiftPopup() {
 		
-		GameObject giftEffectObj = TallenorGlobalDefs.AddChild(mUiPromptPanel, (string)null, uiGiftEffectPrefab);
+		GameObject giftEffectObj = TallenorGlobalDefs.AddChild(mUiPromptPanel, null, uiGiftEffectPrefab);
 		giftEffectObj.transform.localPosition = Vector3.zero;
 		GameFeedGiftEffect giftEffect = giftEffectObj.GetComponent<GameFeedGiftEffect>();
 		giftEffect.GiftCategory = GameFeedCategory.Gift;

@@ -401,8 +401,8 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 		for (int i = 0; i < strengthPopTargetCount; i++)
 		{
 			Debug.LogWarning((float)(i + 1) / (strengthPopTargetCount + 1));
-			float screenX = Mathf.Lerp((float)Screen.width * 0.15f, (float)Screen.width * 0.8f, (float)(i + 1) / (strengthPopTargetCount + 1));
-			Vector3 screenPos = new Vector3(screenX, (float)Screen.height * 0.1f, 0);
+			float screenX = Mathf.Lerp(Screen.width * 0.15f, Screen.width * 0.8f, (float)(i + 1) / (strengthPopTargetCount + 1));
+			Vector3 screenPos = new Vector3(screenX, Screen.height * 0.1f, 0);
 			Vector3 worldPos = mUICamera.ScreenToWorldPoint(screenPos);
 			StrengthPopTargetData targetData = new StrengthPopTargetData(i, worldPos, null);
 			mStrengthPopTargetDatas.Add(i, targetData);
