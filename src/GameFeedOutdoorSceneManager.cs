@@ -195,8 +195,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 		}
 		
 		Vector3 currentPosition = UICamera.currentTouch.pos;
-		Vector3 worldPositoin = TallenorGlobalDefs.GetWorldPos(mMainCamera, currentPosition, mCharacterRootTrans.position.z);
-		mDragPosition = worldPositoin;
+		mDragPosition = TallenorGlobalDefs.GetWorldPos(mMainCamera, currentPosition, mCharacterRootTrans.position.z);
 		mLastTouchPosition = UICamera.currentTouch.pos;
 		
 		if( ShouldTriggerInteraction(dragFrameButton) ) {
@@ -605,8 +604,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 		                                                float pOffsetWithCharacter = 0.6f ) {
 		float distance = Vector3.Distance(pStartPostion, pEndPosition);
 		float restDistance = distance - pOffsetWithCharacter;
-		Vector3 returnVector = Vector3.Lerp(pStartPostion, pEndPosition, restDistance/distance);
-		return returnVector;
+		return Vector3.Lerp(pStartPostion, pEndPosition, restDistance/distance);
 	}
 		
 	private IEnumerator ShowKissCharacterParticleSystemEffect() {

@@ -232,8 +232,7 @@ public class GameFoodController
 	{
 		float		dist = Vector3.Distance(pStartPostion, pEndPosition);
 		float		dist2MoveObject = dist - pOffsetWithCharacter;
-		Vector3		mPoint = Vector3.Lerp(pStartPostion, pEndPosition, dist2MoveObject / dist);
 		
-		return mPoint;
+		return Vector3.Lerp(pStartPostion, pEndPosition, dist2MoveObject / dist);
 	}
 }
