@@ -100,12 +100,12 @@ public class GameFeedPrompt : MonoBehaviour
 	private void UpdatePromptPosition()
 	{
 		Vector3 offset = promptOffset;
-		Vector3 bubbleScale = Vector3.zero;
+		Vector3 bubbleEulerAngles = Vector3.zero;
 		Vector3 categorySpritePosition = mCategorySpritePosition;
 		
 		if (mFollowObjectTrans.position.x < -0.9f) {
 			offset.x = -offset.x * 3;
-			bubbleScale = new Vector3(0.0f, 180.0f, 0.0f);
+			bubbleEulerAngles = new Vector3(0.0f, 180.0f, 0.0f);
 			categorySpritePosition.x = bubbleTrans.localPosition.x - (mCategorySpritePosition.x - bubbleTrans.localPosition.x);
 		}
 		
@@ -113,7 +113,7 @@ public class GameFeedPrompt : MonoBehaviour
 		screenPos.z = 0.0f;
 		transform.position = mUICamera.ScreenToWorldPoint(screenPos);
 		
-		bubbleTrans.localEulerAngles = bubbleScale;
+		bubbleTrans.localEulerAngles = bubbleEulerAngles;
 		
 		categorySprite.transform.localPosition = categorySpritePosition;
 	}

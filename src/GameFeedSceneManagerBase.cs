@@ -909,11 +909,11 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 
 	protected void AddCategoryStrength(GameFeedCategory pCategory, float pTotalTime)
 	{
-		var pInteractionAddData = mData.GetInteractionAddStrengthData(pCategory);
-		if (pInteractionAddData != null)
+		var interactionAddData = mData.GetInteractionAddStrengthData(pCategory);
+		if (interactionAddData != null)
 		{
 			// 播放飘值特效
-			if (pInteractionAddData.addPowerValue > 0 && mUIPowerSliderTrans != null)
+			if (interactionAddData.addPowerValue > 0 && mUIPowerSliderTrans != null)
 			{
 				int ponyStatusValue = GameMainController.SharedController.GameGetPonyStatusValue;
 				int addTotalValue = 0;
@@ -929,14 +929,14 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 						addTotalValue = 24;
 						break;
 					case 3:
-						addTotalValue = pInteractionAddData.addPowerValue;
+						addTotalValue = interactionAddData.addPowerValue;
 						break;
 				}
 				StartCoroutine(AddCategoryStrengthStatus(mUIPowerSliderTrans, pTotalTime, addTotalValue));
 			}
-			if (pInteractionAddData.addFeelingValue > 0 && mUIFeelingSliderTrans != null)
+			if (interactionAddData.addFeelingValue > 0 && mUIFeelingSliderTrans != null)
 			{
-				StartCoroutine(AddCategoryStrengthStatus(mUIFeelingSliderTrans, pTotalTime, pInteractionAddData.addFeelingValue));
+				StartCoroutine(AddCategoryStrengthStatus(mUIFeelingSliderTrans, pTotalTime, interactionAddData.addFeelingValue));
 			}
 		}
 	}
@@ -1049,14 +1049,14 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 	{
 		Debug.Log(string.Format("[Add Strength Value] Power : {0} ; Feeling : {1} ", pPowerValue, pFeelingValue));
 		// 动画生成数值结果星星
-		Vector3 pOffset = new Vector3(248, 15, 0);
+		Vector3 starOffset = new Vector3(248, 15, 0);
 		if (pPowerValue > 0)
 		{
-			StartCoroutine(ShowAddStrengthStar(mUIPowerSliderTrans, pPowerValue, pOffset));
+			StartCoroutine(ShowAddStrengthStar(mUIPowerSliderTrans, pPowerValue, starOffset));
 		}
 		if (pFeelingValue > 0)
 		{
-			StartCoroutine(ShowAddStrengthStar(mUIFeelingSliderTrans, pFeelingValue, pOffset));
+			StartCoroutine(ShowAddStrengthStar(mUIFeelingSliderTrans, pFeelingValue, starOffset));
 		}
 		mStrengthController.AddStrengthValue(pPowerValue, pFeelingValue);
 	}
@@ -1946,8 +1946,8 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 		// 初始消失
 		mDragTriggerTips.SetActive(false);
 
-		int pShowedTimes = 0;
-		while (pShowedTimes < 3 && !mShouldStopDragTriggerTips)
+		int showedTimes = 0;
+		while (showedTimes < 3 && !mShouldStopDragTriggerTips)
 		{
 			// 显示
 			mDragTriggerTips.SetActive(true);
@@ -1955,7 +1955,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 			// 关闭
 			mDragTriggerTips.SetActive(false);
 			yield return new WaitForSeconds(0.25f);
-			pShowedTimes++;
+			showedTimes++;
 		}
 		mDragTriggerTips.SetActive(false);
 	}
