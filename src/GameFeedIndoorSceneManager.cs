@@ -1251,9 +1251,9 @@ public class GameFeedIndoorSceneManager : GameFeedSceneManagerBase
 			mGiftCountLabel.text = text;
 			
 			//有礼物时礼物按钮需要呼吸效果
-			bool value = count > 0? true : false;
+			bool hasGift = count > 0;
 			UITweener tweenner = mGiftButtonObject.GetComponent<UITweener>();
-			if (value)
+			if (hasGift)
 			{
 				tweenner.enabled = true;
 				tweenner.PlayForward();

@@ -883,7 +883,7 @@ public abstract class GameFeedSceneManagerBase : GameSceneManagerBase
 			GameFeedDragFrameButton dragFrameButton = uiCategroyButton.GetComponent<GameFeedDragFrameButton>();
 			dragFrameButton.ItemUiAtlas = mNeedMatchedUIAtlas;
 			dragFrameButton.ItemData = mData.FeedUICategoryData(category);
-			dragFrameButton.ShowRemainingCount = (dragFrameButtonData.FeedCountShowType == FeedCountStyleType.HasShowCount) ? true : false;
+			dragFrameButton.ShowRemainingCount = (dragFrameButtonData.FeedCountShowType == FeedCountStyleType.HasShowCount);
 			dragFrameButton.AllowGetFree = dragFrameButtonData.AllowGetfree;
 			dragFrameButton.RemainingCount = mData.FeedRemainingCount(category);
 
