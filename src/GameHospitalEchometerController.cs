@@ -50,7 +50,7 @@ public class GameHospitalEchometerController : MonoBehaviour {
 	{
 		if (GameHospitalSceneManager.SharedHospitalController != null)
 		{
-			mHospitalController = GameHospitalSceneManager.SharedHospitalController as GameHospitalSceneManager;
+			mHospitalController = GameHospitalSceneManager.SharedHospitalController;
 		}
 		selfChangeUIDepth = transform.GetComponent<GameHospitalChangeUIDepth>();
 		selfTipData = transform.GetComponent<GameHospitalTipData>();

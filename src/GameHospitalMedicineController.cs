@@ -43,7 +43,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 	{
 		if (GameHospitalSceneManager.SharedHospitalController != null)
 		{
-			mHospitalController = GameHospitalSceneManager.SharedHospitalController as GameHospitalSceneManager;
+			mHospitalController = GameHospitalSceneManager.SharedHospitalController;
 		}
 		selfChangeUIDepth = transform.GetComponent<GameHospitalChangeUIDepth>();
 		selfTipData = transform.GetComponent<GameHospitalTipData>();

@@ -33,7 +33,7 @@ public class GameHospitalSpliceBones : MonoBehaviour {
 		selfChangeUIDepth = transform.GetComponent<GameHospitalChangeUIDepth>();
 		if (GameHospitalSceneManager.SharedHospitalController != null)
 		{
-			mHospitalController = GameHospitalSceneManager.SharedHospitalController as GameHospitalSceneManager;
+			mHospitalController = GameHospitalSceneManager.SharedHospitalController;
 		}
 		mUICamera = transform.GetComponentInParent<Camera>();
 		mMainCamera = Camera.main;
