@@ -660,8 +660,7 @@ public class GameHospitalButtonController : MonoBehaviour
 
 	private Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos)
 	{
-		Vector3 worldScreenPos = pCamera.WorldToScreenPoint(pPos);	
-		return worldScreenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	private GameObject GetMainCameraScreenRay(Vector3 pScreenPos)
@@ -678,8 +677,7 @@ public class GameHospitalButtonController : MonoBehaviour
 	private Vector3 GetWorldToUIWorldPos(Vector3 pPos)
 	{
 		Vector3 worldScreenPos = mMainCamera.WorldToScreenPoint(pPos);
-		worldScreenPos = mUICamera.ScreenToWorldPoint(worldScreenPos);
-		return worldScreenPos;
+		return mUICamera.ScreenToWorldPoint(worldScreenPos);
 	}
 	
 	private Vector3 GetScreenToUIWorldPos(Vector3 pPos)

@@ -288,8 +288,7 @@ public class GameHospitalEchometerController : MonoBehaviour {
 
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 screenPos = pCamera.WorldToScreenPoint(pPos);
-		return screenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 
 	private Vector3 GetScreenToUIWorldPos (Vector3 pPos)

@@ -238,8 +238,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 screenPos = pCamera.WorldToScreenPoint(pPos);
-		return screenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 
 	private GameObject GetMainCameraScreenRay (Vector3 pScreenPos)

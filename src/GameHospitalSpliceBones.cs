@@ -154,8 +154,7 @@ public class GameHospitalSpliceBones : MonoBehaviour {
 	
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 screenPos = pCamera.WorldToScreenPoint(pPos);
-		return screenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	private GameObject GetMainCameraScreenRay (Vector3 pScreenPos)

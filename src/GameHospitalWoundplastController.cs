@@ -458,8 +458,7 @@ public class GameHospitalWoundplastController : MonoBehaviour
 	//获取UIScreen屏幕坐标  
 	Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos)  
 	{  
-		Vector3 tempPos = pCamera.WorldToScreenPoint(pPos);  
-		return tempPos;  
+		return pCamera.WorldToScreenPoint(pPos);  
 	}  
 	
 	//ScreenCastScene

@@ -596,8 +596,7 @@ public class GameHospitalXRayController : MonoBehaviour
 	private Vector3 GetUIToScreenPos(Camera pCamera , Vector3 pPos)
 	{	
 		//--将UI坐标转换为屏幕坐标
-        Vector3 htemp = pCamera.WorldToScreenPoint(pPos);
-		return htemp;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	/// <summary>
@@ -631,10 +630,9 @@ public class GameHospitalXRayController : MonoBehaviour
     private Vector3 GetScreenToUIWorldPos(Vector3 pPos)
     {
 		//--将屏幕坐标转换为UI坐标
-        Vector3 htemp = mUICamera.ScreenToWorldPoint(pPos);
         // Update assigns this result straight to the tool's world position, so the tool sits under
         // the touch point in the UI camera's space.
-        return htemp;
+        return mUICamera.ScreenToWorldPoint(pPos);
     }
 
 }
