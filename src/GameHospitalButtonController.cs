@@ -397,7 +397,7 @@ public class GameHospitalButtonController : MonoBehaviour
 		}
 	}
 	
-    void OnDragItemUpdate(GameObject pDragPos, Vector2 pPos)
+    void OnDragItemUpdate(GameObject pObj, Vector2 pDelta)
     {
 		Vector3 mouseTouch = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0.0f);
 		mTargetPos = GetScreenToUIWorldPos(mouseTouch);

@@ -170,7 +170,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 	/// <summary>
 	/// Raises the drag item update event.
 	/// </summary>
-	private void OnDragItemUpdate (GameObject pDragPos, Vector2 pPos)
+	private void OnDragItemUpdate (GameObject pObj, Vector2 pDelta)
 	{
 		Vector3 touchScreenPos = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0f);
 		mTargetPos = GetScreenToUIWorldPos(touchScreenPos);

@@ -247,7 +247,7 @@ public class GameHospitalWoundplastController : MonoBehaviour
 	}
 
 	//OnDragItemUpdate
-	void OnDragItemUpdate(GameObject pDragPos, Vector2 pPos)
+	void OnDragItemUpdate(GameObject pObj, Vector2 pDelta)
 	{
 		//获取点击位置
 		Vector3 pOri = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0f);

@@ -327,7 +327,7 @@ public class GameHospitalXRayController : MonoBehaviour
 	/// <summary>
 	/// 执行拖动项按钮的移动
 	/// </summary>
-	private void OnDragItemUpdate(GameObject pDragPos , Vector2 pPos)
+	private void OnDragItemUpdate(GameObject pObj , Vector2 pDelta)
 	{
 		//--记录拖动位置
 		Vector3 htempCurrentPos = new Vector3(UICamera.currentTouch.pos.x,UICamera.currentTouch.pos.y,0);
