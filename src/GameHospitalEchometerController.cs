@@ -79,8 +79,8 @@ public class GameHospitalEchometerController : MonoBehaviour {
 		switch (mUIDragDirection)
 		{
 		case UIDragDirection.None:
-			Vector3 vec3 = Input.mousePosition - mCurScreenPos;
-			float sqrMagnitudeValue = Vector3.SqrMagnitude(vec3);
+			Vector3 dragOffset = Input.mousePosition - mCurScreenPos;
+			float sqrMagnitudeValue = Vector3.SqrMagnitude(dragOffset);
 			if (sqrMagnitudeValue < 1f)
 			{
 				return;

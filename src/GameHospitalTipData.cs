@@ -51,8 +51,8 @@ public class GameHospitalTipData : MonoBehaviour
 		screenPos = new Vector3(screenPos.x, screenPos.y, 0f);
 		///把屏幕坐标转化为UICamra世界坐标, 未转换之前的UICamra世界坐标会出现偏差  
 		///*-*获取和自身同级的Camera  
-		Camera UICamera = GetComponentInParent<Camera>(); 
-		screenPos = UICamera.ScreenToWorldPoint(screenPos);
+		Camera uiCamera = GetComponentInParent<Camera>(); 
+		screenPos = uiCamera.ScreenToWorldPoint(screenPos);
 		screenPos = new Vector3(screenPos.x, screenPos.y, 0f);
 		pTrans.position = screenPos;
 	}
@@ -67,8 +67,8 @@ public class GameHospitalTipData : MonoBehaviour
 		screenPos = new Vector3(screenPos.x, screenPos.y, 0f);
 		///把屏幕坐标转化为UICamra世界坐标, 未转换之前的UICamra世界坐标会出现偏差  
 		///*-*获取和自身同级的Camera  
-		Camera UICamera = GetComponentInParent<Camera>(); 
-		screenPos = UICamera.ScreenToWorldPoint(screenPos);
+		Camera uiCamera = GetComponentInParent<Camera>(); 
+		screenPos = uiCamera.ScreenToWorldPoint(screenPos);
 		screenPos = new Vector3(screenPos.x, screenPos.y, 0f);
 		for (int i = 0; i < targetTipObjs.Length; i++) {
 			targetTipObjs[i].transform.position = screenPos;

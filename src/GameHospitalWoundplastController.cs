@@ -150,8 +150,8 @@ public class GameHospitalWoundplastController : MonoBehaviour
 				//计算鼠标移动了多少距离  
 				Vector3 dis = Input.mousePosition - mCurScreenPos;
 				//计算移动的距离方向  
-				float DragAngle = Vector3.SqrMagnitude(dis);
-				if (DragAngle < 1f) {
+				float dragSqrDistance = Vector3.SqrMagnitude(dis);
+				if (dragSqrDistance < 1f) {
 					return;
 				}
 				//处理拖动方向  
@@ -250,8 +250,8 @@ public class GameHospitalWoundplastController : MonoBehaviour
 	void OnDragItemUpdate(GameObject pObj, Vector2 pDelta)
 	{
 		//获取点击位置
-		Vector3 pOri = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0f);
-		mTargetPos = GetScreenToUIWorldPos(pOri);
+		Vector3 touchScreenPos = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0f);
+		mTargetPos = GetScreenToUIWorldPos(touchScreenPos);
 	}
 
 	//ResumeTargetSpriteName

@@ -140,12 +140,12 @@ public class GameHospitalXRayController : MonoBehaviour
 		//++无
 		case UIDragDirection.None:
 			//++判断移动的距离,如果移动的距离小于阀值_则小于阀值的不会触发物体的移动.
-			Vector3 hO = Input.mousePosition - mCurScreenPos;
+			Vector3 hDragOffset = Input.mousePosition - mCurScreenPos;
 			// Squared distance avoids a square root. A value below 1 means the pointer has moved
 			// less than one pixel from where the press began.
-			float hSQRDragDirection = Vector3.SqrMagnitude(hO);
+			float hSqrDragDistance = Vector3.SqrMagnitude(hDragOffset);
 			
-			if(hSQRDragDirection < 1)
+			if(hSqrDragDistance < 1)
 			{
 				//++阀值小于1不处理
 				return;
