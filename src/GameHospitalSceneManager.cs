@@ -444,13 +444,13 @@ public class GameHospitalSceneManager : GameSceneManagerBase
         mXRayCheckColliderObjs = null;
         mXRayShiledBoneObjs = null;
 
-        for (int mUITextureIndex = 0;mUITextureIndex < mUITextures.Length;mUITextureIndex++)
+        for (int tUITextureIndex = 0;tUITextureIndex < mUITextures.Length;tUITextureIndex++)
         {
-            if(mUITextures[mUITextureIndex].mainTexture != null)
+            if(mUITextures[tUITextureIndex].mainTexture != null)
             {
-                Texture2D mTargetTexture = (Texture2D)mUITextures[mUITextureIndex].mainTexture;
-                Resources.UnloadAsset(mTargetTexture);
-                mUITextures[mUITextureIndex] = null;
+                Texture2D tTargetTexture = (Texture2D)mUITextures[tUITextureIndex].mainTexture;
+                Resources.UnloadAsset(tTargetTexture);
+                mUITextures[tUITextureIndex] = null;
             }
         }
         mUITextures = null;
@@ -569,8 +569,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
 		case PlayStatus.StateFlow:
 
 			mCameraLerpY = Mathf.Lerp(mCameraLerpY, mCameraRotateY, Time.deltaTime * 10);
-			Vector3 r = new Vector3(0, mCameraLerpY, 0);
-			mCharacterParentTrans.localEulerAngles = r;
+			mCharacterParentTrans.localEulerAngles = new Vector3(0, mCameraLerpY, 0);
             if (mCharacterAnimationController.IsPlayingAnimation("dress_01"))
             {
                 if (!mIsAllComplete)
@@ -1044,11 +1043,11 @@ public class GameHospitalSceneManager : GameSceneManagerBase
             mXRayCheckColliderObjs[i] = GameObject.Find(pColliderName);
         }
 
-        int mXRayShieldIndex = UnityEngine.Random.Range(0, 3);
+        int tXRayShieldIndex = UnityEngine.Random.Range(0, 3);
 
         for (int i = 0; i < 3; i++)
         {
-            if (mXRayShieldIndex != i)
+            if (tXRayShieldIndex != i)
             {
                 mXRayCheckColliderObjs[i].SetActive(false);
                 mXRayShiledBoneObjs[i].SetActive(false);
@@ -1067,7 +1066,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
         {
             yield return new WaitForEndOfFrame();
         }
-        mSpliceBoneObj = Instantiate(Resources.Load(spliceBoneResName[mXRayShieldIndex], typeof(GameObject))) as GameObject;
+        mSpliceBoneObj = Instantiate(Resources.Load(spliceBoneResName[tXRayShieldIndex], typeof(GameObject))) as GameObject;
         GameObject pTempParentObj = GameObject.Find("Center");
         mSpliceBoneObj.transform.parent = pTempParentObj.transform;
         mSpliceBoneObj.transform.localScale = Vector3.one;
@@ -1212,17 +1211,17 @@ public class GameHospitalSceneManager : GameSceneManagerBase
     {
         //Create fireWork
         Transform pFireWorkParentTransform = GameObject.Find("Bottom").transform;
-        GameObject mTempFireWorkobj = (GameObject)Instantiate(mFireWorkPrefab);
-        mTempFireWorkobj.transform.parent = pFireWorkParentTransform;
-        mTempFireWorkobj.transform.localPosition = Vector3.zero;
-        mTempFireWorkobj.transform.localEulerAngles = Vector3.zero;
-        mTempFireWorkobj.transform.localScale = Vector3.one;
-        mTempFireWorkobj.layer = pFireWorkParentTransform.gameObject.layer;
-        mTempFireWorkobj.transform.position = mTempFireWorkobj.transform.TransformPoint(Vector3.up);
+        GameObject tEffectObj = (GameObject)Instantiate(mFireWorkPrefab);
+        tEffectObj.transform.parent = pFireWorkParentTransform;
+        tEffectObj.transform.localPosition = Vector3.zero;
+        tEffectObj.transform.localEulerAngles = Vector3.zero;
+        tEffectObj.transform.localScale = Vector3.one;
+        tEffectObj.layer = pFireWorkParentTransform.gameObject.layer;
+        tEffectObj.transform.position = tEffectObj.transform.TransformPoint(Vector3.up);
 
         if (!mGameMainController.MusicIsOn)
         {
-            AudioSource[] targetSources = mTempFireWorkobj.GetComponentsInChildren<AudioSource>();
+            AudioSource[] targetSources = tEffectObj.GetComponentsInChildren<AudioSource>();
 
             for (int i = 0; i < targetSources.Length; i++)
             {
@@ -1232,11 +1231,11 @@ public class GameHospitalSceneManager : GameSceneManagerBase
 
         //Create Congratulation
         Transform pCongratulationParentTransform = GameObject.Find("Top").transform;
-        mTempFireWorkobj = (GameObject)Instantiate(mCongratulationPrefab);
-        mTempFireWorkobj.transform.parent = pCongratulationParentTransform;
-        mTempFireWorkobj.transform.localPosition = Vector3.zero;
-        mTempFireWorkobj.transform.localEulerAngles = Vector3.zero;
-        mTempFireWorkobj.transform.localScale = Vector3.one;
-        mTempFireWorkobj.layer = pCongratulationParentTransform.gameObject.layer;
+        tEffectObj = (GameObject)Instantiate(mCongratulationPrefab);
+        tEffectObj.transform.parent = pCongratulationParentTransform;
+        tEffectObj.transform.localPosition = Vector3.zero;
+        tEffectObj.transform.localEulerAngles = Vector3.zero;
+        tEffectObj.transform.localScale = Vector3.one;
+        tEffectObj.layer = pCongratulationParentTransform.gameObject.layer;
     }
 }
