@@ -27,7 +27,7 @@ public class GameHospitalWoundplaseSelectData : MonoBehaviour
 	/// </summary>
 	public GameHospitalWoundplastController targetWoundplastController;
 
-	private bool pIsWork;
+	private bool mIsWork;
 
 	/// <summary>
 	/// 目标屏障物件
@@ -62,13 +62,13 @@ public class GameHospitalWoundplaseSelectData : MonoBehaviour
 			if (!targetWoundplastController.mIsCanClick) return;
 			targetSpriteTrans.localScale = onPressedScale;
 			targetWoundplastController.mIsCanClick = false;
-			pIsWork = true;
+			mIsWork = true;
 			targetShieldObj.SetActive(true);
 		} else {
 			targetSpriteTrans.localScale = onNormalScale;
-			if (!pIsWork) return;
+			if (!mIsWork) return;
 			targetWoundplastController.GetWoundplastSelectMessage(targetSpriteName);
-			pIsWork = false;
+			mIsWork = false;
 			Invoke("HideShield", 0.3f);
 		}
 	}
@@ -80,14 +80,14 @@ public class GameHospitalWoundplaseSelectData : MonoBehaviour
 			if (!targetWoundplastController.mIsCanClick) return;
 			if (pObj == targetCloseObj) {targetCloseObj.transform.localScale = onPressedScale;}
 			targetWoundplastController.mIsCanClick = false;
-			pIsWork = true;
+			mIsWork = true;
 			targetShieldObj.SetActive(true);
 			
 		} else {
 			if (pObj == targetCloseObj) {targetCloseObj.transform.localScale = onNormalScale;}
-			if (!pIsWork) return;
+			if (!mIsWork) return;
 			targetWoundplastController.GetWoundplastSelectMessage(string.Empty);
-			pIsWork = false;
+			mIsWork = false;
 			Invoke("HideShield", 0.3f);
 		}
 	}
