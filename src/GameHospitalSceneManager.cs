@@ -1211,7 +1211,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
     {
         //Create fireWork
         Transform pFireWorkParentTransform = GameObject.Find("Bottom").transform;
-        GameObject tEffectObj = (GameObject)Instantiate(mFireWorkPrefab);
+        GameObject tEffectObj = Instantiate(mFireWorkPrefab);
         tEffectObj.transform.parent = pFireWorkParentTransform;
         tEffectObj.transform.localPosition = Vector3.zero;
         tEffectObj.transform.localEulerAngles = Vector3.zero;
@@ -1231,7 +1231,7 @@ public class GameHospitalSceneManager : GameSceneManagerBase
 
         //Create Congratulation
         Transform pCongratulationParentTransform = GameObject.Find("Top").transform;
-        tEffectObj = (GameObject)Instantiate(mCongratulationPrefab);
+        tEffectObj = Instantiate(mCongratulationPrefab);
         tEffectObj.transform.parent = pCongratulationParentTransform;
         tEffectObj.transform.localPosition = Vector3.zero;
         tEffectObj.transform.localEulerAngles = Vector3.zero;
