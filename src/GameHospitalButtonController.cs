@@ -397,7 +397,7 @@ public class GameHospitalButtonController : MonoBehaviour
 		}
 	}
 	
-    void OnDragItemUpdate(GameObject pDragPos, Vector2 pPos)
+    void OnDragItemUpdate(GameObject pObj, Vector2 pDelta)
     {
 		Vector3 mouseTouch = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0.0f);
 		mTargetPos = GetScreenToUIWorldPos(mouseTouch);
@@ -660,8 +660,7 @@ public class GameHospitalButtonController : MonoBehaviour
 
 	private Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos)
 	{
-		Vector3 worldScreenPos = pCamera.WorldToScreenPoint(pPos);	
-		return worldScreenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	private GameObject GetMainCameraScreenRay(Vector3 pScreenPos)
@@ -678,8 +677,7 @@ public class GameHospitalButtonController : MonoBehaviour
 	private Vector3 GetWorldToUIWorldPos(Vector3 pPos)
 	{
 		Vector3 worldScreenPos = mMainCamera.WorldToScreenPoint(pPos);
-		worldScreenPos = mUICamera.ScreenToWorldPoint(worldScreenPos);
-		return worldScreenPos;
+		return mUICamera.ScreenToWorldPoint(worldScreenPos);
 	}
 	
 	private Vector3 GetScreenToUIWorldPos(Vector3 pPos)

@@ -43,7 +43,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 	{
 		if (GameHospitalSceneManager.SharedHospitalController != null)
 		{
-			mHospitalController = GameHospitalSceneManager.SharedHospitalController as GameHospitalSceneManager;
+			mHospitalController = GameHospitalSceneManager.SharedHospitalController;
 		}
 		selfChangeUIDepth = transform.GetComponent<GameHospitalChangeUIDepth>();
 		selfTipData = transform.GetComponent<GameHospitalTipData>();
@@ -71,8 +71,8 @@ public class GameHospitalMedicineController : MonoBehaviour {
 		switch (mUIDragDirection)
 		{
 		case UIDragDirection.None:
-			Vector3 vec3 = Input.mousePosition - mCurScreenPos;
-			float sqrMagnitudeValue = Vector3.SqrMagnitude(vec3);
+			Vector3 dragOffset = Input.mousePosition - mCurScreenPos;
+			float sqrMagnitudeValue = Vector3.SqrMagnitude(dragOffset);
 			if (sqrMagnitudeValue < 1f)
 			{
 				return;
@@ -170,7 +170,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 	/// <summary>
 	/// Raises the drag item update event.
 	/// </summary>
-	private void OnDragItemUpdate (GameObject pDragPos, Vector2 pPos)
+	private void OnDragItemUpdate (GameObject pObj, Vector2 pDelta)
 	{
 		Vector3 touchScreenPos = new Vector3(UICamera.currentTouch.pos.x, UICamera.currentTouch.pos.y, 0f);
 		mTargetPos = GetScreenToUIWorldPos(touchScreenPos);
@@ -238,8 +238,7 @@ public class GameHospitalMedicineController : MonoBehaviour {
 
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 screenPos = pCamera.WorldToScreenPoint(pPos);
-		return screenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 
 	private GameObject GetMainCameraScreenRay (Vector3 pScreenPos)

@@ -33,7 +33,7 @@ public class GameHospitalSpliceBones : MonoBehaviour {
 		selfChangeUIDepth = transform.GetComponent<GameHospitalChangeUIDepth>();
 		if (GameHospitalSceneManager.SharedHospitalController != null)
 		{
-			mHospitalController = GameHospitalSceneManager.SharedHospitalController as GameHospitalSceneManager;
+			mHospitalController = GameHospitalSceneManager.SharedHospitalController;
 		}
 		mUICamera = transform.GetComponentInParent<Camera>();
 		mMainCamera = Camera.main;
@@ -154,8 +154,7 @@ public class GameHospitalSpliceBones : MonoBehaviour {
 	
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 screenPos = pCamera.WorldToScreenPoint(pPos);
-		return screenPos;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	private GameObject GetMainCameraScreenRay (Vector3 pScreenPos)

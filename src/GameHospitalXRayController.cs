@@ -140,12 +140,12 @@ public class GameHospitalXRayController : MonoBehaviour
 		//++无
 		case UIDragDirection.None:
 			//++判断移动的距离,如果移动的距离小于阀值_则小于阀值的不会触发物体的移动.
-			Vector3 hO = Input.mousePosition - mCurScreenPos;
+			Vector3 hDragOffset = Input.mousePosition - mCurScreenPos;
 			// Squared distance avoids a square root. A value below 1 means the pointer has moved
 			// less than one pixel from where the press began.
-			float hSQRDragDirection = Vector3.SqrMagnitude(hO);
+			float hSqrDragDistance = Vector3.SqrMagnitude(hDragOffset);
 			
-			if(hSQRDragDirection < 1)
+			if(hSqrDragDistance < 1)
 			{
 				//++阀值小于1不处理
 				return;
@@ -327,7 +327,7 @@ public class GameHospitalXRayController : MonoBehaviour
 	/// <summary>
 	/// 执行拖动项按钮的移动
 	/// </summary>
-	private void OnDragItemUpdate(GameObject pDragPos , Vector2 pPos)
+	private void OnDragItemUpdate(GameObject pObj , Vector2 pDelta)
 	{
 		//--记录拖动位置
 		Vector3 htempCurrentPos = new Vector3(UICamera.currentTouch.pos.x,UICamera.currentTouch.pos.y,0);
@@ -596,8 +596,7 @@ public class GameHospitalXRayController : MonoBehaviour
 	private Vector3 GetUIToScreenPos(Camera pCamera , Vector3 pPos)
 	{	
 		//--将UI坐标转换为屏幕坐标
-        Vector3 htemp = pCamera.WorldToScreenPoint(pPos);
-		return htemp;
+		return pCamera.WorldToScreenPoint(pPos);
 	}
 	
 	/// <summary>
@@ -631,10 +630,9 @@ public class GameHospitalXRayController : MonoBehaviour
     private Vector3 GetScreenToUIWorldPos(Vector3 pPos)
     {
 		//--将屏幕坐标转换为UI坐标
-        Vector3 htemp = mUICamera.ScreenToWorldPoint(pPos);
         // Update assigns this result straight to the tool's world position, so the tool sits under
         // the touch point in the UI camera's space.
-        return htemp;
+        return mUICamera.ScreenToWorldPoint(pPos);
     }
 
 }
