@@ -686,7 +686,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
     #region - Main Body -
 
     IEnumerator CreatCharacter() {
-        mTempPonyRole = (GameObject)Instantiate(mCharacterTrans.gameObject, mCharacterTrans.position, mCharacterTrans.rotation);
+        mTempPonyRole = Instantiate(mCharacterTrans.gameObject, mCharacterTrans.position, mCharacterTrans.rotation);
 
         mTempPonyRole.name = "Stooge";
         mTempPonyRole.transform.parent = mCharacterParentTrans;
@@ -715,14 +715,14 @@ public class GameShowerSceneManager : GameSceneManagerBase {
             }
         }
         SkinnedMeshRenderer pBodyMeshRender = makeupTarget.GetComponent<SkinnedMeshRenderer>();
-        Material pFirstMaterial = (Material)GameObject.Instantiate(pBodyMeshRender.material);
+        Material pFirstMaterial = GameObject.Instantiate(pBodyMeshRender.material);
         Texture2D pTexture = (Texture2D)pFirstMaterial.mainTexture;
         Color pSkinColor = pTexture.GetPixel(pTexture.width / 2, pTexture.height / 2);
-        mWaterMaterial = (Material)Instantiate(waterMaterialResName);
-        mStainMaterial = (Material)Instantiate(stainMaterialResName);
+        mWaterMaterial = Instantiate(waterMaterialResName);
+        mStainMaterial = Instantiate(stainMaterialResName);
 
-        mTowelMaterial = (Material)Instantiate(towelMaterialResName);
-        mFaceMaterial = (Material)Instantiate(faceMatertialResName);
+        mTowelMaterial = Instantiate(towelMaterialResName);
+        mFaceMaterial = Instantiate(faceMatertialResName);
         pBodyMeshRender.materials = new Material[5];
         Material[] pTempMaterials = pBodyMeshRender.materials;
         pTempMaterials[4] = pFirstMaterial;
@@ -893,9 +893,9 @@ public class GameShowerSceneManager : GameSceneManagerBase {
                 if (mCombParticleIndex == mCombSingleParticles.Length) {
                     mCombParticleIndex = 0;
                 }
-                mFromValue = ((float)leafMessionCompleteNum) / 11f;
+                mFromValue = leafMessionCompleteNum / 11f;
                 leafMessionCompleteNum++;
-                mToValue = (float)leafMessionCompleteNum / 11f;
+                mToValue = leafMessionCompleteNum / 11f;
                 combProgressValue = mToValue;
                 SetFinishedSpriteFillAmount(mFromValue, mToValue);
                 if (leafMessionCompleteNum == 11 &&!pIsComplete) {
@@ -938,9 +938,9 @@ public class GameShowerSceneManager : GameSceneManagerBase {
                 if (mCombParticleIndex == mCombSingleParticles.Length) {
                     mCombParticleIndex = 0;
                 }
-                mFromValue = ((float)hairMessionCompleteNum) / 9f;
+                mFromValue = hairMessionCompleteNum / 9f;
                 hairMessionCompleteNum++;
-                mToValue = (float)hairMessionCompleteNum / 9f;
+                mToValue = hairMessionCompleteNum / 9f;
                 brushProgressValue = mToValue;
                 SetFinishedSpriteFillAmount(mFromValue, mToValue);
                 if (hairMessionCompleteNum == 9 && !pIsComplete) {
@@ -1407,7 +1407,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
 
     private void CreateCompleteEffectObjs() {
         Transform pTempParentTrans = GameObject.Find("Bottom").transform;
-        GameObject pFireWork = Instantiate(mFireWorkPrefab)as GameObject;
+        GameObject pFireWork = Instantiate(mFireWorkPrefab);
         pFireWork.transform.parent = pTempParentTrans;
         pFireWork.transform.localPosition = Vector3.zero;
         pFireWork.transform.localEulerAngles = Vector3.zero;
@@ -1415,7 +1415,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
         pFireWork.layer = pTempParentTrans.gameObject.layer;
 
         pTempParentTrans = GameObject.Find("Top").transform;
-        pFireWork = Instantiate(mCongratulationPrefab)as GameObject;
+        pFireWork = Instantiate(mCongratulationPrefab);
         pFireWork.transform.parent = pTempParentTrans;
         pFireWork.transform.localPosition = Vector3.zero;
         pFireWork.transform.localEulerAngles = Vector3.zero;
