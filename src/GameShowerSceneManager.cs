@@ -821,9 +821,9 @@ public class GameShowerSceneManager : GameSceneManagerBase {
 
     public TallenorMakeupPaintKit MakeupKit { get; set; }
     #region - OperatTip -
-    private bool pIsTipShouldShow { get; set; }
+    private bool IsTipShouldShow { get; set; }
     public IEnumerator ShowerTipArrawEffect(bool pIsHairTip = false) {
-        pIsTipShouldShow = true;
+        IsTipShouldShow = true;
         float pTempTime = 0;
         float pChangeNumber = 0;
         ICollection pTaregetSprites;
@@ -832,7 +832,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
         } else {
             pTaregetSprites = mLeafTipDatas.Values;
         }
-        while (pIsTipShouldShow && pChangeNumber < 6) {
+        while (IsTipShouldShow && pChangeNumber < 6) {
             if (pTempTime < Time.time) {
                 pTempTime = Time.time + 0.25f;
                 pChangeNumber++;
@@ -843,14 +843,14 @@ public class GameShowerSceneManager : GameSceneManagerBase {
             }
             yield return new WaitForEndOfFrame();
         }
-        pIsTipShouldShow = false;
+        IsTipShouldShow = false;
         foreach (UISprite pSprite in pTaregetSprites) {
             pSprite.alpha = 0f;
         }
     }
 
     public void StopShowerTipEffect() {
-        pIsTipShouldShow = false;
+        IsTipShouldShow = false;
     }
 
     public void DisableTipArraw(GameObject pTargetObj, bool pIsHairTip = false) {
@@ -1441,8 +1441,7 @@ public class GameShowerSceneManager : GameSceneManagerBase {
     }
 
     private Vector3 GetUIToScreenPos(Camera pCamera, Vector3 pPos) {
-        Vector3 pScreenPos = pCamera.WorldToScreenPoint(pPos);
-        return pScreenPos;
+        return pCamera.WorldToScreenPoint(pPos);
     }
 
     private GameObject GetMainCameraScreenRay(Vector3 pScreenPos) {
