@@ -307,9 +307,9 @@ public class GameShowerToolController : MonoBehaviour
 						transform.localPosition = v3;
 
 						Vector3 worldV3 = transform.TransformPoint (new Vector3 (-135f, -140f, 0f));
-						Vector3 worldV32 = GetUIToScreenPos (mUICamera, worldV3);
+						Vector3 screenV3 = GetUIToScreenPos (mUICamera, worldV3);
 
-						Ray ray = mMainCamera.ScreenPointToRay (worldV32);
+						Ray ray = mMainCamera.ScreenPointToRay (screenV3);
 						RaycastHit hit;
 					
 						if (Physics.SphereCast (ray,0.1f, out hit,float.PositiveInfinity,-8193)) {
@@ -444,9 +444,9 @@ public class GameShowerToolController : MonoBehaviour
 
 						// 改成世界坐标转屏幕坐标.
 						Vector3 worldV3 = transform.TransformPoint (new Vector3 (-120f, -18f, 0f));
-						Vector3 worldV32 = GetUIToScreenPos (mUICamera, worldV3);
+						Vector3 screenV3 = GetUIToScreenPos (mUICamera, worldV3);
 						
-						Ray ray = mMainCamera.ScreenPointToRay (worldV32);
+						Ray ray = mMainCamera.ScreenPointToRay (screenV3);
 						RaycastHit hit;
 						
 						if (Physics.SphereCast (ray,0.01f,out hit,float.PositiveInfinity,-8193)) {
@@ -901,21 +901,21 @@ public class GameShowerToolController : MonoBehaviour
 			return;
 		}
 
-		bool temp = false;
+		bool tIsFinished = false;
 		
 		#region - 计算进度 -
 		
 		switch (pTargetToolType) {
 		case ShowerToolType.Shower_MessionComb:
 			if (mShowerController.leafMessionCompleteNum == 7) {
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsFirstPageFinishedNum += 1;
 			}
 			break;
 		case ShowerToolType.Shower_MessionShampoo:
 			if (mShowerController.shampooProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsFirstPageFinishedNum += 1;
 			
 			}
@@ -923,7 +923,7 @@ public class GameShowerToolController : MonoBehaviour
 		case ShowerToolType.Shower_MessionNozzle:
 			if (mShowerController.nozzleProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsFirstPageFinishedNum += 1;
 			
 			}
@@ -931,7 +931,7 @@ public class GameShowerToolController : MonoBehaviour
 		case ShowerToolType.Shower_MessionTowel:
 			if (mShowerController.towelProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsFirstPageFinishedNum += 1;
 			
 			}
@@ -939,7 +939,7 @@ public class GameShowerToolController : MonoBehaviour
 		case ShowerToolType.Shower_MessionBlower:
 			if (mShowerController.blowerProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsSecondPageFinishedNum += 1;
 			
 			}
@@ -947,14 +947,14 @@ public class GameShowerToolController : MonoBehaviour
 		case ShowerToolType.Shower_MessionBrush:
 			
 			if (mShowerController.hairMessionCompleteNum == 5) {
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsSecondPageFinishedNum += 1;
 			}
 			break;
 		case ShowerToolType.Shower_MessionFlour:
 			if (mShowerController.flourProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsSecondPageFinishedNum += 1;
 			
 			}
@@ -962,7 +962,7 @@ public class GameShowerToolController : MonoBehaviour
 		case ShowerToolType.Shower_MessionPerfume:
 			if (mShowerController.perfumeProgressValue == 1f) {
 			
-				temp = true;
+				tIsFinished = true;
 				mShowerController.showerToolsSecondPageFinishedNum += 1;
 			
 			}
@@ -971,7 +971,7 @@ public class GameShowerToolController : MonoBehaviour
 		#endregion
 		
 		#region - 进度完成 -
-		if (temp == true) {
+		if (tIsFinished == true) {
 			mSelfStatusIndex = 2;
 			StartCoroutine (MessionCompleteProgress (pTargetToolType));
 		}		
@@ -1135,8 +1135,7 @@ public class GameShowerToolController : MonoBehaviour
 	// 世界转屏幕.
 	private Vector3 GetUIToScreenPos (Camera pCamera, Vector3 pPos)
 	{
-		Vector3 v3 = pCamera.WorldToScreenPoint (pPos);
-		return v3;
+		return pCamera.WorldToScreenPoint (pPos);
 	}
 	
 	// 屏幕 -> 世界.
