@@ -427,8 +427,7 @@ public class GameAnimPlayerController: MonoBehaviour
 			Debug.LogError("GameAnimPlayerController find animation clip error !");
 			return false;
 		}
-		bool pResult = mCharacterAnimation.IsPlaying(pAniName);
-		return pResult;
+		return mCharacterAnimation.IsPlaying(pAniName);
 	}
 	
 	/// <summary>
@@ -444,8 +443,7 @@ public class GameAnimPlayerController: MonoBehaviour
 			// Returns 100 when no clip by that name exists.
 			return 100f;
 		}
-		float pResult = mCharacterAnimation.GetClip(pAniName).length;
-		return pResult;
+		return mCharacterAnimation.GetClip(pAniName).length;
 	}
 	
 	
