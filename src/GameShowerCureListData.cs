@@ -98,8 +98,8 @@ public class GameShowerCureListData : MonoBehaviour
         targetProgressSlider.value = pValue;
         // Truncates instead of rounding, so 0.376 shows 37%; the label reads 0 to 100 only when
         // values lie between 0 and 1.
-        int temp = (int)(pValue * 100);
-        targetProgressLabel.text = string.Format("{0:}{1}", temp, "%");
+        int tPercent = (int)(pValue * 100);
+        targetProgressLabel.text = string.Format("{0:}{1}", tPercent, "%");
     }
 
     /// <summary>
