@@ -348,14 +348,14 @@ public  class GameAIPlayerController: MonoBehaviour
 		float cenZ = mPathData.mCurrentMidPoint.y;
 		if(!IsInteractionJumpUp && !IsJumpUp)
 		{
-			RaycastHit m_hit = new RaycastHit();
-			Vector3 m_start = new Vector3(mStoogeRootTrans.position.x, 80, mStoogeRootTrans.position.z);
-			Vector3 m_end = new Vector3(mStoogeRootTrans.position.x, -80, mStoogeRootTrans.position.z);
+			RaycastHit tHit = new RaycastHit();
+			Vector3 tStart = new Vector3(mStoogeRootTrans.position.x, 80, mStoogeRootTrans.position.z);
+			Vector3 tEnd = new Vector3(mStoogeRootTrans.position.x, -80, mStoogeRootTrans.position.z);
 			// The cast runs from y 80 to y -80 and only hits layer 12. On a miss the previous
 			// height is kept.
-			if (Physics.Linecast(m_start, m_end, out m_hit, 1 << 12))
+			if (Physics.Linecast(tStart, tEnd, out tHit, 1 << 12))
 			{
-				mContactPointY = m_hit.point.y + 0.01f;
+				mContactPointY = tHit.point.y + 0.01f;
 			}
 		}
 		// The root is always placed at this height. During jumps the height comes from the tweens
@@ -367,7 +367,7 @@ public  class GameAIPlayerController: MonoBehaviour
 	IEnumerator PonyAutoFindWay()
 	{
 		mCurTrackIndex = 0;
-		int pIndex = mTrackDatas.mPathPoints.Length;
+		int tPointCount = mTrackDatas.mPathPoints.Length;
 		if(!mIsCanMove)
 		{
 			mIsCanMove = true;
@@ -375,7 +375,7 @@ public  class GameAIPlayerController: MonoBehaviour
 		
 		// Waits until the next path point is passed, one point at a time, until the last one is
 		// reached.
-		while(mCurTrackIndex < pIndex - 1)
+		while(mCurTrackIndex < tPointCount - 1)
 		{
 			yield return StartCoroutine(CheckRemainingDistance(mCurTrackIndex));
 			yield return new WaitForFixedUpdate();
