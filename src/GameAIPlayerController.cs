@@ -86,8 +86,7 @@ public  class GameAIPlayerController: MonoBehaviour
 				mAiMoveSpeed = Mathf.Lerp(mAiMoveSpeed, mAiTempSpeed, Time.deltaTime * mAiMoveAccelation);
 			}
 			// Run playback is 1.1 times move speed, so speed 1.7 plays the run clip at 1.87.
-			float tempAnimationSpeed = mAiMoveSpeed * 1.1f;
-			mStoogeAnimFlowController.SetCharacterAnimSpeed(GameCharacterAnimType.Race_Run, tempAnimationSpeed); 
+			mStoogeAnimFlowController.SetCharacterAnimSpeed(GameCharacterAnimType.Race_Run, mAiMoveSpeed * 1.1f); 
 		}
 	}
 	
