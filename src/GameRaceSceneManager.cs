@@ -2247,8 +2247,8 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 	//$$CodeGen_Code AccessModifier="Private" MemberType="Function" NoBaseFunctionCall="True" HeadComment="" ReturnType="Void" FunctionName="FactorChange" Parameters="Boolean,isSetFactor = false"
 	private void FactorChange(bool isSetFactor = false) {		
 		
-		int minute = (int)mFinalTimeValue / 60;
-		int second = (int)mFinalTimeValue % 60;
+		int minute = mFinalTimeValue / 60;
+		int second = mFinalTimeValue % 60;
 		mFinalTimeLabel.text = string.Format ("{0:D2}:{1:D2}", minute, second);
 		
 
