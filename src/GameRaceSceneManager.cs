@@ -975,18 +975,17 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		}
 		curSourceAudio.playOnAwake = false;
 		curSourceAudio.Stop();
-		AudioClip curAudioClip = pTargetAudio;
-		if (curAudioClip == null) {
+		if (pTargetAudio == null) {
 			return;
 		}
 		// audio new play
 		if (!pIsOnece) {
 			
-			curSourceAudio.clip = curAudioClip;
+			curSourceAudio.clip = pTargetAudio;
 			curSourceAudio.loop = pIsLooped;
 			curSourceAudio.Play();
 		} else {
-			curSourceAudio.PlayOneShot(curAudioClip);
+			curSourceAudio.PlayOneShot(pTargetAudio);
 		}
 	}
 	
@@ -1027,8 +1026,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		
 		if (mGameMainController.MusicIsOn) {
 			PlayAnimFlowAudio(mTimeCutAudio, false, false, 1f);
-			float pAudioLength = mTimeCutAudio.length;
-			Invoke("CleanAnimAudio", pAudioLength);
+			Invoke("CleanAnimAudio", mTimeCutAudio.length);
 		}
 
 		
@@ -1563,8 +1561,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 	}
 	
 	private IEnumerator PonyCollideWood(bool pIsAi) {
-		string pMessage = pIsAi ? "collide AI !" : "collide vine";
-		Debug.LogWarning(pMessage);
+		Debug.LogWarning(pIsAi ? "collide AI !" : "collide vine");
 		if (mIsLimitSpeed) {
 			foreach (SkinnedMeshRenderer meshRender in mMeshRenders) {
 				meshRender.gameObject.SetActive(true);
@@ -2199,8 +2196,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		mGetScoreValue = pValue;
 		mFinalStarLabel.text = mGetScoreValue.ToString ();
 		
-		int temp = mGetScoreValue%25;
-		if (isAdded && mGetScoreValue > 0 && temp == 0) {
+		if (isAdded && mGetScoreValue > 0 && mGetScoreValue%25 == 0) {
 			mIsAddGiftNum = true;
 			StartCoroutine(GetGiftEffect());
 		}
@@ -2215,8 +2211,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 			
 			mFinalStarLabel.text = mGetScoreValue.ToString ();
 			
-			int temp = mGetScoreValue%25;
-			if (mGetScoreValue > 0 && temp == 0) {
+			if (mGetScoreValue > 0 && mGetScoreValue%25 == 0) {
 				mIsAddGiftNum = true;
 				StartCoroutine(GetGiftEffect());
 			}
