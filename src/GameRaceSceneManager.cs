@@ -245,9 +245,9 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		IsHaveSprint = false;
 		IsHaveFly = false;
 		
-		int aiValue = 2;
+		int aiCount = 2;
 		
-		mAnimFlowRoles = new TallenorAnimationFlowRole[aiValue + 1];
+		mAnimFlowRoles = new TallenorAnimationFlowRole[aiCount + 1];
 		mAnimFlowRoles[0] = new TallenorAnimationFlowRole(mCharacterTrans.gameObject, mData.CharacterRootBoneName);
 		
 		mRaceAudioClipDatas = new Dictionary<GameAudioClipType, AudioClip>();
@@ -264,7 +264,7 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		mRaceAudioClipDatas.Add (GameAudioClipType.Race_ShowSysUIAudio, mShowSysUIAudio);
 		
 		if (mIsShouldAddAiPlayers) {
-			CreateAiPlayers(aiValue);
+			CreateAiPlayers(aiCount);
 		}
 		//$$CodeGen_Code CodePosition="Init-Post-Content-End"
 	}
@@ -394,8 +394,8 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 		
 		for (int i = 0; i < mUITextures.Length; i++) {
 			if (mUITextures[i].mainTexture != null) {
-				Texture2D tmp = (Texture2D)mUITextures[i].mainTexture;
-				Resources.UnloadAsset(tmp);
+				Texture2D curTexture = (Texture2D)mUITextures[i].mainTexture;
+				Resources.UnloadAsset(curTexture);
 				mUITextures[i] = null;
 			}
 		}
@@ -506,11 +506,11 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 				spriteIDButton.onWidgetPressed -= OnSpriteButtonPressed;
 			}
 
-			Texture2D tmp = (Texture2D)mUnloadAtlas.spriteMaterial.mainTexture;
-			Resources.UnloadAsset (tmp);
+			Texture2D curAtlasTexture = (Texture2D)mUnloadAtlas.spriteMaterial.mainTexture;
+			Resources.UnloadAsset (curAtlasTexture);
 			mUnloadAtlas = null;
-			Texture2D curTemp = (Texture2D)mUnloadRaceAtlas.spriteMaterial.mainTexture;
-			Resources.UnloadAsset (curTemp);
+			Texture2D curRaceAtlasTexture = (Texture2D)mUnloadRaceAtlas.spriteMaterial.mainTexture;
+			Resources.UnloadAsset (curRaceAtlasTexture);
 			mUnloadRaceAtlas = null;
 		}
 		//$$CodeGen_Code CodePosition="Clean UI-End"
@@ -2485,10 +2485,10 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 			curAiParent.transform.localPosition = new Vector3(0f, 0.7f, 0f) + tempPos;
 			curAiParent.transform.localEulerAngles = Vector3.zero;
 			
-			BoxCollider curC = curAiParent.AddComponent<BoxCollider>();
-			curC.center = new Vector3(0f, 0.5f, 6f);
-			curC.size = new Vector3(1f, 2f, 0.1f);
-			curC.isTrigger = true;
+			BoxCollider curBoxCollider = curAiParent.AddComponent<BoxCollider>();
+			curBoxCollider.center = new Vector3(0f, 0.5f, 6f);
+			curBoxCollider.size = new Vector3(1f, 2f, 0.1f);
+			curBoxCollider.isTrigger = true;
 			curAiParent.tag = "AIPlayerRoot";
 			
 			Rigidbody curRig = curAiParent.AddComponent<Rigidbody>();
@@ -2502,14 +2502,14 @@ public class GameRaceSceneManager : GameSceneManagerBase {
 			curAIDoll.transform.localPosition = new Vector3(0f, -0.7f, 0f);
 			curAIDoll.transform.localEulerAngles = Vector3.zero;
 			
-			CapsuleCollider curCapLine = curAIDoll.AddComponent<CapsuleCollider>();
-			curCapLine.center = new Vector3(0f, 0.75f, 0f);
-			curCapLine.isTrigger = true;
-			curCapLine.radius = 0.65f;
-			curCapLine.height = 1.6f;
+			CapsuleCollider curCapsuleCollider = curAIDoll.AddComponent<CapsuleCollider>();
+			curCapsuleCollider.center = new Vector3(0f, 0.75f, 0f);
+			curCapsuleCollider.isTrigger = true;
+			curCapsuleCollider.radius = 0.65f;
+			curCapsuleCollider.height = 1.6f;
 			
-			Rigidbody curRig1 = curAIDoll.AddComponent<Rigidbody>();
-			curRig1.useGravity = false;
+			Rigidbody curDollRig = curAIDoll.AddComponent<Rigidbody>();
+			curDollRig.useGravity = false;
 			
 			mAIAnimRoles [i] = new TallenorAnimationFlowRole(curAIDoll, curAIDoll.name);
 			GameAIPlayerController curAiController = curAIDoll.AddComponent<GameAIPlayerController>();
