@@ -95,7 +95,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 	private float mLoadTime ;
 	private float mLoadLimit;
 	
-	private bool mScreenRatioIsWide ;
+	private bool mScreenRatioIsNarrow ;
 	
 	 void ITallenorSceneManagerController.OnSceneWillEnter(TallenorSceneManagerBase pSceneManager)
     {
@@ -311,9 +311,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 	public bool IsHeighEndDevice { get; set; }
 	
 	public bool HaveEnteredMainScene { get; set; }//in the main scene had been entered
-	public bool IsScreenRatioWide
+	public bool IsScreenRatioNarrow
     {
-		get {  return mScreenRatioIsWide; }
+		get {  return mScreenRatioIsNarrow; }
 	}
     
     private void PrepareGamePlay(string pLocation)
@@ -369,7 +369,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		
 		
 	    float tScreenRatio = (float)Screen.width/(float)Screen.height;
-	    mScreenRatioIsWide = tScreenRatio > 1.3333334f ? false : true;
+	    mScreenRatioIsNarrow = tScreenRatio > 1.3333334f ? false : true;
         
         SceneSwitchTransitionFinished = true;
         

@@ -759,10 +759,10 @@ public class GameMainSceneManager : GameSceneManagerBase
             mSceneIdBuildingDatas.Add(lBuildingDatas[i].targetSceneId, lBuildingDatas[i]);
         }
 
-        mCameraRecordPos = mGameMainController.IsScreenRatioWide == true ? new Vector3(0, 0.4341572f, 1.060019f) : new Vector3(0, 0.4102741f, 0.9658055f);
-        mCameraRecordEular = mGameMainController.IsScreenRatioWide == true ? new Vector3(13.38023f, -178.4869f, 0f) : new Vector3(13.99004f, -179.1102f, 0f);
+        mCameraRecordPos = mGameMainController.IsScreenRatioNarrow == true ? new Vector3(0, 0.4341572f, 1.060019f) : new Vector3(0, 0.4102741f, 0.9658055f);
+        mCameraRecordEular = mGameMainController.IsScreenRatioNarrow == true ? new Vector3(13.38023f, -178.4869f, 0f) : new Vector3(13.99004f, -179.1102f, 0f);
 
-        Transform mCameraPathParentTrans = mGameMainController.IsScreenRatioWide == true ?
+        Transform mCameraPathParentTrans = mGameMainController.IsScreenRatioNarrow == true ?
             GameObject.Find("main_camera_001").transform : GameObject.Find("main_camera_002").transform;
 
         if (mGameMainController.HaveEnteredMainScene == false)
