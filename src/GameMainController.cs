@@ -512,7 +512,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
     {
         mWillEnteredSceneId = pSceneId;
         mCurrentSceneId = pSceneId;
-        if((pSceneId == GameSceneId.Main) || ( (int)pSceneId == 0))
+        if((pSceneId == GameSceneId.Main) || (pSceneId == GameSceneId.Non))
         {
             return;
         }
