@@ -846,15 +846,15 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
             
             if(tUnloadAtlas != null)
             {
-                Texture2D pTex = tUnloadAtlas.spriteMaterial.mainTexture as Texture2D;
-                Resources.UnloadAsset(pTex);
+                Texture2D tTex = tUnloadAtlas.spriteMaterial.mainTexture as Texture2D;
+                Resources.UnloadAsset(tTex);
                 tUnloadAtlas = null;
             }
             
             if(tUnloadTexture != null)
             {
-                Texture2D pTempTexture = tUnloadTexture.mainTexture as Texture2D;
-                Resources.UnloadAsset(pTempTexture);
+                Texture2D tTempTexture = tUnloadTexture.mainTexture as Texture2D;
+                Resources.UnloadAsset(tTempTexture);
                 tUnloadTexture = null;
             }
             
@@ -1236,18 +1236,18 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
     {
         if(pIsShowTip)
         {
-            GameObject pTipObj = Instantiate(Resources.Load("PonyPwerLessTip", typeof(GameObject))) as GameObject;
-            GamePowerLessTipController pController = pTipObj.GetComponentInChildren<GamePowerLessTipController>();
-            pController.SetTargetDataBySceneId(PowerLessTipTargetId);
+            GameObject tTipObj = Instantiate(Resources.Load("PonyPwerLessTip", typeof(GameObject))) as GameObject;
+            GamePowerLessTipController tController = tTipObj.GetComponentInChildren<GamePowerLessTipController>();
+            tController.SetTargetDataBySceneId(PowerLessTipTargetId);
             
-            pTipObj.transform.parent = mUIRootTrans.GetComponentInChildren<UICamera>().transform;
-            pTipObj.transform.localPosition = Vector3.zero;
-            pTipObj.transform.localScale = Vector3.one;
+            tTipObj.transform.parent = mUIRootTrans.GetComponentInChildren<UICamera>().transform;
+            tTipObj.transform.localPosition = Vector3.zero;
+            tTipObj.transform.localScale = Vector3.one;
             
             IsPowerLessTipShow = true;
             mCameraWallObj.GetComponent<Collider>().enabled = true;
             
-            iTween.ScaleFrom(   pTipObj , 
+            iTween.ScaleFrom(   tTipObj , 
                                 iTween.Hash(    "scale",    Vector3.one * 0.01f, 
                                                 "time",     0.5f ,
                                                 "easetype", iTween.EaseType.easeOutBack
