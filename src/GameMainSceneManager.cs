@@ -415,7 +415,7 @@ public class GameMainSceneManager : GameSceneManagerBase
 
         if (mPlayStatus == PlayStatus.CoverFlow)
         {
-            if (!pIsZoomOut)
+            if (!mIsZoomOut)
             {
                 string pEventPara = CoverPageSceneName + "_duration_unlocked";
                 TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEventPara);
@@ -798,10 +798,10 @@ public class GameMainSceneManager : GameSceneManagerBase
         if (mIsCameraNeedMove)
         {
             Invoke("ShowBuildingNames", 0.8f);
-            pIsZoomOut = true;
+            mIsZoomOut = true;
             iTween.MoveTo(mMainCamera.gameObject, iTween.Hash("position", mCameraRecordPos, "islocal", true, "time", 1.5f));
             yield return new WaitForSeconds(1.6f);
-            pIsZoomOut = false;
+            mIsZoomOut = false;
         }
         else
         {
@@ -862,7 +862,7 @@ public class GameMainSceneManager : GameSceneManagerBase
     }
 
     bool mRetausIsProcessing;
-    bool pIsZoomOut;
+    bool mIsZoomOut;
     void showRetaus()
     {
         GameObject lRetaus = Instantiate(Resources.Load("common_retaus")) as GameObject;
