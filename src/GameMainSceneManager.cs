@@ -417,8 +417,8 @@ public class GameMainSceneManager : GameSceneManagerBase
         {
             if (!mIsZoomOut)
             {
-                string pEventPara = CoverPageSceneName + "_duration_unlocked";
-                TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEventPara);
+                string lEventPara = CoverPageSceneName + "_duration_unlocked";
+                TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(lEventPara);
                 GameMainController.SharedController.WantEndGame();
             }
         }
@@ -457,8 +457,8 @@ public class GameMainSceneManager : GameSceneManagerBase
         {
             case GameButtonId.Main_Start:
                 {
-                    string pEventPara = CoverPageSceneName + "_duration_unlocked";
-                    TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEventPara);
+                    string lEventPara = CoverPageSceneName + "_duration_unlocked";
+                    TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(lEventPara);
                     Dictionary<string, object> lDy = new Dictionary<string, object>();
                     lDy.Add("Clicks", "Play");
                     TallenorAdRewardController.SharedController.ActivitiesNumberCount("Cover_Page", lDy);
@@ -577,8 +577,8 @@ public class GameMainSceneManager : GameSceneManagerBase
             return false;
         }
 
-        Vector3 mTapRayStartPoint = new Vector3(pTapGesture.Position.x, pTapGesture.Position.y, 0.0f);
-        Ray ray = mMainCamera.ScreenPointToRay(mTapRayStartPoint);
+        Vector3 lTapRayStartPoint = new Vector3(pTapGesture.Position.x, pTapGesture.Position.y, 0.0f);
+        Ray ray = mMainCamera.ScreenPointToRay(lTapRayStartPoint);
         RaycastHit lRayCastHit;
         if (Physics.Raycast(ray, out lRayCastHit))
         {
@@ -694,8 +694,8 @@ public class GameMainSceneManager : GameSceneManagerBase
 
     void DragStartRayProgress(Vector2 pStartPos)
     {
-        Vector3 mTapRayStartPoint = new Vector3(pStartPos.x, pStartPos.y, 0.0f);
-        Ray ray = mMainCamera.ScreenPointToRay(mTapRayStartPoint);
+        Vector3 lTapRayStartPoint = new Vector3(pStartPos.x, pStartPos.y, 0.0f);
+        Ray ray = mMainCamera.ScreenPointToRay(lTapRayStartPoint);
         RaycastHit lRayCastHit;
         if (Physics.Raycast(ray, out lRayCastHit))
         {
@@ -762,18 +762,18 @@ public class GameMainSceneManager : GameSceneManagerBase
         mCameraRecordPos = mGameMainController.IsScreenRatioNarrow == true ? new Vector3(0, 0.4341572f, 1.060019f) : new Vector3(0, 0.4102741f, 0.9658055f);
         mCameraRecordEular = mGameMainController.IsScreenRatioNarrow == true ? new Vector3(13.38023f, -178.4869f, 0f) : new Vector3(13.99004f, -179.1102f, 0f);
 
-        Transform mCameraPathParentTrans = mGameMainController.IsScreenRatioNarrow == true ?
+        Transform lCameraPathParentTrans = mGameMainController.IsScreenRatioNarrow == true ?
             GameObject.Find("main_camera_001").transform : GameObject.Find("main_camera_002").transform;
 
         if (mGameMainController.HaveEnteredMainScene == false)
         {
-            mCameraFlowFocusTrans = mCameraPathParentTrans.FindChild("main_camera_focus");
-            mCameraFlowPathTrans = mCameraPathParentTrans.FindChild("main_camera_path");
+            mCameraFlowFocusTrans = lCameraPathParentTrans.FindChild("main_camera_focus");
+            mCameraFlowPathTrans = lCameraPathParentTrans.FindChild("main_camera_path");
 
             mMainCamera.transform.position = mCameraFlowPathTrans.position;
             mMainCamera.transform.LookAt(mCameraFlowFocusTrans);
-            string pEventPara1 = CoverPageSceneName + "_duration_unlocked";
-            TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(pEventPara1);
+            string lEventPara = CoverPageSceneName + "_duration_unlocked";
+            TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(lEventPara);
             yield break;
         }
         else
@@ -791,8 +791,8 @@ public class GameMainSceneManager : GameSceneManagerBase
 
     IEnumerator SwitchToMapFlow()
     {
-        string pEventPara = MapSceneName + "_duration_unlocked";
-        TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(pEventPara);
+        string lEventPara = MapSceneName + "_duration_unlocked";
+        TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(lEventPara);
         mGameMainController.HaveEnteredMainScene = true;
 
         if (mIsCameraNeedMove)
@@ -889,10 +889,10 @@ public class GameMainSceneManager : GameSceneManagerBase
 
     void PlayGiftAnimation()
     {
-        GameMapGiftController pGif = FindObjectOfType<GameMapGiftController>();
-        if (pGif != null)
+        GameMapGiftController lGif = FindObjectOfType<GameMapGiftController>();
+        if (lGif != null)
         {
-            pGif.NeedPlayAnimation = true;
+            lGif.NeedPlayAnimation = true;
         }
     }
     IEnumerator StartShowInvitation(bool pIsShow = true)
@@ -1082,8 +1082,8 @@ public class GameMainSceneManager : GameSceneManagerBase
 
         yield return new WaitForSeconds(1.6f);
 
-        string pEventPara = MapSceneName + "_duration_unlocked";
-        TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEventPara);
+        string lEventPara = MapSceneName + "_duration_unlocked";
+        TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(lEventPara);
 
         if (pData.targetSceneId == GameSceneId.Store)
         {
