@@ -108,7 +108,7 @@ public class GameMainSceneManager : GameSceneManagerBase
 
         CoverPageSceneName = "Cover_Page_Scene";
         MapSceneName = "Map_Scene";
-        mEnvironmentObj = (GameObject)Instantiate(mEnvironmentPrefab);
+        mEnvironmentObj = Instantiate(mEnvironmentPrefab);
         GameObject lInvitationObj = new GameObject("InvitationObj");
         mInvitationController = lInvitationObj.AddComponent<GameInvitationController>();
         mBuldingControllers = mEnvironmentObj.GetComponentsInChildren<GameMapBuildingNameController>();
