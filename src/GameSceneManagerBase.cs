@@ -525,8 +525,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase
         GameObject addObject = pParent.AddChild(null, pPrefab);
         mDynamicGenerateObjects.Add(addObject);
 
-        T component = addObject.GetComponent<T>();
-        return component;
+        return addObject.GetComponent<T>();
     }
 
     protected void RemoveDynamicChildObject(GameObject pObject)
