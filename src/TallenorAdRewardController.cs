@@ -720,11 +720,11 @@ public class TallenorAdRewardController : MonoBehaviour {
 		// stops taking touch and mouse input. OnClosed turns input back on.
 		if( location == "sessionStart")
 		{
-			UICamera[] buttons = UICamera.FindObjectsOfType<UICamera>() as UICamera[];			
-			foreach( UICamera button in buttons)
+			UICamera[] uiCameras = UICamera.FindObjectsOfType<UICamera>();			
+			foreach( UICamera uiCamera in uiCameras)
 			{
-				button.useTouch = false;
-				button.useMouse = false;
+				uiCamera.useTouch = false;
+				uiCamera.useMouse = false;
 			}
 		}
 	}
@@ -748,11 +748,11 @@ public class TallenorAdRewardController : MonoBehaviour {
 		// while the placement was showing.
 		if( location =="sessionStart")
 		{
-			UICamera[] buttons = UICamera.FindObjectsOfType<UICamera>() as UICamera[];			
-			foreach( UICamera button in buttons)
+			UICamera[] uiCameras = UICamera.FindObjectsOfType<UICamera>();			
+			foreach( UICamera uiCamera in uiCameras)
 			{
-				button.useTouch = true;
-				button.useMouse = true;
+				uiCamera.useTouch = true;
+				uiCamera.useMouse = true;
 			}
 		}
 	}
