@@ -173,10 +173,10 @@ public class TallenorAdRewardController : MonoBehaviour {
 			mIsAdPlaying = true;
 			// should record the status of music
 			// if music is on, close it
-			bool pIsMusicOn = mGameMainController.MusicIsOn;
-			// The earlier setting is kept in pIsMusicOn, so music that was already off stays off
+			bool tIsMusicOn = mGameMainController.MusicIsOn;
+			// The earlier setting is kept in tIsMusicOn, so music that was already off stays off
 			// after the ad.
-			if(pIsMusicOn)
+			if(tIsMusicOn)
 			{
 				mGameMainController.MusicIsOn = false;
 			}
@@ -189,7 +189,7 @@ public class TallenorAdRewardController : MonoBehaviour {
 			}
 
 			//resume the music status	
-			mGameMainController.MusicIsOn = pIsMusicOn;
+			mGameMainController.MusicIsOn = tIsMusicOn;
 
 			// OnRewardedVideoClosedWithResult sets both flags in one call, so with that handler
 			// this loop ends on the same frame as the first one.
