@@ -64,7 +64,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		base.InitUI();
 
 		GameSceneId enterFromScene = GameMainController.SharedController.EnterStoreFromScene;
-		bool showBackButton = enterFromScene == GameSceneId.Main ? true : false;
+		bool showMapButton = enterFromScene == GameSceneId.Main ? true : false;
 
 		// Reset the Enter store from scene
 		GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
@@ -95,12 +95,12 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			else if(button.buttonId == GameButtonId.Common_Map)
 			{
 				// Back to main when enter from store upon alert request
-				button.gameObject.SetActive(showBackButton);
+				button.gameObject.SetActive(showMapButton);
 			}
 			else if(button.buttonId == GameButtonId.Common_Back)
 			{
 				// Back to main when enter from store upon alert request
-				button.gameObject.SetActive(!showBackButton);
+				button.gameObject.SetActive(!showMapButton);
 			}
 			else if(button.buttonId == GameButtonId.Store_GodMode)
 			{
