@@ -334,8 +334,8 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			storeProductBtn.onWidgetPressed += OnStoreProductButtonPressed;
 			storeProductBtn.UiAtlas = mDressStoreUIAtlas;
 
-			UISprite[] spriteWidgets1 = storeProductBtn.gameObject.GetComponentsInChildren<UISprite>();
-			foreach (UISprite sprite in spriteWidgets1) 
+			UISprite[] spriteWidgets = storeProductBtn.gameObject.GetComponentsInChildren<UISprite>();
+			foreach (UISprite sprite in spriteWidgets) 
 			{
 				if(sprite.atlas == null)
 				{
