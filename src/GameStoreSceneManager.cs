@@ -199,7 +199,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 				break;
 			}
 
-			GameObject continueObject = (GameObject)GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+			GameObject continueObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
 			if(continueObject != null)
 			{
 				mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
@@ -384,7 +384,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			return;
 		}
 
-		GameObject continueObject = (GameObject)GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+		GameObject continueObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
 		if(continueObject != null)
 		{
 			mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
