@@ -199,10 +199,10 @@ public class GameStoreSceneManager : GameSceneManagerBase
 				break;
 			}
 
-			GameObject continueObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
-			if(continueObject != null)
+			GameObject purchaseObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+			if(purchaseObject != null)
 			{
-				mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
+				mGameStoreProductPurchase = purchaseObject.GetComponent<GameStoreProductPurchase>();
 
 				mGameStoreProductPurchase.onProcessFinished += OnStoreProductProductProcessFinished;
 
@@ -384,10 +384,10 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			return;
 		}
 
-		GameObject continueObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
-		if(continueObject != null)
+		GameObject purchaseObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+		if(purchaseObject != null)
 		{
-			mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
+			mGameStoreProductPurchase = purchaseObject.GetComponent<GameStoreProductPurchase>();
 
 			mGameStoreProductPurchase.onProcessFinished += OnStoreProductProductProcessFinished;
 
