@@ -64,7 +64,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		base.InitUI();
 
 		GameSceneId enterFromScene = GameMainController.SharedController.EnterStoreFromScene;
-		bool showBackButton = enterFromScene == GameSceneId.Main ? true : false;
+		bool showMapButton = enterFromScene == GameSceneId.Main ? true : false;
 
 		// Reset the Enter store from scene
 		GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
@@ -95,12 +95,12 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			else if(button.buttonId == GameButtonId.Common_Map)
 			{
 				// Back to main when enter from store upon alert request
-				button.gameObject.SetActive(showBackButton);
+				button.gameObject.SetActive(showMapButton);
 			}
 			else if(button.buttonId == GameButtonId.Common_Back)
 			{
 				// Back to main when enter from store upon alert request
-				button.gameObject.SetActive(!showBackButton);
+				button.gameObject.SetActive(!showMapButton);
 			}
 			else if(button.buttonId == GameButtonId.Store_GodMode)
 			{
@@ -199,10 +199,10 @@ public class GameStoreSceneManager : GameSceneManagerBase
 				break;
 			}
 
-			GameObject continueObject = (GameObject)GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
-			if(continueObject != null)
+			GameObject purchaseObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+			if(purchaseObject != null)
 			{
-				mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
+				mGameStoreProductPurchase = purchaseObject.GetComponent<GameStoreProductPurchase>();
 
 				mGameStoreProductPurchase.onProcessFinished += OnStoreProductProductProcessFinished;
 
@@ -334,8 +334,8 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			storeProductBtn.onWidgetPressed += OnStoreProductButtonPressed;
 			storeProductBtn.UiAtlas = mDressStoreUIAtlas;
 
-			UISprite[] spriteWidgets1 = storeProductBtn.gameObject.GetComponentsInChildren<UISprite>();
-			foreach (UISprite sprite in spriteWidgets1) 
+			UISprite[] spriteWidgets = storeProductBtn.gameObject.GetComponentsInChildren<UISprite>();
+			foreach (UISprite sprite in spriteWidgets) 
 			{
 				if(sprite.atlas == null)
 				{
@@ -384,10 +384,10 @@ public class GameStoreSceneManager : GameSceneManagerBase
 			return;
 		}
 
-		GameObject continueObject = (GameObject)GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
-		if(continueObject != null)
+		GameObject purchaseObject = GameObject.Instantiate(storeProductPurchaseObjectPrefab);		
+		if(purchaseObject != null)
 		{
-			mGameStoreProductPurchase = continueObject.GetComponent<GameStoreProductPurchase>();
+			mGameStoreProductPurchase = purchaseObject.GetComponent<GameStoreProductPurchase>();
 
 			mGameStoreProductPurchase.onProcessFinished += OnStoreProductProductProcessFinished;
 

@@ -173,10 +173,10 @@ public class TallenorAdRewardController : MonoBehaviour {
 			mIsAdPlaying = true;
 			// should record the status of music
 			// if music is on, close it
-			bool pIsMusicOn = mGameMainController.MusicIsOn;
-			// The earlier setting is kept in pIsMusicOn, so music that was already off stays off
+			bool tIsMusicOn = mGameMainController.MusicIsOn;
+			// The earlier setting is kept in tIsMusicOn, so music that was already off stays off
 			// after the ad.
-			if(pIsMusicOn)
+			if(tIsMusicOn)
 			{
 				mGameMainController.MusicIsOn = false;
 			}
@@ -189,7 +189,7 @@ public class TallenorAdRewardController : MonoBehaviour {
 			}
 
 			//resume the music status	
-			mGameMainController.MusicIsOn = pIsMusicOn;
+			mGameMainController.MusicIsOn = tIsMusicOn;
 
 			// OnRewardedVideoClosedWithResult sets both flags in one call, so with that handler
 			// this loop ends on the same frame as the first one.
@@ -720,11 +720,11 @@ public class TallenorAdRewardController : MonoBehaviour {
 		// stops taking touch and mouse input. OnClosed turns input back on.
 		if( location == "sessionStart")
 		{
-			UICamera[] buttons = UICamera.FindObjectsOfType<UICamera>() as UICamera[];			
-			foreach( UICamera button in buttons)
+			UICamera[] uiCameras = UICamera.FindObjectsOfType<UICamera>();			
+			foreach( UICamera uiCamera in uiCameras)
 			{
-				button.useTouch = false;
-				button.useMouse = false;
+				uiCamera.useTouch = false;
+				uiCamera.useMouse = false;
 			}
 		}
 	}
@@ -748,11 +748,11 @@ public class TallenorAdRewardController : MonoBehaviour {
 		// while the placement was showing.
 		if( location =="sessionStart")
 		{
-			UICamera[] buttons = UICamera.FindObjectsOfType<UICamera>() as UICamera[];			
-			foreach( UICamera button in buttons)
+			UICamera[] uiCameras = UICamera.FindObjectsOfType<UICamera>();			
+			foreach( UICamera uiCamera in uiCameras)
 			{
-				button.useTouch = true;
-				button.useMouse = true;
+				uiCamera.useTouch = true;
+				uiCamera.useMouse = true;
 			}
 		}
 	}
