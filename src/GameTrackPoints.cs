@@ -236,19 +236,18 @@ public class GameTrackPoints : MonoBehaviour {
 	/// Computes a grounded position and heading at the fraction, then rolls the random three-lane
 	/// layout inside InitObstacleData.
 	/// </summary>
-	private void SetObstaclePos(float pIndex, int pObjIndex) {
+	private void SetObstaclePos(float pPercent, int pObjIndex) {
 		var pData = new ObstacleBornData();
-		float newIndexZ = pIndex;
 		
 		//reset pos and rot
 		
-		Vector3 pPos = GetNextObstacleMidPos(newIndexZ);
+		Vector3 pPos = GetNextObstacleMidPos(pPercent);
 		pPos = GetObstacleRayPos(pPos);
 		
-		float pRot = GetNextObstacleMidRot(newIndexZ);
+		float pRot = GetNextObstacleMidRot(pPercent);
 		
 		//post Random Data : (name, Pos, Rot)
-		pData.InitObstacleData(newIndexZ, pPos, pRot);
+		pData.InitObstacleData(pPercent, pPos, pRot);
 
 		SetObstacleByData(pData);
 		
@@ -402,7 +401,7 @@ public class GameTrackPoints : MonoBehaviour {
 				// Bridge coins skip the ground cast and keep the spline height; their child
 				// heights are then set from mChildPointPosYs to form an arch.
 				pCenterPercent += Random.Range(-0.002f, 0.002f);
-				List<Transform> mChildCoins= new List<Transform>();
+				List<Transform> tChildCoins= new List<Transform>();
 				for(int i=-pCenterIndex; i<=pCenterIndex; i++) {
 					float newSlipPercent = pCenterPercent + i * 0.0015f;
 					
@@ -424,11 +423,11 @@ public class GameTrackPoints : MonoBehaviour {
 					
 					children++;
 					
-					mChildCoins.Add(pTransCoin);
+					tChildCoins.Add(pTransCoin);
 				}
 				
 				//pos
-				SortTransPosition(mChildCoins);
+				SortTransPosition(tChildCoins);
 				
 				break;
 		}
@@ -555,14 +554,13 @@ public class GameTrackPoints : MonoBehaviour {
 	//Get Positions and Rotations...
 	
 	//Get pos
-	Vector3 GetNextObstacleMidPos(float pCurrentDistanceOnPath) {
-		Vector3 posOnPath  = Interp(mPathPoints, pCurrentDistanceOnPath);
-		return posOnPath;
+	Vector3 GetNextObstacleMidPos(float pPercent) {
+		return Interp(mPathPoints, pPercent);
 	}
 	//Get angle
-	float GetNextObstacleMidRot(float pCurrentDistanceOnPath) {
-		Vector3 dir0 = Interp(mPathPoints, pCurrentDistanceOnPath + 0.001f);
-		Vector3 dir1 = Interp(mPathPoints, pCurrentDistanceOnPath - 0.001f);
+	float GetNextObstacleMidRot(float pPercent) {
+		Vector3 dir0 = Interp(mPathPoints, pPercent + 0.001f);
+		Vector3 dir1 = Interp(mPathPoints, pPercent - 0.001f);
 		Vector3 pCloseDir = dir0 - dir1;
 		
 		float pAngle = PosAngleofVector(pCloseDir);
