@@ -13,7 +13,7 @@ public class GameBubbleEmitController : MonoBehaviour {
 	/// Holds the absolute Time.time of the next timed emit, not an interval; starting at 0 makes
 	/// the first Update emit at once.
 	/// </summary>
-	private float mEmitDuration=0;//每次发射的间隔，随机数
+	private float mNextEmitTime=0;//每次发射的间隔，随机数
 	private float mLifeTime;//target的生命周期
 	private float targetScale;
 	/// <summary>
@@ -52,11 +52,11 @@ public class GameBubbleEmitController : MonoBehaviour {
 
 		if (creatOnAwake) 
 		{
-			if (mEmitDuration < Time.time) 
+			if (mNextEmitTime < Time.time) 
 			{
 				// Example: with min 1 and max 2 at Time.time 10, the next emit falls between 11
 				// and 12 seconds.
-				mEmitDuration = Random.Range (minDuration, maxDuration)+Time.time;
+				mNextEmitTime = Random.Range (minDuration, maxDuration)+Time.time;
 				EmitBubble ();
 			}
 		} 

@@ -35,7 +35,7 @@ public class GameInvitationController : MonoBehaviour {
 	//++判断是否可以增加名片,当前是否正在显示邀请卡
 	private bool mIsShouldShowInvatation = false;
 	//++当前显示in倒数时间的时长
-	private float mTimeDuration = 0;
+	private float mNextRefreshTime = 0;
 	//++邀请卡prefab名称
 	private string mInvitationPrefabResName = "InvatationPrefab";
 	//++判断是否需要增加邀请卡
@@ -58,12 +58,12 @@ public class GameInvitationController : MonoBehaviour {
 		if(mIsShouldShowRemainingTime)
 		{
 			//++判断显示剩余时间的时间间隔
-			if(mTimeDuration < Time.time)
+			if(mNextRefreshTime < Time.time)
 			{
 				//++设置剩余时间
 				SetRemaingDateTimeData();
 				//++设置下次时长
-				mTimeDuration = Time.time + 1f;
+				mNextRefreshTime = Time.time + 1f;
 			}
 		}
 	}

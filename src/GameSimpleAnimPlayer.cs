@@ -9,20 +9,20 @@ public class GameSimpleAnimPlayer : MonoBehaviour
 	//++当前的动画名字
 	public string[] mTargetAnimNames;
 	//++记录动画播放的时间限制
-	private float mPlayDuration;
+	private float mNextPlayTime;
 	
 	void Start () {
 	
 	}
 	
 	/// <summary>
-	/// mPlayDuration starts at 0, so a clip starts on the first frame. The name list must be
+	/// mNextPlayTime starts at 0, so a clip starts on the first frame. The name list must be
 	/// non-empty, and each name must be a clip on the Animation.
 	/// </summary>
 	void Update () 
 	{
 		//--修改当前的时长
-		if(mPlayDuration < Time.time)
+		if(mNextPlayTime < Time.time)
 		{
 			//--随机一个动画播放
 			int hRandom = Random.Range(0 , mTargetAnimNames.Length );
@@ -32,7 +32,7 @@ public class GameSimpleAnimPlayer : MonoBehaviour
 			gameObject.GetComponent<Animation>().Play(mTargetAnimNames[hRandom]);
 			
 			//--设置下次播放的时长
-			mPlayDuration = Time.time + hDuratin;
+			mNextPlayTime = Time.time + hDuratin;
 		}
 	}
 }
