@@ -15,7 +15,7 @@ using System.Collections;
 public class GameMapGiftController : MonoBehaviour {
 	
 	//++控制动画结束的bool值
-	private bool pActiveAnimation = false;
+	private bool mActiveAnimation = false;
 
 	private void Start () {
 		
@@ -26,7 +26,7 @@ public class GameMapGiftController : MonoBehaviour {
 		return;
 		}
 
-		pActiveAnimation = true;
+		mActiveAnimation = true;
 		StartCoroutine (PlayAnimation ());
 	}
 	
@@ -34,15 +34,15 @@ public class GameMapGiftController : MonoBehaviour {
 
 	private IEnumerator PlayAnimation()
 	{
-		float pTime = 0;
+		float hNextPlayTime = 0;
 
-			while(pActiveAnimation)
+			while(mActiveAnimation)
 			{
-				if(NeedPlayAnimation && pTime < Time.time)
+				if(NeedPlayAnimation && hNextPlayTime < Time.time)
 				{
 					// A new delay is drawn after each play. For example, a play at 10 s with a
 					// draw of 3.2 allows the next play at 13.2 s or later.
-					pTime = Time.time + Random.Range(2f, 4f);
+					hNextPlayTime = Time.time + Random.Range(2f, 4f);
 					GetComponent<Animation>().Play ();
 				}
 
