@@ -34,10 +34,10 @@ public class GameObjectLookAtMainCamera : MonoBehaviour
     {
         transform.Translate(Vector3.up * mMoveSpeed * Time.deltaTime);
         Vector3 vec = mCameraTrans.transform.position - transform.position;
-        float sqrMax = vec.sqrMagnitude;
+        float sqrDistance = vec.sqrMagnitude;
         // Skips turning within 0.1 units of the camera, where the direction vector is too short to
         // give a usable look rotation.
-        if (sqrMax > 0.01f)
+        if (sqrDistance > 0.01f)
         {
             Quaternion destinationQuaternion =  Quaternion.LookRotation(vec);               
             // Clamp01 caps the blend at 1, so at speed 20 any frame of 0.05 s or longer snaps
