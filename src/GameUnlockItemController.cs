@@ -53,7 +53,7 @@ public class GameUnlockItemController : MonoBehaviour {
 			effectObj.transform.localScale = Vector3.one;
 		}
 		
-		ParticleSystem unlockEffect = effectObj == null ? null : effectObj.GetComponentInChildren<ParticleSystem>() as ParticleSystem;
+		ParticleSystem unlockEffect = effectObj == null ? null : effectObj.GetComponentInChildren<ParticleSystem>();
 		if (unlockEffect == null) {
 			Debug.LogWarning("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
 			
