@@ -44,12 +44,6 @@ public class EventDelegate
         return pList != null && pList.RemoveAll(tDelegate => tDelegate.mCallback == pCallback) > 0;
     }
 
-    public static void Set(List<EventDelegate> pList, Callback pCallback)
-    {
-        pList.Clear();
-        pList.Add(new EventDelegate(pCallback));
-    }
-
     public static void Execute(List<EventDelegate> pList)
     {
         if (pList == null)

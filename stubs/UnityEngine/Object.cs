@@ -84,11 +84,6 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(pObj, pDelay);
         }
 
-        public static void DestroyImmediate(Object pObj)
-        {
-            EngineLoop.DestroyNow(pObj);
-        }
-
         public static void DontDestroyOnLoad(Object pObj)
         {
             // a component marks its object, as in Unity
