@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        private const BindingFlags mFieldFlags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        private const BindingFlags mMemberFlags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private const double mTimeEpsilon = 1E-06;
 
         internal static readonly List<GameObject> mObjects = new List<GameObject>();
@@ -207,7 +207,7 @@ namespace UnityEngine
                 tMethods = new List<MethodInfo>();
                 for (Type tType = pType; tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
                 {
-                    foreach (MethodInfo tMethod in tType.GetMethods(mFieldFlags))
+                    foreach (MethodInfo tMethod in tType.GetMethods(mMemberFlags))
                     {
                         if (tMethod.Name == pName && !tMethod.IsGenericMethodDefinition && tMethod.GetParameters().Length <= 1)
                         {
@@ -718,7 +718,7 @@ namespace UnityEngine
         {
             for (Type tType = pTarget.GetType(); tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
             {
-                foreach (FieldInfo tField in tType.GetFields(mFieldFlags))
+                foreach (FieldInfo tField in tType.GetFields(mMemberFlags))
                 {
                     if (tField.IsInitOnly || tField.IsLiteral || tField.IsNotSerialized || tField.GetValue(pTarget) != null
                         || !(tField.IsPublic || tField.IsDefined(typeof(SerializeField), false)))
@@ -844,7 +844,7 @@ namespace UnityEngine
         {
             for (Type tType = pSource.GetType(); tType != null && Array.IndexOf(mEngineTypes, tType) < 0; tType = tType.BaseType)
             {
-                foreach (FieldInfo tField in tType.GetFields(mFieldFlags))
+                foreach (FieldInfo tField in tType.GetFields(mMemberFlags))
                 {
                     if (tField.IsLiteral || tField.IsNotSerialized || typeof(Delegate).IsAssignableFrom(tField.FieldType))
                     {
