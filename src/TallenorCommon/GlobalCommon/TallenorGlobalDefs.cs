@@ -46,7 +46,7 @@ namespace TallenorCommon.GlobalCommon
                 return null;
             }
 
-            GameObject tChild = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject tChild = UnityEngine.Object.Instantiate(prefab);
             if (pName != null)
             {
                 tChild.name = pName;
