@@ -1061,7 +1061,7 @@ public class GameFeedOutdoorSceneManager : GameFeedSceneManagerBase {
 		RemoveDynamicChildObject(mFlyCharacterParticleSystem.gameObject);
 		StartCoroutine(DestroyFullStrengthParticleSystemObject());
 		yield return StartCoroutine(ShowFlyGiftPopup());
-		mStrengthController.AddStrengthValue(0f, -100f);
+		mStrengthController.AddStrengthValue(0f, -GameStrengthController.MaxStrengthValue);
 		
 		UpdateInteractionType(FeedInteractType.Idle);
 		

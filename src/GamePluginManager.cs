@@ -267,7 +267,7 @@ public class GamePluginManager : MonoBehaviour {
         get {
             // False only when the model contains the first checked string and not "KFJW"; every
             // other device, including every model without that string, counts as reversed.
-            return (SystemInfo.deviceModel.Contains("Amazon KF") && !SystemInfo.deviceModel.Contains("KFJW")) ? false : true;
+            return !(SystemInfo.deviceModel.Contains("Amazon KF") && !SystemInfo.deviceModel.Contains("KFJW"));
         }
     }
 
@@ -275,7 +275,7 @@ public class GamePluginManager : MonoBehaviour {
         get {
             // True only for models that contain either checked string; all other devices count as
             // not reversed.
-            return (SystemInfo.deviceModel.Contains("Amazon KF") || SystemInfo.deviceModel.Contains("Nexus 5X")) ? true : false;
+            return SystemInfo.deviceModel.Contains("Amazon KF") || SystemInfo.deviceModel.Contains("Nexus 5X");
         }
     }
 

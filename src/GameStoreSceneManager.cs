@@ -64,7 +64,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
 		base.InitUI();
 
 		GameSceneId enterFromScene = GameMainController.SharedController.EnterStoreFromScene;
-		bool showMapButton = enterFromScene == GameSceneId.Main ? true : false;
+		bool showMapButton = enterFromScene == GameSceneId.Main;
 
 		// Reset the Enter store from scene
 		GameMainController.SharedController.EnterStoreFromScene = GameSceneId.Non;
